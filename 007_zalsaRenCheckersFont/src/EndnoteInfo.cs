@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
+
+namespace zalsaRen.Checkers.Font
+{
+    /// <summary>
+    /// Description of EndnoteInfo.
+    /// </summary>
+    public class EndnoteInfo
+    {
+        public long Id;
+        public List<ParagraphInfo> EndnoteParagraphInfos = new List<ParagraphInfo>();
+
+        public override string ToString()
+        {
+            string str = "[ EndnoteId ( " + Id.ToString() + " )]\n";
+
+            foreach (ParagraphInfo pi in EndnoteParagraphInfos)
+            {
+                str += pi.ToString();
+            }
+
+            str += "\n";
+            return str;
+        }
+    }
+
+    public class EndnoteInfos
+    {
+        public List<EndnoteInfo> EndnoteInfoList = new List<EndnoteInfo>();
+        public EndnoteInfos(WordprocessingDocument wd)
+        {
+            List<Endnote> fns = new List<Endnote>();
+            // The shared Helper comes from the main document, so each endnote paragraph is read
+            // with the same context as body text.
+            Helper h = new Helper(wd.MainDocumentPart.Document);
+            // Assumes an endnotes part exists; without one this throws NullReferenceException.
+            fns = wd.MainDocumentPart.EndnotesPart.Endnotes.Elements<Endnote>().ToList<Endnote>();
+            foreach (Endnote fn in fns)
+            {
+                // Ids of zero or below are skipped, as with footnotes, so only real notes are
+                // listed.
+                if (fn.Id > 0)
+                {
+                    EndnoteInfo fni = new EndnoteInfo();
+                    fni.Id = fn.Id;
+
+                    // Only paragraphs that are direct children of the endnote are recorded.
+                    foreach (Paragraph p in fn.Elements<Paragraph>())
+                    {
+                        fni.EndnoteParagraphInfos.Add(h.GetParagraphInfo(p));
+                    }
+                    EndnoteInfoList.Add(fni);
+                }
+            }
+
+        }
+        /// <summary>
+        /// Output order follows the order of the endnotes in the part.
+        /// </summary>
+        public override string ToString()
+        {
+            String re = "";
+            foreach (EndnoteInfo fni in EndnoteInfoList)
+            {
+                re += fni.ToString();
+            }
+            re += "\n";
+            return re;
+        }
+    }
+
+}

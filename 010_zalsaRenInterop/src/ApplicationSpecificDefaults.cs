@@ -1,0 +1,67 @@
+using System;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Wordprocessing;
+
+namespace zalsaRen.Interop
+{
+    static class ApplicationSpecificDefaults
+    {
+        /// <summary>
+        /// In a case that default value also is not specified in word or OpenOffice's default styles.xml file
+        /// </summary>
+        public static object GetDefaultValueByAppName(Core.HostApplications appName, string propertyName, Type type = null)
+        {
+            // An int request returns 0 before the host application is checked, so every
+            // application gets 0 for integer properties.
+            if(type != null && type == typeof(int))
+                return 0;
+
+            switch (appName)
+            {
+                case Core.HostApplications.OpenOffice:
+                    if (propertyName == "FontFamily")
+                    {
+                        return "Calibri";
+                    }
+                    else if (propertyName == "Indentation")
+                    {
+                        // Every offset and its character-based counterpart is zero, so no
+                        // indentation of any kind applies.
+                        return new Indentation() { Left = "0", LeftChars = 0, Right = "0", RightChars = 0, FirstLine = "0", FirstLineChars = 0, Hanging = "0", HangingChars = 0 };
+                    }
+                    else if (propertyName == "Justification")
+                    {
+                        return new Justification() { Val = JustificationValues.Left };
+                    }
+                    else if (propertyName == "FontSize")
+                    {
+                        var s = new FontSize();
+                        // Open XML font sizes are in half-points, so 21 means 10.5 pt.
+                        s.Val = "21";
+                        return s;
+                    }
+                    else if (propertyName == "DefaultTabStop")
+                    {
+                        var dts = new DefaultTabStop();
+                        // The tab stop is in twentieths of a point, so 420 gives tab stops every
+                        // 21 pt.
+                        dts.Val = (Int16Value) 420;
+                        return dts;
+                    }
+                    else if (propertyName == "SpacingBetweenLines")
+                    {
+                        return new SpacingBetweenLines() { Before = "0", After = "320", BeforeLines = 0, Line = "1.08", AfterLines = 320 };
+                    }
+
+                    // An unrecognised property name falls through to the final null.
+                    break;
+
+                default:
+                    // Only OpenOffice has fallbacks; other hosts get null.
+                    return null;
+            }
+
+            return null;
+        }
+    }
+}

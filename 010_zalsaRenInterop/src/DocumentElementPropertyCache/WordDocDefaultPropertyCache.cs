@@ -1,0 +1,61 @@
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace zalsaRen.Interop.DocumentElementPropertyCache
+{
+    /// <summary>
+    /// Caches default properties per document, keyed by the WordprocessingDocument instance, so
+    /// another instance of the same file gets its own entries.
+    /// </summary>
+    static class WordDocDefaultPropertyCache
+    {
+        /// <summary>
+        /// One lock guards both dictionary levels; NoRecursion means a thread must not re-enter it
+        /// while holding it.
+        /// </summary>
+        static ReaderWriterLockSlim syncGate = new ReaderWriterLockSlim(LockRecursionPolicy.NoRecursion);
+        static Dictionary<WordprocessingDocument, Dictionary<String, dynamic>> _ProeprtyCache =
+            new Dictionary<WordprocessingDocument, Dictionary<string, dynamic>>();
+        public static void StoreProperty(DocumentFormat.OpenXml.Packaging.WordprocessingDocument wd, string propertyName, dynamic value)
+        {
+            syncGate.EnterWriteLock();
+            if (_ProeprtyCache.ContainsKey(wd) == false)
+            {
+                _ProeprtyCache.Add(wd, new Dictionary<string, dynamic>());
+            }
+
+            // The first value stored for a name wins; later stores for that name change nothing.
+            if (_ProeprtyCache[wd].ContainsKey(propertyName) == false)
+                _ProeprtyCache[wd].Add(propertyName, value);
+            syncGate.ExitWriteLock();
+
+        }
+
+        /// <summary>
+        /// Returns null when the document or the name was never stored, so callers cannot tell that
+        /// apart from a stored null.
+        /// </summary>
+        public static dynamic GetProperty(WordprocessingDocument wd, string propertyName)
+        {
+            dynamic ret = null;
+            syncGate.EnterReadLock();
+
+            if (_ProeprtyCache.ContainsKey(wd))
+            {
+
+                if (_ProeprtyCache[wd].ContainsKey(propertyName))
+                {
+                    ret = _ProeprtyCache[wd][propertyName];
+                }
+            }
+            syncGate.ExitReadLock();
+            return ret;
+        }
+
+
+
+    }
+}

@@ -1,0 +1,530 @@
+namespace zalsaRen.Interop.FontServices
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using DocumentFormat.OpenXml.Packaging;
+    using DocumentFormat.OpenXml.Wordprocessing;
+    using zalsaRen.Core;
+
+    public class RunInfoHelper
+    {
+        public DocumentInfo DocInfo;
+
+        public RunInfoHelper(WordprocessingDocument doc)
+        {
+            this.DocInfo = new DocumentInfo(doc);
+        }
+
+        /// <summary>
+        /// Reads o.Val.Value through reflection and leaves value unchanged when o is null, lacks
+        /// Val, has a null Val, or the cast to T fails; all exceptions are swallowed.
+        /// </summary>
+        static void TryGetValue<T>(object o, ref T value)
+        {
+            if (null == o)
+            {
+                return;
+            }
+
+            try
+            {
+                var prop = o.GetType().GetProperty("Val");
+                var toBeValue = prop.GetValue(o, null);
+                var t = toBeValue.GetType().GetProperty("Value").GetValue(toBeValue, null);
+
+                var newValue = (T)t;
+                // A null result keeps the earlier value, so a later layer can override but never
+                // clear a setting.
+                if (null != newValue)
+                {
+                    value = newValue;
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Only Bold and Italic are handled; any other non-null type is read as Italic, the cast
+        /// gives null, and the catch returns false.
+        /// </summary>
+        static bool TryGetValue3(object o, ref bool value)
+        {
+            bool ret = false;
+            if (null == o)
+            {
+                return ret;
+            }
+
+            ret = true;
+            try
+            {
+                Bold b2;
+                if (o is Bold)
+                {
+                    b2 = o as Bold;
+                    // A bold element with no val, or val true, means on; only an explicit val of
+                    // false means off. The return value is true whenever the element exists, which
+                    // callers treat as "this layer defines bold".
+                    if (false == (null != b2.Val && false == b2.Val.Value))
+                    {
+                        value = true;
+                        return ret;
+                    }
+
+                    value = false;
+                }
+                else
+                {
+                    Italic i2 = o as Italic;
+                    if (false == (null != i2.Val && false == i2.Val.Value))
+                    {
+                        value = true;
+                        return ret;
+                    }
+
+                    value = false;
+                }
+
+                return ret;
+            }
+            catch
+            {
+                // A false return here counts as "not defined", so the layer gets 0 in the toggle
+                // map rather than -1.
+                return false;
+            }
+        }
+        
+        /// <summary>
+        /// Unlike TryGetValue3, a Val property whose value is missing lands in the catch and
+        /// reports "not defined".
+        /// </summary>
+        static bool TryGetValue2(object o, ref bool value)  // return indictes if valued is defined throu `o`
+        {
+            bool ret = false;
+            if (null == o)
+            {
+                return ret;
+            }
+
+            try
+            {
+                var prop = o.GetType().GetProperty("Val");
+                if (prop == null)
+                {
+                    ret = true;
+                    value = true;
+                    return ret;
+                }
+
+                var toBeValue = prop.GetValue(o, null);
+
+                bool newValue = (bool)toBeValue.GetType().GetProperty("Value").GetValue(toBeValue, null);
+
+                ret = true;
+                value = newValue;
+                return ret;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+        
+        /// <summary>
+        /// Copies only the font attributes present, so properties set by an earlier layer survive
+        /// unless this layer sets them too. Theme values are stored as their string form.
+        /// </summary>
+        static void TryGetRunFonts(RunFonts rf, FontFamily ff)
+        {
+            if (null == rf)
+            {
+                return;
+            }
+
+            if (null != rf.Ascii)
+            {
+                ff.Ascii = rf.Ascii;
+            }
+
+            if (null != rf.AsciiTheme)
+            {
+                ff.AsciiTheme = rf.AsciiTheme.ToString();
+            }
+
+            if (null != rf.EastAsia)
+            {
+                ff.EastAsia = rf.EastAsia;
+            }
+
+            if (null != rf.EastAsiaTheme)
+            {
+                ff.EastAsiaTheme = rf.EastAsiaTheme.ToString();
+            }
+
+            if (null != rf.HighAnsi)
+            {
+                ff.HighAnsi = rf.HighAnsi;
+            }
+
+            if (null != rf.HighAnsiTheme)
+            {
+                ff.HighAnsiTheme = rf.HighAnsiTheme.ToString();
+            }
+
+            if (null != rf.Hint)
+            {
+                ff.Hint = rf.Hint.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Layers are applied lowest to highest precedence: document defaults, table style, style
+        /// following the previous paragraph, this paragraph's style, run style, then direct run
+        /// formatting. Later writes win for every field.
+        /// </summary>
+        public RunInfo GetRunInfo(Run run)
+        {
+            RunInfo ret = new RunInfo();
+            if (null == run) return ret;
+
+            ret.Text = run.InnerText;
+
+            bool runDefine = false;
+            bool tableDefine = false;
+            bool paragrahDefine = false;
+	        bool boolTableBold = false;
+	        bool boolTableItalic = false;
+	        bool boolParagraghBold = false;
+	        bool boolParagraghItalic = false;
+	        bool boolRunBold = false;
+	        bool boolRunItalic = false;
+
+	        Dictionary<string, int> boldToggle = new Dictionary<string, int>();  // 0: undefined, 1: on, -1: off
+	        Dictionary<string, int> italicToggle = new Dictionary<string, int>();
+
+            // Defualt
+            ret.Color = ((Color)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Color", null, DocInfo.Document, HostApplications.Word)).Val.Value;
+            // Each cast assumes the default lookup returns an element with a non-null Val;
+            // otherwise this throws before any style is read.
+            ret.FontSize = ((FontSize)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("FontSize", null, DocInfo.Document, HostApplications.Word)).Val.Value;
+            ret.Spacing = ((Spacing)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Spacing", null, DocInfo.Document, HostApplications.Word)).Val.Value;
+            ret.VerticalPositionAlignment = ((VerticalTextAlignment)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("VerticalTextAlignment", null, DocInfo.Document, HostApplications.Word)).Val.Value;
+            ret.IsUnderline = ((Underline)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("IsUnderline", null, DocInfo.Document, HostApplications.Word)).Val.Value != DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.None;
+            ret.FontFamily.Font = ((RunFonts)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("FontFamily", null, DocInfo.Document, HostApplications.Word)).Ascii;
+            ret.IsBold = ((Bold)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Bold", null, DocInfo.Document, HostApplications.Word)).Val.Value;
+            ret.IsItalic = ((Italic)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Italic", null, DocInfo.Document, HostApplications.Word)).Val.Value;
+
+            // Records the default as a toggle entry so the map shape matches the other layers,
+            // though the parity count skips this key.
+            boldToggle.Add("default", ret.IsBold ? 1 : -1);
+            italicToggle.Add("default", ret.IsItalic ? 1 : -1);
+
+            Table tbl = null;
+            try
+            {
+                // A run in a table sits in a paragraph inside a cell, so Parent.Parent is a Table
+                // only for unusual nesting; if run.Parent is null the access throws, which the
+                // empty catch absorbs.
+                tbl = run.Parent.Parent as Table;  // sometimes error
+            }
+            catch
+            {
+            }
+            
+            if (null != tbl)
+            {
+                var tblPr = tbl.ChildElements.Where(o => o.LocalName == "tblPr").FirstOrDefault() as TableProperties;   // use tbl.TableProperites was also OK
+                if (null != tblPr)
+                {
+                    if (tblPr.TableStyle != null && tblPr.TableStyle.Val != null)  // that means table style is used.
+                    {
+                        // finde Style tree
+                        Style aStyle = DocInfo.AllStyles[tblPr.TableStyle.Val];
+                        string tmp = string.Empty;
+                        Stack<string> styles = new Stack<string>();
+                        // Ids are pushed from the named style down to its root ancestor, so
+                        // popping applies the base first and the most derived style last.
+                        styles.Push(tblPr.TableStyle.Val);
+                        while (null != aStyle.BasedOn)
+                        {
+                            tmp = string.Empty;
+                            TryGetValue<string>(aStyle.BasedOn, ref tmp);
+                            // Stops on an unreadable BasedOn or a repeated id, so a cycle in
+                            // basedOn cannot loop forever.
+                            if (string.Empty == tmp || styles.Contains(tmp))
+                            {
+                                break;
+                            }
+
+                            aStyle = DocInfo.AllStyles[tmp];
+                            styles.Push(aStyle.StyleId);
+                        }
+
+                        // Each style in the chain overwrites the "table" toggle entry, so only the
+                        // most derived style that has run properties decides it.
+                        while (0 != styles.Count)
+                        {
+                            aStyle = DocInfo.AllStyles[styles.Pop()];
+                            var pRunStyle = aStyle.StyleRunProperties;
+                            if (null != pRunStyle)
+                            {
+                                TryGetValue<string>(pRunStyle.Color, ref ret.Color);
+                                TryGetValue<string>(pRunStyle.FontSize, ref ret.FontSize);
+                                TryGetValue<VerticalPositionValues>(pRunStyle.VerticalTextAlignment, ref ret.VerticalPositionAlignment);
+                                TryGetValue<int>(pRunStyle.Spacing, ref ret.Spacing);
+                                TryGetValue<long>(pRunStyle.CharacterScale, ref ret.CharacterScale);
+                                TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
+                                // Underline is set from presence alone, so any layer with run
+                                // properties but no underline element turns underline off again.
+                                ret.IsUnderline = null != pRunStyle.Underline;
+
+                                tableDefine = TryGetValue3(pRunStyle.Bold, ref boolTableBold);
+                                var iRet2 = TryGetValue3(pRunStyle.Italic, ref boolTableItalic);
+
+                                if (boldToggle.ContainsKey("table")) boldToggle["table"] = tableDefine ? boolTableBold ? 1 : -1 : 0;
+                                else boldToggle.Add("table", tableDefine ? boolTableBold ? 1 : -1 : 0);
+                                if (italicToggle.ContainsKey("table")) italicToggle["table"] = iRet2 ? boolTableItalic ? 1 : -1 : 0;
+                                else italicToggle.Add("table", iRet2 ? boolTableItalic ? 1 : -1 : 0);
+                            }
+                        }
+                    }
+                }
+            }
+
+            Paragraph prePar = null;
+            try  // fix the bug "no parent Paragaph exist.
+            {
+                Paragraph pPar = run.Parent as Paragraph;
+                // A run whose parent is not a paragraph makes pPar null and this throws; the catch
+                // leaves prePar null and skips the step.
+                prePar = pPar.PreviousSibling<Paragraph>();
+            }
+            catch
+            {
+            }
+
+            if (null != prePar && null != prePar.ParagraphProperties) // author style
+            {
+                if (null != prePar.ParagraphProperties.ParagraphStyleId)
+                {
+                    Stack<string> styles = new Stack<string>();
+
+                    // Indexing throws KeyNotFoundException when the style id is absent from the
+                    // styles part; nothing here catches it.
+                    Style pstyle = DocInfo.AllStyles[prePar.ParagraphProperties.ParagraphStyleId.Val.Value];
+                    
+                    // The previous paragraph's next-style is what a new paragraph would get by
+                    // default, so it stands in for this paragraph's implied style before its own
+                    // style is applied.
+                    if (null != pstyle.NextParagraphStyle && null != pstyle.NextParagraphStyle.Val && null != pstyle.NextParagraphStyle.Val.Value)
+                        pstyle = DocInfo.AllStyles[pstyle.NextParagraphStyle.Val.Value];
+
+                    styles.Push(pstyle.StyleId);
+                    string tmp = string.Empty;
+                    while (null != pstyle.BasedOn)
+                    {
+                        tmp = string.Empty;
+                        TryGetValue<string>(pstyle.BasedOn, ref tmp);
+                        if (string.Empty == tmp || styles.Contains(tmp))
+                        {
+                            break;
+                        }
+
+                        pstyle = DocInfo.AllStyles[tmp];
+                        styles.Push(pstyle.StyleId);
+                    }
+
+                    while (0 != styles.Count)
+                    {
+                        pstyle = DocInfo.AllStyles[styles.Pop()];
+                        if (null != pstyle.StyleRunProperties)
+                        {
+                            var pRunStyle = pstyle.StyleRunProperties;
+                            TryGetValue<string>(pRunStyle.Color, ref ret.Color);
+                            TryGetValue<string>(pRunStyle.FontSize, ref ret.FontSize);
+                            TryGetValue<VerticalPositionValues>(pRunStyle.VerticalTextAlignment, ref ret.VerticalPositionAlignment);
+                            TryGetValue<int>(pRunStyle.Spacing, ref ret.Spacing);
+                            TryGetValue<long>(pRunStyle.CharacterScale, ref ret.CharacterScale);
+                            TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
+                            ret.IsUnderline = null != pRunStyle.Underline;
+
+                            paragrahDefine = TryGetValue3(pRunStyle.Bold, ref boolParagraghBold);
+                            var iRet2 = TryGetValue3(pRunStyle.Italic, ref boolParagraghItalic);
+
+                            if (boldToggle.ContainsKey("paragraph")) boldToggle["paragraph"] = paragrahDefine ? boolParagraghBold ? 1 : -1 : 0;
+                            else boldToggle.Add("paragraph", paragrahDefine ? boolParagraghBold ? 1 : -1 : 0);
+                            if (italicToggle.ContainsKey("paragraph")) italicToggle["paragraph"] = iRet2 ? boolParagraghItalic ? 1 : -1 : 0;
+                            else italicToggle.Add("paragraph", iRet2 ? boolParagraghItalic ? 1 : -1 : 0);
+                        }
+                    }
+                }
+            }
+
+            Paragraph pPar2 = null;
+            try  // fix the bug "no parent Paragaph exist.
+            {
+                pPar2 = run.Parent as Paragraph;
+            }
+            catch
+            {
+            }
+
+            if (null != pPar2 && null != pPar2.ParagraphProperties)  // author style
+            {
+                if (null != pPar2.ParagraphProperties.ParagraphStyleId)
+                {
+                    Stack<string> styles = new Stack<string>();
+
+                    // This paragraph's own style writes the same "paragraph" toggle key, so it
+                    // replaces what the previous paragraph's next-style set.
+                    Style pstyle = DocInfo.AllStyles[pPar2.ParagraphProperties.ParagraphStyleId.Val.Value];
+
+                    styles.Push(pstyle.StyleId);
+                    string tmp = string.Empty;
+                    while (null != pstyle.BasedOn)
+                    {
+                        tmp = string.Empty;
+                        TryGetValue<string>(pstyle.BasedOn, ref tmp);
+                        if (tmp == string.Empty || styles.Contains(tmp))
+                        {
+                            break;
+                        }
+
+                        pstyle = DocInfo.AllStyles[tmp];
+                        styles.Push(pstyle.StyleId);
+                    }
+
+                    while (0 != styles.Count)
+                    {
+                        pstyle = DocInfo.AllStyles[styles.Pop()];
+                        if (null != pstyle.StyleRunProperties)  // overwrite color
+                        {
+                            var pRunStyle = pstyle.StyleRunProperties;
+                            TryGetValue<string>(pRunStyle.Color, ref ret.Color);
+                            TryGetValue<string>(pRunStyle.FontSize, ref ret.FontSize);
+                            TryGetValue<VerticalPositionValues>(pRunStyle.VerticalTextAlignment, ref ret.VerticalPositionAlignment);
+                            TryGetValue<int>(pRunStyle.Spacing, ref ret.Spacing);
+                            TryGetValue<long>(pRunStyle.CharacterScale, ref ret.CharacterScale);
+                            TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
+                            ret.IsUnderline = null != pRunStyle.Underline;
+
+                            paragrahDefine = TryGetValue3(pRunStyle.Bold, ref boolParagraghBold);
+                            var iRet2 = TryGetValue3(pRunStyle.Italic, ref boolParagraghItalic);
+
+                            if (boldToggle.ContainsKey("paragraph")) boldToggle["paragraph"] = paragrahDefine ? boolParagraghBold ? 1 : -1 : 0;
+                            else boldToggle.Add("paragraph", paragrahDefine ? boolParagraghBold ? 1 : -1 : 0);
+                            if (italicToggle.ContainsKey("paragraph")) italicToggle["paragraph"] = iRet2 ? boolParagraghItalic ? 1 : -1 : 0;
+                            else italicToggle.Add("paragraph", iRet2 ? boolParagraghItalic ? 1 : -1 : 0);
+                        }
+                    }
+                }
+            }
+
+            if (null != run)
+            {
+                if (null != run.RunProperties && null != run.RunProperties.RunStyle)  // run style
+                {
+                    Style pstyle = DocInfo.AllStyles[run.RunProperties.RunStyle.Val.Value];
+                    string tmp = string.Empty;
+                    Stack<string> styles = new Stack<string>();
+                    styles.Push(pstyle.StyleId);
+                    while (null != pstyle.BasedOn)
+                    {
+                        TryGetValue<string>(pstyle.BasedOn, ref tmp);
+                        if (styles.Contains(tmp))
+                        {
+                            break;
+                        }
+
+                        // Unlike the table and paragraph chains, tmp is not reset and an empty id
+                        // does not stop the walk, so a BasedOn whose value cannot be read reuses
+                        // the previous id and ends on the Contains check.
+                        pstyle = DocInfo.AllStyles[tmp];
+                        styles.Push(pstyle.StyleId);
+                    }
+
+                    while (0 != styles.Count)
+                    {
+                        pstyle = DocInfo.AllStyles[styles.Pop()];
+                        if (null != pstyle.StyleRunProperties)  // overwrite color
+                        {
+                            var pRunStyle = pstyle.StyleRunProperties;
+                            TryGetValue<string>(pRunStyle.Color, ref ret.Color);
+                            TryGetValue<string>(pRunStyle.FontSize, ref ret.FontSize);
+                            TryGetValue<VerticalPositionValues>(pRunStyle.VerticalTextAlignment, ref ret.VerticalPositionAlignment);
+                            TryGetValue<int>(pRunStyle.Spacing, ref ret.Spacing);
+                            TryGetValue<long>(pRunStyle.CharacterScale, ref ret.CharacterScale);
+                            TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
+                            ret.IsUnderline = null != pRunStyle.Underline;
+
+                            runDefine = TryGetValue3(pRunStyle.Bold, ref boolRunBold);
+                            var iRet2 = TryGetValue3(pRunStyle.Italic, ref boolRunItalic);
+
+                            if (boldToggle.ContainsKey("run")) boldToggle["run"] = runDefine ? boolRunBold ? 1 : -1 : 0;
+                            else boldToggle.Add("run", runDefine ? boolRunBold ? 1 : -1 : 0);
+                            if (italicToggle.ContainsKey("run")) italicToggle["run"] = iRet2 ? boolRunItalic ? 1 : -1 : 0;
+                            else italicToggle.Add("run", iRet2 ? boolRunItalic ? 1 : -1 : 0);
+                        }
+                    }
+                }
+            }
+
+	        bool pCBold = false;
+	        bool pCItalic = false;
+	        bool pAnyBold = false;
+	        bool pAnyItalic = false;
+	        
+            RunProperties rp = run.RunProperties;
+            // Direct run properties are applied last, so they take precedence over the run style
+            // and all earlier layers.
+            if (null != rp) // _comment : 檢查 Run Style. 自訂樣式優於Run內格式
+            {
+                TryGetValue<string>(rp.Color, ref ret.Color);
+                TryGetValue<string>(rp.FontSize, ref ret.FontSize);
+                TryGetValue<VerticalPositionValues>(rp.VerticalTextAlignment, ref ret.VerticalPositionAlignment);
+                TryGetValue<int>(rp.Spacing, ref ret.Spacing);
+                TryGetValue<long>(rp.CharacterScale, ref ret.CharacterScale);
+                TryGetRunFonts(rp.RunFonts, ret.FontFamily);
+                ret.IsUnderline = null != rp.Underline;
+                // True whenever the run has a bold element, making it the final bold value
+                // regardless of the style toggles.
+                pAnyBold = TryGetValue3(rp.Bold, ref pCBold);  // TryGetValue3 會取得 rp 是否有內嵌Bold屬性，有則回傳True，並回傳自身屬性
+                pAnyItalic = TryGetValue3(rp.Italic, ref pCItalic);
+            }
+
+            // Direct bold on the run itself overrides all style layers; only when the run sets
+            // none does the toggle count decide.
+            if (pAnyBold)  // 以自定屬性為主
+            {
+                ret.IsBold = pCBold;
+            }
+            else
+            {
+                int boldCount = 0;
+                foreach (var s in new[] { "table", "paragraph", "run" })
+                    if (boldToggle.ContainsKey(s) && boldToggle[s] == 1) boldCount++;
+                // Toggle rule: each style layer that turns bold on flips it, so the count's parity
+                // decides. Table on, paragraph on, run off gives 2, not bold; table on alone gives
+                // 1, bold. The "default" entry is never counted here.
+                ret.IsBold = boldCount % 2 == 1;
+            }
+
+            if (pAnyItalic)  // 以自定屬性為主
+            {
+                ret.IsItalic = pCItalic;
+            }
+            else
+            {
+                int italicCount = 0;
+                foreach (var s in new[] { "table", "paragraph", "run" })
+                    if (italicToggle.ContainsKey(s) && italicToggle[s] == 1) italicCount++;
+                ret.IsItalic = italicCount % 2 == 1;
+            }
+            return ret;
+        }
+    }
+}

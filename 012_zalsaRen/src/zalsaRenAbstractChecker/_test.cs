@@ -1,0 +1,43 @@
+using System;
+using zalsaRen;
+using DocumentFormat.OpenXml.Wordprocessing;
+using zalsaRen.Util;
+using zalsaRen.Checkers.AbstractChecker;
+
+namespace zalsaRenAbstractChecker
+{
+    class _test
+    {
+        static void Main(string[] args)
+        {
+            Console.WriteLine("===================Task Information===================");
+
+            AbstractChecker chker = new AbstractChecker();
+
+            // init task
+            string path1 = "D:7.docx";  //检测文件demo
+            // Both paths are absolute and point to a single machine, so they must be edited before
+            // running elsewhere.
+            string path2 = @"E:\百项\毕设\zalsaRen\standard format.docx"; //标准格式文件
+            // The task type value is passed through as given and decides which check set the task
+            // uses.
+            string type = "nkuB";                                             //检测类型
+            zalsaRen.Core.Task tsk = new zalsaRen.Core.Task();
+            tsk.FilePath = path1;
+            tsk.taskSetting.StandardFormatDocumentPath = path2;
+            tsk.taskType = type;
+            
+            //init
+            tsk.Initialize();
+            // The checker is added after tsk.Initialize(), so it joins a task that already holds
+            // the paths and type set above.
+            tsk.AddAChecker(chker);
+
+            //run
+            tsk.Run(zalsaRen.Core.TaskRunMode.RUN_TASK);
+            
+
+
+        }
+    }
+}

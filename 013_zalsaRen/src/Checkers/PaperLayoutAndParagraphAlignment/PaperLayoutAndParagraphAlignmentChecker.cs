@@ -1,0 +1,506 @@
+namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
+{
+    using System.Collections.Generic;
+    using System;
+    using System.Linq;
+    using zalsaRen.Core;
+    using zalsaRen.Core.DocumentStructure;
+    using zalsaRen.Interop.ParagraphStyle;
+    using zalsaRen.Interop;
+    using zalsaRen.Interop.FontServices;
+    using DocumentFormat.OpenXml.Wordprocessing;
+
+    /// <summary>
+    /// Paper layout which include paper margin, height, width etc.
+    /// Paragraph's alignment, indentation etc.
+    /// </summary>
+    public class PaperLayoutAndParagraphAlignmentChecker : IEssayChecker
+    {
+        #region interface IEssayChecker
+
+        /// <summary>
+        /// Runs the layout and alignment check
+        /// </summary>
+        /// <param name="tsk"></param>
+        public void Run(Task tsk)
+        {
+            // Alignment checking is the only work this checker does; the margin gate and the
+            // per-paragraph checks both live in CheckAlignment.
+            CheckAlignment(tsk);
+        }
+
+        /// <summary>
+        /// Nothing to stop here, because Run does all its work synchronously.
+        /// </summary>
+        public void Cancel(Task tsk)
+        {
+        }
+
+
+        #endregion
+
+        #region helper methods
+
+        /// <summary>
+        /// Checks paper layout and paragraph alignment in document against standard
+        /// </summary>
+        /// <param name="tsk"></param>
+        public void CheckAlignment(Task tsk)
+        {
+            // Set by MarginCheck when page size or margins are off; once set, the paragraph checks
+            // are skipped, since indentation is measured relative to the page.
+            bool CriticalTerminationFlag = false;
+            try
+            {
+                // Only the body-level section properties are read, taken from the body's last
+                // child; when that child is not a SectionProperties, sp is null and MarginCheck
+                // does nothing.
+                SectionProperties sp = tsk.TaskObjectRoot.MainDocumentPart.Document.Body.LastChild as SectionProperties;
+                MarginCheck(tsk,ref CriticalTerminationFlag,sp);
+            }
+            catch { }
+            finally
+            {
+                // Runs in finally so that an exception from the margin check, which the empty
+                // catch swallows, still lets the paragraph checks run unless the flag was already
+                // raised.
+                if (!CriticalTerminationFlag)
+                {
+                    ParagraphAlignmentCheck(tsk);
+                }
+            }
+
+        }
+
+        /// <summary>
+        /// Validates page width, height and horizontal margins of one section. Every failure raises
+        /// CriticalTerminationFlag and adds an exception; later children of sp are not examined
+        /// once the flag is set.
+        /// </summary>
+        static void MarginCheck(Task tsk, ref bool CriticalTerminationFlag, SectionProperties sp)
+        {
+            if (sp != null)
+            {
+                foreach (var e in sp.ChildElements)
+                {
+                    if (CriticalTerminationFlag)
+                        return;
+
+                    // Width and height are in twentieths of a point, compared against two accepted
+                    // raw values each, so any other size, even a close one, fails.
+                    if (e.LocalName == "pgSz")
+                    {
+                        var attrs = e.GetAttributes();
+                        foreach (var a in attrs)
+                        {
+                            if (a.LocalName == "w")
+                                if (a.Value != "11907" && a.Value != "11906")
+                                {
+                                    CriticalTerminationFlag = true; tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(tsk) { Description = "纸张宽度设置错误，对齐检查无法继续" });
+                                }
+                            if (a.LocalName == "h")
+                                if (a.Value != "16839" && a.Value != "16838")
+                                {
+                                    CriticalTerminationFlag = true; tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(tsk) { Description = "纸张高度设置错误，对齐检查无法继续" });
+                                }
+                        }
+                    }
+                    // Margins are converted to millimetres before comparing, so the tolerance
+                    // below is in millimetres.
+                    if (e.LocalName == "pgMar")
+                    {
+                        var attrs = e.GetAttributes();
+                        // An attribute that is absent keeps the value 0, so a missing gutter
+                        // simply adds nothing.
+                        double gutter=0, left=0, right=0;
+                        foreach (var a in attrs)
+                        {
+                            if (a.LocalName == "gutter")
+                            {
+                                // Integer division truncates to whole points before the
+                                // conversion: 1440 / 20 = 72 pt, and 72 × 0.35277… = 25.4 mm. A
+                                // value of 1450 also gives 72 pt.
+                                gutter = (int.Parse(a.Value) / 20) * 0.35277777777777775;
+                            }
+
+                            if (a.LocalName == "right")
+                            {
+                                right = (int.Parse(a.Value) / 20) * 0.35277777777777775;
+                            }
+
+                            if (a.LocalName == "left")
+                            {
+                                left = (int.Parse(a.Value) / 20) * 0.35277777777777775;
+                            }
+                        }
+
+                        // The gutter is added to each side, and anything within 10 mm of 25.4 mm
+                        // passes, so the range 15.4 to 35.4 mm is accepted.
+                        if(Math.Abs((left + gutter) - 25.4) > 10)
+                        {
+                            CriticalTerminationFlag = true; tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(tsk) { Description = "纸张左边距设置错误，对齐检查无法继续" });
+                            
+                        }
+                        if (Math.Abs((right + gutter) - 25.4) > 10)
+                        {
+                            CriticalTerminationFlag = true; tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(tsk) { Description = "纸张右边距设置错误，对齐检查无法继续" }); 
+                        }
+                        // Left and right must convert to exactly the same millimetre value;
+                        // because of the truncation, raw values that differ by less than 20 can
+                        // still pass.
+                        if ((right - left) != 0)
+                        {
+                            CriticalTerminationFlag = true; tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(tsk) { Description = "纸张左右边距不一致，对齐检查无法继续"});
+                        }
+                    }
+                }
+            }
+
+        }
+
+        /// <summary>
+        /// For every document part not excluded below, compares each paragraph's justification and
+        /// indentation with the previous paragraph of the same part, checks first-line indent and
+        /// centring against the standard, and then checks list levels.
+        /// </summary>
+        static void ParagraphAlignmentCheck(Task tsk)
+        {
+            #region Spec Variables
+            Justification just = new Justification();
+            Paragraph _p = null;
+            RunInfo ri = null;
+            double FontSize = -1;
+            double currentLInd = -1;
+            double currentRInd = -1;
+            // These parts are left out of the per-part loop; list paragraphs are handled
+            // separately by LviCheck.
+            var TargetDps = ((IEnumerable<DocumentParts>)Enum.GetValues(typeof(DocumentParts))).Where(dp =>
+                       !(dp == DocumentParts.EssayHeading || dp == DocumentParts.EssayTailer ||
+                       dp == DocumentParts.EssayTposer || dp == DocumentParts.EssayHposer  ||
+                       dp == DocumentParts.Confidential || dp == DocumentParts.StudentInformation ||
+                       dp == DocumentParts.CNAbstractContent || dp == DocumentParts.ENAbstractContent ||
+                       dp == DocumentParts.References || dp == DocumentParts.AcknowledgementsTitle ||
+                       dp == DocumentParts.LviLists || dp == DocumentParts.ReferenceNumTitle)
+                       );
+
+
+            // The document default font size, used whenever a paragraph's first run yields no
+            // readable size.
+            var defaultFontSz = double.Parse(((HpsMeasureType)(zalsaRen.Interop.DocumentSpecificDefault.GetDefaultOrSettingByPropertyName<FontSize>(tsk.TaskObjectRoot, tsk.taskSetting.hostApp))).Val);
+            double FontSize_taskSettings = defaultFontSz;
+            #endregion
+
+            foreach (DocumentParts dp in TargetDps)
+            {
+                List<Paragraph> _l = null;
+                // Level 0 is the standard-format paragraph for this part; its justification
+                // decides whether the centring check applies.
+                _p = StandardFormats.GetStandardFormatByDocumentPart(dp, 0, tsk);
+                try
+                {
+                    // Captions starting with 表, 图, figure or table are excluded, as are detached
+                    // elements, and paragraphs are kept only when the helper reports the
+                    // trailing-character condition.
+                    _l = tsk.documentStructure.GetDocumentKeyElementList(dp, 0).Where(o => o.Parent != null && !o.InnerText.StartsWith("表") && !o.InnerText.StartsWith("图") &&
+                        !o.InnerText.ToLowerInvariant().StartsWith("figure") && !o.InnerText.ToLowerInvariant().StartsWith("table") &&
+                        DocumentStructureHelper.IsParagraphEndingWithTitleInalidTrailingChars(o)).ToList();
+                }
+                catch { continue; }
+
+                if (_l != null)
+                {
+                    #region check for alignment
+                    // Starts with no value, so the first paragraph of each part only sets the
+                    // reference justification and is never compared.
+                    Justification thisJust = new Justification();
+
+                    just = ParagraphPropertiesHelper.QParagraphPropertiesSingleValueProperty<Justification>(_p, tsk.TaskObjectRoot, tsk.taskSetting.hostApp);
+
+                    // -1 marks "no reference yet"; the first paragraph of each part seeds these
+                    // values at the bottom of the loop.
+                    currentLInd = -1;
+                    currentRInd = -1;
+                    
+                    foreach (Paragraph p in _l)
+                    {
+                        // Paragraphs with drawing-shape markup are skipped, as are those whose
+                        // first non-blank character code is at most 256. An all-blank paragraph
+                        // makes Trim()[0] throw, and that exception is not caught here.
+                        if (p.InnerXml.Contains("<wps:") || p.InnerText.Trim()[0] <= 256)
+                            continue;                        
+                        #region font size
+                        FontSize = FontSize_taskSettings;
+                        try
+                        {
+                            // Reads the first run, or the first run inside the first hyperlink
+                            // when the paragraph has no direct runs; any failure keeps the default
+                            // size.
+                            RunInfoEx riEx = new RunInfoEx(tsk.TaskObjectRoot, p.Elements<Run>().Count() == 0 ? p.Elements<Hyperlink>().FirstOrDefault().Elements<Run>().First() : p.Elements<Run>().First(), tsk.taskSetting.hostApp);
+                            FontSize = double.Parse(riEx["fontsize"]);
+                        }
+                        catch
+                        {
+                            ;
+                        }
+                        #endregion
+                        Indentation i= ParagraphIndentation.GetHierachicalParagraphIndentationEx(p, tsk.TaskObjectRoot, tsk.taskSetting.hostApp);
+                        Justification thisP = ParagraphPropertiesHelper.QParagraphPropertiesSingleValueProperty("Justification", p, tsk.TaskObjectRoot, tsk.taskSetting.hostApp);
+                        if (thisJust.Val != null)
+                        {
+                            // Justified (Both) and Left count as equivalent, and every other
+                            // mismatch is reported. The reference follows the new value only after
+                            // a report, so a run of differing paragraphs is reported once.
+                            if (thisJust.Val.Value != thisP.Val.Value)
+                            {
+                                if (!((thisJust.Val == JustificationValues.Both && thisP.Val == JustificationValues.Left) ||
+                                    (thisJust.Val == JustificationValues.Left && thisP.Val == JustificationValues.Both)))
+                                {
+                                    tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "该段落对齐情况与同类型上一段落不统一", p, tsk, true));
+                                    thisJust = thisP;
+                                }
+                            }
+                        }
+
+                        #region left indentation (effective)
+                        double _currentLInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, checkOutLineLevel: false, app: tsk.taskSetting.hostApp);
+                        // InThreshold returns true when the difference exceeds the threshold, so
+                        // this reports a deviation and then moves the reference to the deviating
+                        // value.
+                        if (currentLInd != -1 && InThreshold(tsk.taskSetting.threshold, _currentLInd, currentLInd))
+                        {
+                            tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "该段落左缩进情况与同类型上一段落不统一", p, tsk, true));
+                            currentLInd = _currentLInd;
+                        }
+                        #endregion
+
+                        #region right indentation (effective)
+                        // The right indentation is always measured as in Word, whatever the host
+                        // application setting.
+                        double _currentRInd = DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, app: HostApplications.WORD);
+                        if (currentRInd != -1 && InThreshold(tsk.taskSetting.threshold, _currentRInd, currentRInd))
+                        {
+                            tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "该段落右缩进情况与同类型上一段落不统一", p, tsk, true));
+                            currentRInd = _currentRInd;
+                        }
+
+                        #endregion
+
+                        #region Good indenting
+                        // The first-line indent of two characters is required only for parts whose
+                        // name ends in "Content" (plus RVIMContent), with LoremIpsumContent
+                        // exempt.
+                        if ((dp == DocumentParts.RVIMContent || dp.ToString().EndsWith("Content")) && dp != DocumentParts.LoremIpsumContent)
+                        {
+                            // false selects the two-character comparison, which uses the font size
+                            // in half-points.
+                            if (TestForLeftIndentationFirstLine(tsk, _p, p, false, FontSize))
+                            {
+                                tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, dp.ToLocalizedString() + "首行应当缩进2字符", p, tsk, true));
+                                
+                            }
+                        }
+
+                        // The centring check is driven by the standard's justification, not by the
+                        // paragraph's own.
+                        if (just.Val == JustificationValues.Center)
+                        {
+                            if (TestForCenterStatus(tsk, p))
+                            {
+                                tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, dp.ToLocalizedString() + "未居中", p, tsk, true));
+                            }
+                        }
+                        #endregion
+
+                        if (thisJust.Val == null)
+                        {
+                            thisJust.Val = thisP.Val;
+                        }
+
+                        // Seeds the references only when none exist yet, so these run after the
+                        // comparisons above for the first paragraph of each part.
+                        if (currentLInd == -1)
+                        {
+                            currentLInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, checkOutLineLevel: false, app: tsk.taskSetting.hostApp);
+                        }
+
+                        if (currentRInd == -1)
+                        {
+                            currentRInd = DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, app: HostApplications.WORD);
+                        }
+                    }
+                    #endregion
+                }
+            }
+            #region Lvi
+
+            // The same working variables are passed by ref, so the values left by the list checks
+            // overwrite those of the part loop.
+            LviCheck(tsk, tsk.documentStructure.LviParagraph, ref just, ref _p, ref ri, ref FontSize, ref currentLInd, ref currentRInd);
+            LviCheck(tsk, tsk.documentStructure.BulletLists, ref just, ref _p, ref ri, ref FontSize, ref currentLInd, ref currentRInd);
+            #endregion
+        }
+
+        /// <summary>
+        /// Checks each list level against its level-specific standard. Index 0 is skipped, so
+        /// levels start at 1. The previous-paragraph references reset at every level.
+        /// </summary>
+        private static void LviCheck(Task tsk, List<Paragraph>[] LviCollection, ref Justification just, ref Paragraph _p, ref RunInfo ri, ref double FontSize, ref double currentLInd, ref double currentRInd)
+        {
+            for (int listLevel = 1; listLevel < LviCollection.Length; listLevel++)
+            {
+                just = new Justification();
+                _p = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.LviLists, listLevel, tsk);
+                // Mutates the standard-format paragraph in place so that a missing justification
+                // counts as Left for later comparisons.
+                if(_p.ParagraphProperties.Justification == null)
+                {
+                    _p.ParagraphProperties.Justification = new Justification() { Val = JustificationValues.Left };
+                }
+                currentLInd = -1;
+                currentRInd = -1;
+                foreach (Paragraph p in LviCollection[listLevel])
+                {
+                    if (p.InnerXml.Contains("<w:wsp"))
+                        continue;
+                    // Obtains the first run, falling back to a hyperlink's first run. First()
+                    // throws when no such element exists.
+                    ri = new RunInfoHelper(tsk.TaskObjectRoot).GetRunInfo(p.ChildElements.First<Run>() == null ? p.ChildElements.First<Hyperlink>().ChildElements.First<Run>() : p.ChildElements.First<Run>());
+                    // FontSize in half-points converted to millimetres: 24 / 2 = 12 pt, and 12 ×
+                    // 0.35277… ≈ 4.23 mm.
+                    FontSize = double.Parse(ri.FontSize) / 2 * 0.35277777777777775;
+
+                    Justification thisP = ParagraphPropertiesHelper.QParagraphPropertiesSingleValueProperty("Justification", p, tsk.TaskObjectRoot, tsk.taskSetting.hostApp);
+                    // The first paragraph of a level becomes the reference, so it is never
+                    // reported as mismatched.
+                    if (just.Val == null)
+                    {
+                        just = thisP;
+                    }
+
+                    if (just.Val.Value != thisP.Val.Value)
+                    {
+                        if (!((just.Val == JustificationValues.Both && thisP.Val == JustificationValues.Left) ||
+                            (just.Val == JustificationValues.Left && thisP.Val == JustificationValues.Both)))
+                        {
+                            // The last argument differs from the other reports here (false instead
+                            // of true).
+                            tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "自适应::本段与本类段落的上一个对齐情况不一致", p, tsk, false));
+                            just = thisP;
+                        }
+                    }
+
+                    // Seeded before comparing, so the first paragraph of a level compares against
+                    // itself and passes.
+                    if (currentLInd == -1)
+                    {
+                        currentLInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, checkOutLineLevel: false, app: tsk.taskSetting.hostApp);
+                    }
+
+                    if (currentRInd == -1)
+                    {
+                        currentRInd = DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, app: HostApplications.WORD);
+                    }
+
+                    double _currentLInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, checkOutLineLevel: false, app: tsk.taskSetting.hostApp);
+                    if (InThreshold(tsk.taskSetting.threshold, _currentLInd, currentLInd))
+                    {
+                        tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "该段落左缩进情况与同类型上一段落不统一", p, tsk, true));
+                        currentLInd = _currentLInd;
+                    }
+
+                    double _currentRInd = DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, app: HostApplications.WORD);
+
+                    if (InThreshold(tsk.taskSetting.threshold, _currentRInd, currentRInd))
+                    {
+                        tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "该段落右缩进情况与同类型上一段落不统一", p, tsk, true));
+                        currentRInd = _currentRInd;
+                    }
+
+                    #region Good indenting
+
+                    // A list paragraph whose right indentation exceeds the threshold in
+                    // millimetres is reported, which in effect requires zero.
+                    if (TestForRightIndentation(tsk, p))
+                    {
+                        tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "段落右缩进设置错误，应当为0", p, tsk, true));
+
+                    }
+
+                    // Reports only when the two values are some combination of Left and Both that
+                    // are not equal, so other mismatches against the standard go unreported here.
+                    if (thisP.Val.Value != _p.ParagraphProperties.Justification.Val.Value)
+                    {
+                        if (thisP.Val.Value == JustificationValues.Both || _p.ParagraphProperties.Justification.Val.Value == JustificationValues.Left)
+                            if (thisP.Val.Value == JustificationValues.Left || _p.ParagraphProperties.Justification.Val.Value == JustificationValues.Both)
+                                tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "段落对齐设置错误，应当为" + (_p.ParagraphProperties.Justification.Val.Value).ToString(), p, tsk, true));
+                    }
+
+                    #endregion
+                }
+            }
+        }
+
+        /// <summary>
+        /// Uses the threshold as the largest right indentation allowed, in millimetres.
+        /// </summary>
+        static bool TestForRightIndentation(Task tsk, Paragraph p)
+        {
+         return DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, app: HostApplications.WORD) > tsk.taskSetting.threshold;
+        }
+
+        /// <summary>
+        /// With firstLine set, compares the paragraph's left indent with the standard's. Otherwise
+        /// it checks that the first-line offset equals two characters of the given half-point font
+        /// size.
+        /// </summary>
+        static bool TestForLeftIndentationFirstLine(Task tsk, Paragraph _p, Paragraph p, bool firstLine, double fontSize)
+        {
+            if (firstLine)
+                return Math.Abs(DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, checkOutLineLevel: false, app: tsk.taskSetting.hostApp) -
+                        DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(_p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, checkOutLineLevel: false, app: tsk.taskSetting.hostApp)) > tsk.taskSetting.threshold;
+            else
+            {
+                // Half-points to millimetres: 21 / 2 = 10.5 pt ≈ 3.70 mm, so two characters ≈ 7.41
+                // mm.
+                fontSize = 0.35277777777777775 * (fontSize / 2);
+                double memo1, memo2;
+                DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeterDualValue(p, tsk.TaskObjectRoot, out memo1, out memo2, a4width: tsk.taskSetting.paperWidth, app: tsk.taskSetting.hostApp);
+                // The difference between the two indent values must be within the threshold of two
+                // character widths.
+                return Math.Abs(Math.Abs(memo1 - memo2) - fontSize * 2) > tsk.taskSetting.threshold;
+            }
+        }
+
+        static bool TestForCenterStatus(Task tsk, Paragraph p)
+        {
+            // Anything other than Centered counts as failing, including statuses the helper cannot
+            // decide.
+            return ParagraphCenterStatus.Centered != DocumentAlignmentHelper.QParagraphCenterStatusEx(p, tsk.TaskObjectRoot, tsk.taskSetting.threshold, tsk.taskSetting.hostApp, 146.4);
+        }
+
+        /// <summary>
+        /// Despite its name, this returns true when the values differ by more than the threshold,
+        /// and callers treat true as a deviation.
+        /// </summary>
+        static bool InThreshold(double threshold, double val1, double val2)
+        {
+            return Math.Abs(val1 - val2) > threshold;
+        }
+        #endregion
+
+        #region IEssayChecker Members
+
+        public string GetDescription(string cultureInfo)
+        {
+            return "Checks paper layouts, paper margins, parargaph indentations, paragraph spacing between lines, paragraph justifications and alignments.";
+        }
+
+        public string GetName(string cultureInfo)
+        {
+            return "Pargraph Alignment Checker";
+        }
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using zalsaRen.Core;
+using zalsaRen.Core.DocumentStructure;
+using DocumentFormat.OpenXml.Wordprocessing;
+
+namespace zalsaRen.Checkers.DocumentKeyElementSequenceChecker
+{
+    /// <summary>
+    /// Flags adjacent key elements that break the template order as errors, and reports template
+    /// elements missing from the document as information unless they are marked conditional.
+    /// </summary>
+    public class zalsaRenDocumentKeyElementSequenceChecker : zalsaRen.Core.IEssayChecker
+    {
+        public void Run(Core.Task tsk)
+        {
+            #region Distribute to method
+            var keyElementSequence = tsk.documentStructure.documentElementSequence;
+            var standardElementSequence = tsk.taskSetting.standardDocumentKeyElementSequence;
+
+            // Visits adjacent pairs and stops one short so that i + 1 stays in range. With zero or
+            // one element, the body never runs.
+            for (var i = 0; i < keyElementSequence.documentKeyElmentSequence.Count() - 1; i++)
+
+                if (!(DocumentKeyElementSequence.Compare(keyElementSequence.documentKeyElmentSequence[i], keyElementSequence.documentKeyElmentSequence[i + 1], standardElementSequence) > 0))
+                {
+                    // Gathers the document elements that the template places before the successor.
+                    // Elements absent from the template give IndexOf -1, so they always qualify.
+                    var isStdElementInCurrentESContains = from o in keyElementSequence.documentKeyElmentSequence where standardElementSequence.documentKeyElmentSequence.IndexOf(o) < standardElementSequence.documentKeyElmentSequence.IndexOf(keyElementSequence.documentKeyElmentSequence[i + 1]) select o;
+
+                    // With nothing placed before the successor, no predecessor can be named, so
+                    // this pair adds no error.
+                    if (isStdElementInCurrentESContains.Count() == 0)
+                    {
+                        continue;
+                    }
+                    var currentIndex = isStdElementInCurrentESContains.Max(o => standardElementSequence.documentKeyElmentSequence.IndexOf(o));
+                    DocumentParts previousElementOfCurrentSwitchingElement;
+
+
+                    // If picking the predecessor throws, the first document element is named
+                    // instead.
+                    try
+                    {
+                        previousElementOfCurrentSwitchingElement = keyElementSequence.documentKeyElmentSequence[currentIndex];
+                        if (currentIndex > standardElementSequence.documentKeyElmentSequence.IndexOf(keyElementSequence.documentKeyElmentSequence[i + 1]))
+                        {
+                            previousElementOfCurrentSwitchingElement = keyElementSequence.documentKeyElmentSequence[0];
+                        }
+
+                    }
+                    catch
+                    {
+                        previousElementOfCurrentSwitchingElement = keyElementSequence.documentKeyElmentSequence[0];
+                    }
+
+                    var errorStr = "错误关键字顺序:" + (keyElementSequence.documentKeyElmentSequence[i + 1].ToLocalizedString() + "应当紧贴" + previousElementOfCurrentSwitchingElement.ToLocalizedString() + "之后出现");
+                    tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Error, errorStr, tsk.documentStructure.NoWherePointer, tsk, true));
+                }
+
+            // Lists template elements absent from the document. Except yields distinct items, so
+            // each one is reported once.
+            var c = standardElementSequence.documentKeyElmentSequence.Except(keyElementSequence.documentKeyElmentSequence);
+            foreach (var ce in c)
+            {
+                // Template paragraphs that carry a "conditional" attribute count as optional and
+                // are not reported as missing.
+                if (standardElementSequence.documentKeyElementParagraphDictionary[ce].GetAttributes().Where(o => o.LocalName == "conditional").Count() == 0)
+                {
+                    tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Information, "缺少关键元素" + ce.ToLocalizedString(), tsk.documentStructure.NoWherePointer, tsk, true));
+                }
+            }
+            #endregion
+        }
+
+        public void Cancel(Core.Task tsk)
+        {
+        }
+
+        public string GetDescription(string cultureInfo)
+        {
+            return "Checks document key elements' orders, and ensures all required parts presence in the document.";
+        }
+
+        public string GetName(string cultureInfo)
+        {
+            return "Document Element Order Checker";
+        }
+    }
+}

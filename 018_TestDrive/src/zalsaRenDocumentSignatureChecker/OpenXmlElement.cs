@@ -1,0 +1,9 @@
+namespace zalsaRenDocumentSignatureChecker
+{
+    /// <summary>
+    /// Empty class; it has no members.
+    /// </summary>
+    internal class OpenXmlElement
+    {
+    }
+}
