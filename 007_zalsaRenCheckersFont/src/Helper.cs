@@ -131,7 +131,9 @@ namespace zalsaRen.Checkers.Font
             runInfo.Text =  run.InnerText;
             //在这里先用默认值，后来再用run属性修改此处。
             runInfo.Color = DocInfo.DefaultProperties.Color;
-            runInfo.FontFamily = DocInfo.DefaultProperties.FontFamily;
+            // Copied slot by slot: sharing the defaults' object would let one run's fonts leak into later runs.
+            FontFamily defaultFonts = DocInfo.DefaultProperties.FontFamily;
+            runInfo.FontFamily = new FontFamily { AsciiTheme = defaultFonts.AsciiTheme, Ascii = defaultFonts.Ascii, EastAsiaTheme = defaultFonts.EastAsiaTheme, EastAsia = defaultFonts.EastAsia, HighAnsiTheme = defaultFonts.HighAnsiTheme, HighAnsi = defaultFonts.HighAnsi, Hint = defaultFonts.Hint, Font = defaultFonts.Font };
             runInfo.FontSize = DocInfo.DefaultProperties.Fontsize;
             runInfo.IsBold = DocInfo.DefaultProperties.IsBold;
             runInfo.IsItalic = DocInfo.DefaultProperties.IsItalic;
