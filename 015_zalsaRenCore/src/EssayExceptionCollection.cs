@@ -97,6 +97,8 @@ namespace zalsaRen.Core
                     var d = new DisplayReadyEssayException();
                     d.Link(sl[0]);
                     finalList.Add(d);
+                    possibilityRun = possibilityRun.Except(sl);
+                    continue;
                 }
                 var possibilityRuns = new List<Run>();
                 // Puts the runs in document order so adjacent ones can be walked together.
@@ -129,16 +131,17 @@ namespace zalsaRen.Core
                         lastExc = sl[ll];
                         currentRunIdx++;
                         ll++;
-                        // Returns as soon as the last problem run of this paragraph is linked, so
-                        // later paragraphs and paragraph-level exceptions are not added.
+                        // Ends this paragraph as soon as its last problem run is linked.
                         if (ll == possibilityRuns.Count)
                         {
                             finalList.Add(b);
-                            return finalList;
+                            break;
                         }
                         possiRun = possibilityRuns[ll];
                         lastRun = actualRuns[currentRunIdx];
                     }
+                    if (ll == possibilityRuns.Count)
+                        break;
                     if (match)
                     {
                         match = false;

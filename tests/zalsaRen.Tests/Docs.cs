@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using DocumentFormat.OpenXml.Packaging;
 
@@ -6,15 +7,31 @@ namespace zalsaRen.Tests
     /// <summary>Builds small .docx documents from WordprocessingML fragments.</summary>
     static class Docs
     {
-        public const string Ns = "xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\" xmlns:zr=\"http://www.vendor.example/zalsaRen\"";
+        public const string Ns = "xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"";
 
-        public static string Styles(string runDefaults, string styles = "") =>
-            "<w:styles " + Ns + "><w:docDefaults><w:rPrDefault><w:rPr>" + runDefaults + "</w:rPr></w:rPrDefault><w:pPrDefault><w:pPr/></w:pPrDefault></w:docDefaults>" + styles + "</w:styles>";
+        public static string Styles(string runDefaults, string styles = "", string paragraphDefaults = "") =>
+            "<w:styles " + Ns + "><w:docDefaults><w:rPrDefault><w:rPr>" + runDefaults + "</w:rPr></w:rPrDefault><w:pPrDefault><w:pPr>" + paragraphDefaults + "</w:pPr></w:pPrDefault></w:docDefaults>" + styles + "</w:styles>";
 
         /// <summary>An in-memory, editable document.</summary>
         public static WordprocessingDocument Open(string body, string styles = null, string numbering = null)
         {
             var stream = new MemoryStream();
+            Write(stream, body, styles, numbering, null, null);
+            stream.Position = 0;
+            return WordprocessingDocument.Open(stream, true);
+        }
+
+        /// <summary>Writes the document to a new file in the temporary folder and returns its path.</summary>
+        public static string Save(string body, string styles = null, string numbering = null, string title = null, string creator = null)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "zalsaRen-" + Guid.NewGuid() + ".docx");
+            using (var stream = File.Create(path))
+                Write(stream, body, styles, numbering, title, creator);
+            return path;
+        }
+
+        static void Write(Stream stream, string body, string styles, string numbering, string title, string creator)
+        {
             using (var doc = WordprocessingDocument.Create(stream, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
             {
                 var main = doc.AddMainDocumentPart();
@@ -23,9 +40,9 @@ namespace zalsaRen.Tests
                 Write(main.AddNewPart<DocumentSettingsPart>(), "<w:settings " + Ns + "/>");
                 if (numbering != null)
                     Write(main.AddNewPart<NumberingDefinitionsPart>(), "<w:numbering " + Ns + ">" + numbering + "</w:numbering>");
+                doc.PackageProperties.Title = title;
+                doc.PackageProperties.Creator = creator;
             }
-            stream.Position = 0;
-            return WordprocessingDocument.Open(stream, true);
         }
 
         static void Write(OpenXmlPart part, string xml)

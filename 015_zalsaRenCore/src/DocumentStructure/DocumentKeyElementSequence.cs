@@ -77,7 +77,7 @@ namespace zalsaRen.Core.DocumentStructure
                 // and enumerating the query a second time would throw on a duplicate key.
                 var dsquery = from o in tsk.taskSetting.standardDocumentKeyElementSequence.documentKeyElmentSequence
                               where
-                              (Func<bool>)
+                              ((Func<bool>)
                               (
                                   delegate
                                   {
@@ -90,7 +90,7 @@ namespace zalsaRen.Core.DocumentStructure
                                       else
                                           return false;
                                   }
-                              ).Invoke()
+                              )).Invoke()
                               select o;
 
                 // Sorts the standard's parts by where they occur in the submitted document, so the

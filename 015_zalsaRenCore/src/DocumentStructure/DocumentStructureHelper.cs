@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using zalsaRen.Core.EnvironmentVariables;
-using zalsaRen.Core.ReferenceFormatLogic;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Wordprocessing;
 
 namespace zalsaRen.Core.DocumentStructure
 {
-    class DocumentStructureHelper
+    public class DocumentStructureHelper
     {
         public static int GetItemMapped(bool SingleMajor,  string pattern)
         {

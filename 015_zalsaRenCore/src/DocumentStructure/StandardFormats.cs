@@ -34,7 +34,8 @@ namespace zalsaRen.Core.DocumentStructure
         {
             lock (tsk.taskSetting.StandardFormatDictionary)
             {
-                if (tsk.taskSetting.StandardFormatDictionary.ContainsKey(documentpart))
+                // Headings are not cached: each level has a paragraph of its own.
+                if (documentpart != DocumentParts.LviParagraph && tsk.taskSetting.StandardFormatDictionary.ContainsKey(documentpart))
                 {
                     return tsk.taskSetting.StandardFormatDictionary[documentpart];
                 }
@@ -70,7 +71,8 @@ namespace zalsaRen.Core.DocumentStructure
 
                 lock (tsk.taskSetting.StandardFormatDictionary)
                 {
-                    tsk.taskSetting.StandardFormatDictionary.Add(documentpart, parasFound);
+                    if (documentpart != DocumentParts.LviParagraph)
+                        tsk.taskSetting.StandardFormatDictionary.Add(documentpart, parasFound);
                 }
                 return parasFound;
             }
@@ -88,7 +90,7 @@ namespace zalsaRen.Core.DocumentStructure
             {
                 lock (_Undefined)
                 {
-                    if (_Undefined.ChildElements == null)
+                    if (!_Undefined.Elements<Run>().Any())
                     {
                         _Undefined.AppendChild(_DefaultRun);
                     }

@@ -1,0 +1,82 @@
+using System.Linq;
+using DocumentFormat.OpenXml.Wordprocessing;
+using Xunit;
+using zalsaRen.Core;
+using zalsaRen.Core.DocumentStructure;
+
+namespace zalsaRen.Tests
+{
+    public class CoreTests
+    {
+        [Fact]
+        public void InitializeFindsEachPartOfTheThesis()
+        {
+            using var task = new Thesis().Initialize();
+            var ds = task.documentStructure;
+
+            Assert.Equal(TaskState.Ready, task.CurrentState);
+            Assert.Equal("中文题目：论文题目", ds.CoverSingleMajorInfoList[DocumentStructureHelper.GetItemMapped(true, "中文题目：")].InnerText);
+            Assert.Equal("姓    名：张三", ds.CoverSingleMajorInfoList[DocumentStructureHelper.GetItemMapped(true, "姓名：")].InnerText);
+            Assert.False(ds.IsMultiMajor);
+            Assert.Equal("摘  要", ds.ChineseAbstract.InnerText);
+            Assert.Equal(new[] { "本文研究论文格式的自动检查。" }, ds.ChineseAbstractContents.Select(p => p.InnerText));
+            Assert.Equal("关键词：格式检查；论文", Assert.Single(ds.KeywordsInChinese).InnerText);
+            Assert.Equal("Abstract", ds.EnglishAbstract.InnerText);
+            Assert.Single(ds.EnglishAbstractContents);
+            Assert.StartsWith("Keywords:", Assert.Single(ds.KeywordsInEnglish).InnerText);
+            Assert.Equal("目  录", ds.Menu.InnerText);
+            Assert.Equal(3, ds.MenuList.Count);
+            Assert.Equal(new[] { "绪论", "研究背景", "研究意义", "国内研究", "相关技术", "2.1 文档格式" }, ds.LviParagraph[0].Select(p => p.InnerText));
+            Assert.Equal(new[] { 1, 2, 2, 3, 1, 2 }, ds.TitleLevelMetaList);
+            Assert.Equal(new[] { "绪论", "相关技术" }, ds.GetDocumentKeyElementList(DocumentParts.LviParagraph, 1).Select(p => p.InnerText));
+            Assert.Equal(3, ds.MainDocumentBody.Count);
+            Assert.Equal("参考文献", ds.Reference.InnerText);
+            Assert.Single(ds.GetDocumentKeyElementList(DocumentParts.ReferneceContent, 0));
+            Assert.Equal("致  谢", ds.Acknowledgement.InnerText);
+            Assert.Equal(new[] { "感谢导师的指导。" }, ds.GetDocumentKeyElementList(DocumentParts.AcknowledgementContent, 0).Select(p => p.InnerText));
+            Assert.Null(ds.GetDocumentKeyElementIndexByName(DocumentParts.Appendix, out int count));
+            Assert.Same(ds.AllParagraph[ds.GetDocumentKeyElementIndexByName(DocumentParts.Menu, out count).Value], ds.Menu);
+        }
+
+        [Fact]
+        public void GetParagraphNumberingGivesAutomaticLabelsInOrderAndNoneForHandNumbering()
+        {
+            using var task = new Thesis().Initialize();
+            var labels = task.documentStructure.LviParagraph[0].Select(p => (task.documentStructure.GetParagraphNumbering(p, out bool auto), auto)).ToList();
+
+            Assert.Equal(new[] { ("1", true), ("1.1", true), ("1.2", true), ("1.2.1", true), ("2", true), ("", false) }, labels);
+        }
+
+        [Fact]
+        public void DocumentElementSequenceListsKeyPartsInTheThesisOrder()
+        {
+            var thesis = new Thesis();
+            var english = thesis.Lines.Where(l => l.Key == "abstractEN" || l.Key == "abstractEN.text" || l.Key == "keywordsEN").ToList();
+            thesis.Lines.RemoveAll(english.Contains);
+            thesis.Lines.InsertRange(thesis.Lines.FindIndex(l => l.Key == "abstractCN"), english);
+            using var task = thesis.Initialize();
+
+            Assert.Equal(new[] { DocumentParts.abstractEN, DocumentParts.KeywordInEnglish, DocumentParts.abstractCN, DocumentParts.KeywordInChinese,
+                DocumentParts.Menu, DocumentParts.MainDocumentBody, DocumentParts.Reference, DocumentParts.Acknowledgement },
+                task.documentStructure.documentElementSequence.documentKeyElmentSequence);
+            Assert.Equal(DocumentParts.Appendix, task.taskSetting.standardDocumentKeyElementSequence.documentKeyElmentSequence.Last());
+        }
+
+        [Fact]
+        public void MergeFoldsTwoFindingsOnOneRunIntoOneEntry()
+        {
+            using var task = new Thesis().Initialize();
+            var run = task.documentStructure.MainDocumentBody[0].Elements<Run>().First();
+            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体错误", run, task, true));
+            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "字号错误", run, task, true));
+            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(task) { Description = "纸张宽度设置错误" });
+
+            var merged = task.GetEssayExceptionCollectionSnapShot().Merge().ToList();
+
+            Assert.Equal(2, merged.Count);
+            Assert.Equal("字体错误;字号错误@论文格式检查是一项繁琐的工作。", merged[0].ToString());
+            Assert.Equal(ExceptionType.Font | ExceptionType.Formatting, merged[0].exceptionType);
+            Assert.Same(task.documentStructure.NoWherePointer, merged[1].faultyElement);
+        }
+    }
+}
