@@ -16,9 +16,11 @@ namespace zalsaRen.Interop
             if(type != null && type == typeof(int))
                 return 0;
 
+            // The defaults below are those of the editors' Chinese installations and serve every
+            // host.
             switch (appName)
             {
-                case Core.HostApplications.OpenOffice:
+                default:
                     if (propertyName == "FontFamily")
                     {
                         return "Calibri";
@@ -55,10 +57,6 @@ namespace zalsaRen.Interop
 
                     // An unrecognised property name falls through to the final null.
                     break;
-
-                default:
-                    // Only OpenOffice has fallbacks; other hosts get null.
-                    return null;
             }
 
             return null;

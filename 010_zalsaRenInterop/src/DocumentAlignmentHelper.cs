@@ -7,8 +7,6 @@ using DocumentFormat.OpenXml;
 using zalsaRen.Core;
 using zalsaRen.Interop.FontServices;
 using zalsaRen.Interop.ParagraphStyle;
-using Path = DocumentFormat.OpenXml.Drawing.Path;
-using PathPoint = DocumentFormat.OpenXml.Drawing.PathPoint;
 
 namespace zalsaRen.Interop
 {
@@ -23,7 +21,7 @@ namespace zalsaRen.Interop
         /// <param name="nonFirstLine">输出的左侧其他行缩进的实际有效距离</param>
         /// <param name="paperWidth">有效段落纸张宽度，默认A4去除边距为146.4（毫米），此设定会作用于右对齐处理。</param>
         /// <param name="ha">返回的尺寸计量宽度的应用环境，传入参数由Me库自动检测，默认Word</param>
-        public static void QParagraphEffectiveLeftIndentationInMilimeterDualValue(Paragraph para, WordprocessingDocument wd, out double firstLine, out double nonFirstLine, double paperWidth = 146.4, HostApplications ha = HostApplications.Word)
+        public static void QParagraphEffectiveLeftIndentationInMilimeterDualValue(Paragraph para, WordprocessingDocument wd, out double firstLine, out double nonFirstLine, double paperWidth = 146.4, HostApplications ha = HostApplications.MsOffice2010)
         {
             _QParagraphEffectiveLeftIndentationInMilimeter(para, wd, out firstLine, out nonFirstLine, paperWidth, ha);
 
@@ -34,7 +32,7 @@ namespace zalsaRen.Interop
         /// Tabs elements when they are missing. Whitespace-only paragraphs return 0 for both values
         /// before anything is read or changed.
         /// </summary>
-        private static void _QParagraphEffectiveLeftIndentationInMilimeter(Paragraph para, WordprocessingDocument wd, out double firstLine, out double nonFirstLine, double paperWidth = 146.4, HostApplications ha = HostApplications.Word)
+        private static void _QParagraphEffectiveLeftIndentationInMilimeter(Paragraph para, WordprocessingDocument wd, out double firstLine, out double nonFirstLine, double paperWidth = 146.4, HostApplications ha = HostApplications.MsOffice2010)
         {
             //初始化，默认段落是从纸张最左侧开始的，没有缩进。
             firstLine = nonFirstLine = 0;
@@ -44,7 +42,7 @@ namespace zalsaRen.Interop
             //默认制表符
             DefaultTabStop dt = null;
             double tabInMilimeter = 0;
-            dt = DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("DefaultTabStop", typeof(DefaultTabStop), wd, HostApplications.Word) as DefaultTabStop;
+            dt = DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("DefaultTabStop", typeof(DefaultTabStop), wd, HostApplications.MsOffice2010) as DefaultTabStop;
             // DefaultTabStop is in twips. The division by 20 is integer division, so the value is
             // cut to whole points before it becomes millimetres. For example, 720 twips gives 36
             // points, and 36 × 0.3528 gives 12.7 mm.
@@ -88,8 +86,8 @@ namespace zalsaRen.Interop
             Indentation docDefInd= DocumentSpecificDefault.GetDefaultOrSettingByPropertyName<Indentation>("Indentation", typeof(Indentation), wd, ha);
 
             //初始值必须都写为零
-            Indentation paraInd = InitializationServices.GetObjectInitialized(originalIndents, new string[] { "Left", "LeftChars", "Hanging", "HangingChars", "FirstLine", "FirstLineChars" }
-                , new object[] { docDefInd.Left, docDefInd.LeftChars, docDefInd.Hanging, docDefInd.HangingChars, docDefInd.FirstLine, docDefInd.FirstLineChars }) as Indentation;
+            Indentation paraInd = InitializationServices.GetObjectInitialized(originalIndents, new string[] { "Left", "LeftChars", "Right", "RightChars", "Hanging", "HangingChars", "FirstLine", "FirstLineChars" }
+                , new object[] { docDefInd.Left, docDefInd.LeftChars, docDefInd.Right, docDefInd.RightChars, docDefInd.Hanging, docDefInd.HangingChars, docDefInd.FirstLine, docDefInd.FirstLineChars }) as Indentation;
 
 
             //默认字体大小
@@ -202,7 +200,7 @@ namespace zalsaRen.Interop
             //左侧首行缩进
             firstLine = lah.GetFirstLineIndent();
         }
-        public static double QParagraphEffectiveLeftIndentationInMilimeter(Paragraph para, WordprocessingDocument wd, double paperWidth = 146.4, bool firstLine = false, HostApplications ha = HostApplications.Word, bool DualValue = false)
+        public static double QParagraphEffectiveLeftIndentationInMilimeter(this Paragraph para, WordprocessingDocument wd, double paperWidth = 146.4, bool firstLine = false, HostApplications ha = HostApplications.MsOffice2010, bool DualValue = false)
         {
             double getFirstLine, getNonFirstLine;
             _QParagraphEffectiveLeftIndentationInMilimeter(para,wd,out getFirstLine,out getNonFirstLine,paperWidth,ha);
@@ -231,7 +229,7 @@ namespace zalsaRen.Interop
 
 
             //文档默认字体大小
-            double Predefinedftsz = double.Parse(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("FontSize", typeof(FontSize), wd, HostApplications.Word).Val) / 2 * 0.35277777777777775;
+            double Predefinedftsz = double.Parse(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("FontSize", typeof(FontSize), wd, HostApplications.MsOffice2010).Val) / 2 * 0.35277777777777775;
 
             //默认字体大小
             
@@ -239,8 +237,8 @@ namespace zalsaRen.Interop
 
             // Unset values are written as "0", so the constructor's parsing always has a number to
             // read.
-            Indentation paraI = InitializationServices.GetObjectInitialized(para.ParagraphProperties.Indentation, new string[] { "Left", "LeftChars", "Hanging", "HangingChars", "FirstLine", "FirstLineChars" }
-                , new object[] { new StringValue("0"), new Int32Value((int)0), new StringValue("0"), new Int32Value((int)0), new StringValue("0"), new Int32Value((int)0) }) as Indentation;
+            Indentation paraI = InitializationServices.GetObjectInitialized(para.ParagraphProperties.Indentation, new string[] { "Left", "LeftChars", "Right", "RightChars", "Hanging", "HangingChars", "FirstLine", "FirstLineChars" }
+                , new object[] { new StringValue("0"), new Int32Value((int)0), new StringValue("0"), new Int32Value((int)0), new StringValue("0"), new Int32Value((int)0), new StringValue("0"), new Int32Value((int)0) }) as Indentation;
 
             ParagraphLineAlignmentHelper lah = new ParagraphLineAlignmentHelper(paraI , Predefinedftsz, ftsz ){EffectivePaperMarginWidth=paperWidth};
 
@@ -251,7 +249,7 @@ namespace zalsaRen.Interop
         /// line, centred, or not centred. The check compares the first-line left indent with the
         /// space left over on the right, allowing for the tolerance.
         /// </summary>
-        public static ParagraphCenterStatus QParagraphCenterStatusEx(Paragraph para, WordprocessingDocument wd, double toleranceInMilimeter = 0, HostApplications ha = HostApplications.Word, double effectiveW=146.4)
+        public static ParagraphCenterStatus QParagraphCenterStatusEx(Paragraph para, WordprocessingDocument wd, double toleranceInMilimeter = 0, HostApplications ha = HostApplications.MsOffice2010, double effectiveW=146.4)
         {
             //段落内容为空白
             if (para.InnerText.Trim() == "")
@@ -261,7 +259,7 @@ namespace zalsaRen.Interop
 
             //段落没有设置左右缩进
             Justification just = new Justification() { Val = JustificationValues.Left };
-            just = ParagraphPropertiesHelper.QParagraphPropertiesSingleValueProperty("Justification", para, wd, ha);
+            just = (Justification)ParagraphPropertiesHelper.QParagraphPropertiesSingleValueProperty("Justification", para, wd, ha);
 
             // Only left, centre and both (justified) alignments are checked. Any other alignment
             // is rejected at once.
@@ -466,6 +464,9 @@ namespace zalsaRen.Interop
 
                 LeftIndent = double.Parse(indentation.Left) / 20 * 0.35277777777777775;
                 LeftCharIndent = double.Parse(indentation.LeftChars.ToString()) / 100 *Predefinedftsz ;
+
+                RightIndent = double.Parse(indentation.Right) / 20 * 0.35277777777777775;
+                RightCharIndent = double.Parse(indentation.RightChars.ToString()) / 100 * Predefinedftsz;
 
 
                 hangingIndent = double.Parse(indentation.Hanging) / 20 * 0.35277777777777775;

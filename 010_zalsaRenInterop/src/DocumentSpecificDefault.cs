@@ -14,24 +14,25 @@ namespace zalsaRen.Interop
 		/// <summary>
 		/// Answer document specific setting/preference if defined.  Otherwise, answer the zalsaRen-specific default for the passed host application.
 		/// </summary>
-		public static T GetDefaultOrSettingByPropertyName<T>(string propertyName, Type type, WordprocessingDocument wordDoc, HostApplications ha = HostApplications.MicrosoftWord2K7OOXML)
+		public static T GetDefaultOrSettingByPropertyName<T>(string propertyName, Type type, WordprocessingDocument wordDoc, HostApplications ha = HostApplications.MsOffice2007)
 		{
 			// The cast throws InvalidCastException if the merged value is not a T.
 			return (T) GetDefaultOrSettingByPropertyName(propertyName, type, wordDoc, ha);
 		}
-		public static dynamic GetDefaultOrSettingByPropertyName(string propertyName, Type type, WordprocessingDocument wordDoc, HostApplications ha = HostApplications.MicrosoftWord2K7OOXML)
+		public static dynamic GetDefaultOrSettingByPropertyName(string propertyName, Type type, WordprocessingDocument wordDoc, HostApplications ha = HostApplications.MsOffice2007)
 		{
 			var val = _GetDefaultOrSettingByPropertyName(propertyName, type, wordDoc, ha);
 			var defaultVal = ApplicationSpecificDefaults.GetDefaultValueByAppName(ha, propertyName, type);
 			// The document's value gets priority 0 and the host editor default gets priority 1.
-			// MergeProperties combines them by that priority.
+			// MergeProperties combines them by that priority; a source without a value takes no
+			// part, since MergeProperties takes the type from the first participant.
 			Value_Priority_Pair[] props =
-				new Value_Priority_Pair[] { new Value_Priority_Pair { priority = 0, value = val }, new Value_Priority_Pair { priority = 1, value = defaultVal } };
+				new Value_Priority_Pair[] { new Value_Priority_Pair { priority = 0, value = val }, new Value_Priority_Pair { priority = 1, value = defaultVal } }.Where(o => o.value != null).ToArray();
 			object mergedProp = null;
 			InitializationServices.MergeProperties(ref mergedProp, props);
 			return (object) mergedProp;
 		}
-		private static object _GetDefaultOrSettingByPropertyName(string propertyName, Type type, WordprocessingDocument wordDoc, HostApplications ha = HostApplications.MicrosoftWord2K7OOXML)
+		private static object _GetDefaultOrSettingByPropertyName(string propertyName, Type type, WordprocessingDocument wordDoc, HostApplications ha = HostApplications.MsOffice2007)
 		{
 			if (wordDoc == null)
 				throw new ApplicationException("Parameter 'wordDoc' is null");
@@ -52,7 +53,7 @@ namespace zalsaRen.Interop
 				var styleChildElements =
 					wordDoc.MainDocumentPart.StyleDefinitionsPart.Styles.ChildElements
 						.Where(style => style.LocalName == "style").Cast<Style>();
-				if (ha == HostApplications.MicrosoftWord2K7OOXML)
+				if (ha == HostApplications.MsOffice2007)
 				{
 					try
 					{ // On Aug 4, 2010, confirmed MS Word 2K7 can handle "Styles.WithEffects" on MDX open

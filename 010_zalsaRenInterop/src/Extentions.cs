@@ -80,7 +80,7 @@ namespace zalsaRen.Interop
             fontHightInCentiMeterBasedOnRun = double.Parse(runInfo.FontSize.Value) / 2 * (2.54 / 7.2);
             // Spacing is stored in twentieths of a point.
             spaceWidthBetweenCharactersInCentimeterBasedOnRun = ((int)runInfo.Spacing.Val / 20) * (2.54 / 7.2);
-            wordScaleFactorBasedOnRun = ((long)runInfo.CharacterScale.Val / 100) + 1;
+            wordScaleFactorBasedOnRun = (long)runInfo.CharacterScale.Val == 0 ? 1 : (long)runInfo.CharacterScale.Val / 100.0;
 
             // Counts the half-width characters: listed letters, digits, punctuation and spaces.
             int nonEnglishCharacters = run.InnerText.Where((char o) => { return (o.InAlphabetOrNumber() || o.IsPunctuation()) || o == ' '; }).Count();
@@ -128,7 +128,7 @@ namespace zalsaRen.Interop
 
             fontHightInCentiMeterBasedOnRun = double.Parse(runInfo.FontSize.Value) / 2*(2.54/7.2);
             spaceWidthBetweenCharactersInCentimeterBasedOnRun = ((int)runInfo.Spacing.Val / 20) * (2.54 / 7.2);
-            wordScaleFactorBasedOnRun = ((long)runInfo.CharacterScale.Val / 100)+1;
+            wordScaleFactorBasedOnRun = (long)runInfo.CharacterScale.Val == 0 ? 1 : (long)runInfo.CharacterScale.Val / 100.0;
 
             
             int nonEnglishCharacters = run.InnerText.Where((char o) => { return (o.InAlphabetOrNumber() || o.IsPunctuation()) || o == ' '; }).Count();
@@ -165,8 +165,8 @@ namespace zalsaRen.Interop
 
         internal static HostApplications ToHostApplicationEnumeration(this int i)
         {
-            if (i == 1) return HostApplications.None; else
-                return HostApplications.None;
+            if (i == 1) return HostApplications.Unknown; else
+                return HostApplications.Unknown;
         }
     }
 }

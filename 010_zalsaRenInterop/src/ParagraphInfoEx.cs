@@ -12,9 +12,9 @@ namespace zalsaRen.Interop
     public class ParagraphInfoEx
     {
         WordprocessingDocument document; Paragraph para;
-        private HostApplications hostApp=HostApplications.Word2007Client;
+        private HostApplications hostApp=HostApplications.MsOffice2007;
 
-        public ParagraphInfoEx(WordprocessingDocument wd, Paragraph paragraph, HostApplications hostApplication = HostApplications.Word2007Client)
+        public ParagraphInfoEx(WordprocessingDocument wd, Paragraph paragraph, HostApplications hostApplication = HostApplications.MsOffice2007)
         {
             document = wd; para = paragraph; hostApp = hostApplication;
         }
@@ -28,6 +28,18 @@ namespace zalsaRen.Interop
             get
             {
                 return ParagraphStyle.ParagraphPropertiesHelper.QParagraphPropertiesSingleValueProperty(propertyName, para, document,hostApp);
+            }
+        }
+
+        /// <summary>
+        /// A property whose attributes are merged along the hierarchy (such as SpacingBetweenLines)
+        /// when isMultiValue is true, else the same as the single-name indexer.
+        /// </summary>
+        public dynamic this[string propertyName, bool isMultiValue]
+        {
+            get
+            {
+                return isMultiValue ? ParagraphStyle.ParagraphPropertiesHelper.QParagraphPropertiesMultiValueProperty(propertyName, para, document, hostApp) : this[propertyName];
             }
         }
 

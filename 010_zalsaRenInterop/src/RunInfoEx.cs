@@ -9,13 +9,14 @@ namespace zalsaRen.Interop {
 	/// </summary>
 	public class RunInfoEx {
 		private RunInfo runInfo;
-		public RunInfoEx(WordprocessingDocument wd, Run run, Core.HostApplications hostApplication = Core.HostApplications.Web) {
+		public RunInfoEx(WordprocessingDocument wd, Run run, Core.HostApplications hostApplication = Core.HostApplications.Unknown) {
 			var helper = new Helper(wd.MainDocumentPart.Document);
 			this.runInfo = helper.GetRunInfo(run);
 		}
 
-		/// <param name="propertyName">Possible properties: characterscale, color, fontfamily, fontsize, isbold, bold, w:b, isitalic, italic, w:i, isunderline, underline, w:u, text, verticaltextalignment, spacing, w:s</param>
-		public object this[string propertyName] {
+		/// <param name="propertyName">Possible properties: characterscale, color, fontfamily, runfonts, fontsize, isbold, bold, w:b, isitalic, italic, w:i, isunderline, underline, w:u, text, verticaltextalignment, spacing, w:s</param>
+		/// <remarks>Colour, size and font name come back as plain strings, so callers can assign, parse and compare them by value.</remarks>
+		public dynamic this[string propertyName] {
 			get {
 				// Names are matched case-insensitively, so "Bold" and "W:B" work the same as
 				// "bold" and "w:b".
@@ -24,11 +25,14 @@ namespace zalsaRen.Interop {
 					case "characterscale":
 						return this.runInfo.CharacterScale;
 					case "color":
-						return this.runInfo.Color;
+						return this.runInfo.Color.Value;
 					case "fontfamily":
 						return this.runInfo.FontFamily;
+					// The font name resolved for the run's kind of text.
+					case "runfonts":
+						return this.runInfo.FontFamily.Font;
 					case "fontsize":
-						return this.runInfo.FontSize;
+						return this.runInfo.FontSize.Value;
 					// Several aliases, including the WordprocessingML element names, map to one
 					// field.
 					case "isbold":

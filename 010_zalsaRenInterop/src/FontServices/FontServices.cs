@@ -160,6 +160,40 @@ namespace zalsaRen.Interop.FontServices {
 				}
 			}
 
+			//	the document defaults come first; the default paragraph style chain is applied over them
+			this.DocDefaultStyle = doc.MainDocumentPart.StyleDefinitionsPart.Styles.DocDefaults;
+
+			// Assumes docDefaults with rPrDefault and rPr exist, or these reads throw.
+			if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.FontSize != null)
+				this.DefaultRunInfo.FontSize = this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.FontSize.Val;
+
+			if ((this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Bold != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Bold.Val == null) ||
+			   (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Bold != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Bold.Val != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Bold.Val.Value))
+				this.DefaultRunInfo.IsBold = true;
+
+			if ((this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Italic != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Italic.Val == null) ||
+			   (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Italic != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Italic.Val != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Italic.Val.Value))
+				this.DefaultRunInfo.IsItalic = true;
+
+			if ((this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Underline != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Underline.Val == null) ||
+			   (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Underline != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Underline.Val != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Underline.Val != UnderlineValues.None))
+				this.DefaultRunInfo.IsUnderline = true;
+
+			if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Color != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Color.Val != null)
+				this.DefaultRunInfo.Color = this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Color.Val.Value;
+
+			if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.VerticalTextAlignment != null)
+				if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.VerticalTextAlignment.Val != null)
+					this.DefaultRunInfo.VerticalTextAlignment.Val = this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.VerticalTextAlignment.Val;
+
+			if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.CharacterScale != null)
+				if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.CharacterScale.Val != null)
+					this.DefaultRunInfo.CharacterScale.Val = this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.CharacterScale.Val;
+
+			if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Spacing != null)
+				if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Spacing.Val != null)
+					this.DefaultRunInfo.Spacing.Val = this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Spacing.Val;
+
 			if (this.DefaultRunInfoModified) {
 				Stack<Style> styleContainer = new Stack<Style>();
 				HashSet<Style> visitedStyles = new HashSet<Style>();
@@ -223,41 +257,6 @@ namespace zalsaRen.Interop.FontServices {
 					}
 				}
 
-			}
-			else {
-				//	proceed to the document default otherwise
-				this.DocDefaultStyle = doc.MainDocumentPart.StyleDefinitionsPart.Styles.DocDefaults;
-
-				// Assumes docDefaults with rPrDefault and rPr exist, or these reads throw.
-				if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.FontSize != null)
-					this.DefaultRunInfo.FontSize = this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.FontSize.Val;
-
-				if ((this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Bold != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Bold.Val == null) ||
-				   (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Bold != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Bold.Val != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Bold.Val.Value))
-					this.DefaultRunInfo.IsBold = true;
-
-				if ((this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Italic != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Italic.Val == null) ||
-				   (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Italic != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Italic.Val != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Italic.Val.Value))
-					this.DefaultRunInfo.IsItalic = true;
-
-				if ((this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Underline != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Underline.Val == null) ||
-				   (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Underline != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Underline.Val != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Underline.Val != UnderlineValues.None))
-					this.DefaultRunInfo.IsUnderline = true;
-
-				if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Color != null && this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Color.Val != null)
-					this.DefaultRunInfo.Color = this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Color.Val.Value;
-
-				if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.VerticalTextAlignment != null)
-					if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.VerticalTextAlignment.Val != null)
-						this.DefaultRunInfo.VerticalTextAlignment.Val = this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.VerticalTextAlignment.Val;
-
-				if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.CharacterScale != null)
-					if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.CharacterScale.Val != null)
-						this.DefaultRunInfo.CharacterScale.Val = this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.CharacterScale.Val;
-
-				if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Spacing != null)
-					if (this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Spacing.Val != null)
-						this.DefaultRunInfo.Spacing.Val = this.DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.Spacing.Val;
 			}
 		}
 

@@ -1,7 +1,5 @@
 using DocumentFormat.OpenXml.Wordprocessing;
 using DocumentFormat.OpenXml.Wordprocessing;
-using zalsaRen.Agility;
-using zalsaRen.Models;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -537,31 +535,29 @@ namespace zalsaRen.Interop.FontServices
                     }
                 } 
              }
-            // The paragraph-level font is taken from a RunFonts element that is a direct child of
-            // the paragraph properties. The paragraph style fonts are only tried when that element
-            // exists but yields no font.
-            if (!isFontCaptured && paragraph.ParagraphProperties != null
-                && paragraph.ParagraphProperties.Elements<DocumentFormat.OpenXml.Wordprocessing.RunFonts>().Count() != 0)
+            // The paragraph-level font is taken from the RunFonts of the paragraph mark's run
+            // properties (pPr/rPr), then from the paragraph style chain.
+            if (!isFontCaptured && paragraph.ParagraphProperties != null && paragraph.ParagraphProperties.ParagraphMarkRunProperties != null
+                && paragraph.ParagraphProperties.ParagraphMarkRunProperties.Elements<DocumentFormat.OpenXml.Wordprocessing.RunFonts>().Count() != 0)
             {
-                runFonts = paragraph.ParagraphProperties.Elements<DocumentFormat.OpenXml.Wordprocessing.RunFonts>().First();
+                runFonts = paragraph.ParagraphProperties.ParagraphMarkRunProperties.Elements<DocumentFormat.OpenXml.Wordprocessing.RunFonts>().First();
                 GetRunFonts(runFonts, ref isFontCaptured, ref runInfo.FontFamily.Font, GetTextType(run));
-                //if not capture in the paragraph level, continue to paragraph style level
-                if (!isFontCaptured && paragraph.ParagraphProperties.ParagraphStyleId != null
-                    && paragraph.ParagraphProperties.ParagraphStyleId.Val != null)
+            }
+            //if not capture in the paragraph level, continue to paragraph style level, the paragraph's own style before the styles it is based on
+            if (!isFontCaptured && !isDefault)
+            {
+                for (int i = 0; i < styleStack.Count; i++)
                 {
-                    for (int i = styleStack.Count - 1; i >= 0; i--)
+                    if (styleStack[i].StyleRunProperties != null
+                        && styleStack[i].StyleRunProperties.RunFonts != null)
                     {
-                        if (DocInfo.DocStyles[paragraph.ParagraphProperties.ParagraphStyleId.Val].StyleRunProperties != null
-                            && DocInfo.DocStyles[paragraph.ParagraphProperties.ParagraphStyleId.Val].StyleRunProperties.RunFonts != null)
-                        {
-                            runFonts = DocInfo.DocStyles[paragraph.ParagraphProperties.ParagraphStyleId.Val].StyleRunProperties.RunFonts;
-                            GetRunFonts(runFonts, ref isFontCaptured, ref runInfo.FontFamily.Font, GetTextType(run));
-                        }
+                        runFonts = styleStack[i].StyleRunProperties.RunFonts;
+                        GetRunFonts(runFonts, ref isFontCaptured, ref runInfo.FontFamily.Font, GetTextType(run));
                     }
                 }
             }
 
-            //if not capture in the paragraph level, continue to document default level
+            //if not capture in the paragraph level, continue to the default paragraph style, then to the document defaults
             if (!isFontCaptured && DocInfo.DefaultRunInfoModified)
             {
                 if (DocInfo.ModifiedStyle.StyleRunProperties != null
@@ -571,7 +567,7 @@ namespace zalsaRen.Interop.FontServices
                     GetRunFonts(runFonts, ref isFontCaptured, ref runInfo.FontFamily.Font, GetTextType(run));
                 }
             }
-            else if (!isFontCaptured)
+            if (!isFontCaptured)
             {
                 if (DocInfo.DocDefaultStyle.RunPropertiesDefault != null
                     && DocInfo.DocDefaultStyle.RunPropertiesDefault != null

@@ -47,6 +47,31 @@ namespace zalsaRen.Interop.FontServices
         }
 
         /// <summary>
+        /// Reads a string val (colour, size) into the RunInfo's StringValue.
+        /// </summary>
+        static void TryGetValue(object o, ref DocumentFormat.OpenXml.StringValue value)
+        {
+            string text = null;
+            TryGetValue<string>(o, ref text);
+            if (null != text)
+            {
+                value = text;
+            }
+        }
+
+        /// <summary>
+        /// Copies the val of a run property element (spacing, scale, vertical alignment) into the
+        /// RunInfo's element of the same kind; an element without a val leaves it unchanged.
+        /// </summary>
+        static void TryGetValue(DocumentFormat.OpenXml.OpenXmlElement o, DocumentFormat.OpenXml.OpenXmlElement value)
+        {
+            if (null != o && o.GetAttributes().Any(a => a.LocalName == "val"))
+            {
+                value.SetAttribute(o.GetAttribute("val", o.NamespaceUri));
+            }
+        }
+
+        /// <summary>
         /// Only Bold and Italic are handled; any other non-null type is read as Italic, the cast
         /// gives null, and the catch returns false.
         /// </summary>
@@ -206,17 +231,17 @@ namespace zalsaRen.Interop.FontServices
 	        Dictionary<string, int> boldToggle = new Dictionary<string, int>();  // 0: undefined, 1: on, -1: off
 	        Dictionary<string, int> italicToggle = new Dictionary<string, int>();
 
-            // Defualt
-            ret.Color = ((Color)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Color", null, DocInfo.Document, HostApplications.Word)).Val.Value;
-            // Each cast assumes the default lookup returns an element with a non-null Val;
-            // otherwise this throws before any style is read.
-            ret.FontSize = ((FontSize)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("FontSize", null, DocInfo.Document, HostApplications.Word)).Val.Value;
-            ret.Spacing = ((Spacing)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Spacing", null, DocInfo.Document, HostApplications.Word)).Val.Value;
-            ret.VerticalPositionAlignment = ((VerticalTextAlignment)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("VerticalTextAlignment", null, DocInfo.Document, HostApplications.Word)).Val.Value;
-            ret.IsUnderline = ((Underline)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("IsUnderline", null, DocInfo.Document, HostApplications.Word)).Val.Value != DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.None;
-            ret.FontFamily.Font = ((RunFonts)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("FontFamily", null, DocInfo.Document, HostApplications.Word)).Ascii;
-            ret.IsBold = ((Bold)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Bold", null, DocInfo.Document, HostApplications.Word)).Val.Value;
-            ret.IsItalic = ((Italic)DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Italic", null, DocInfo.Document, HostApplications.Word)).Val.Value;
+            // Defualt: a property that neither the document nor the host defines keeps the
+            // value RunInfo starts with.
+            TryGetValue(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Color", null, DocInfo.Document, HostApplications.MsOffice2010), ref ret.Color);
+            TryGetValue(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("FontSize", null, DocInfo.Document, HostApplications.MsOffice2010), ref ret.FontSize);
+            TryGetValue(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Spacing", null, DocInfo.Document, HostApplications.MsOffice2010), ret.Spacing);
+            TryGetValue(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("VerticalTextAlignment", null, DocInfo.Document, HostApplications.MsOffice2010), ret.VerticalTextAlignment);
+            ret.IsUnderline = DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Underline", null, DocInfo.Document, HostApplications.MsOffice2010) is Underline u && (u.Val == null || u.Val.Value != DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.None);
+            RunFonts defaultFonts = DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("RunFonts", null, DocInfo.Document, HostApplications.MsOffice2010);
+            if (defaultFonts != null) ret.FontFamily.Font = defaultFonts.Ascii;
+            TryGetValue3(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Bold", null, DocInfo.Document, HostApplications.MsOffice2010), ref ret.IsBold);
+            TryGetValue3(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Italic", null, DocInfo.Document, HostApplications.MsOffice2010), ref ret.IsItalic);
 
             // Records the default as a toggle entry so the map shape matches the other layers,
             // though the parity count skips this key.
@@ -272,11 +297,11 @@ namespace zalsaRen.Interop.FontServices
                             var pRunStyle = aStyle.StyleRunProperties;
                             if (null != pRunStyle)
                             {
-                                TryGetValue<string>(pRunStyle.Color, ref ret.Color);
-                                TryGetValue<string>(pRunStyle.FontSize, ref ret.FontSize);
-                                TryGetValue<VerticalPositionValues>(pRunStyle.VerticalTextAlignment, ref ret.VerticalPositionAlignment);
-                                TryGetValue<int>(pRunStyle.Spacing, ref ret.Spacing);
-                                TryGetValue<long>(pRunStyle.CharacterScale, ref ret.CharacterScale);
+                                TryGetValue(pRunStyle.Color, ref ret.Color);
+                                TryGetValue(pRunStyle.FontSize, ref ret.FontSize);
+                                TryGetValue(pRunStyle.VerticalTextAlignment, ret.VerticalTextAlignment);
+                                TryGetValue(pRunStyle.Spacing, ret.Spacing);
+                                TryGetValue(pRunStyle.CharacterScale, ret.CharacterScale);
                                 TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
                                 // Underline is set from presence alone, so any layer with run
                                 // properties but no underline element turns underline off again.
@@ -344,11 +369,11 @@ namespace zalsaRen.Interop.FontServices
                         if (null != pstyle.StyleRunProperties)
                         {
                             var pRunStyle = pstyle.StyleRunProperties;
-                            TryGetValue<string>(pRunStyle.Color, ref ret.Color);
-                            TryGetValue<string>(pRunStyle.FontSize, ref ret.FontSize);
-                            TryGetValue<VerticalPositionValues>(pRunStyle.VerticalTextAlignment, ref ret.VerticalPositionAlignment);
-                            TryGetValue<int>(pRunStyle.Spacing, ref ret.Spacing);
-                            TryGetValue<long>(pRunStyle.CharacterScale, ref ret.CharacterScale);
+                            TryGetValue(pRunStyle.Color, ref ret.Color);
+                            TryGetValue(pRunStyle.FontSize, ref ret.FontSize);
+                            TryGetValue(pRunStyle.VerticalTextAlignment, ret.VerticalTextAlignment);
+                            TryGetValue(pRunStyle.Spacing, ret.Spacing);
+                            TryGetValue(pRunStyle.CharacterScale, ret.CharacterScale);
                             TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
                             ret.IsUnderline = null != pRunStyle.Underline;
 
@@ -404,11 +429,11 @@ namespace zalsaRen.Interop.FontServices
                         if (null != pstyle.StyleRunProperties)  // overwrite color
                         {
                             var pRunStyle = pstyle.StyleRunProperties;
-                            TryGetValue<string>(pRunStyle.Color, ref ret.Color);
-                            TryGetValue<string>(pRunStyle.FontSize, ref ret.FontSize);
-                            TryGetValue<VerticalPositionValues>(pRunStyle.VerticalTextAlignment, ref ret.VerticalPositionAlignment);
-                            TryGetValue<int>(pRunStyle.Spacing, ref ret.Spacing);
-                            TryGetValue<long>(pRunStyle.CharacterScale, ref ret.CharacterScale);
+                            TryGetValue(pRunStyle.Color, ref ret.Color);
+                            TryGetValue(pRunStyle.FontSize, ref ret.FontSize);
+                            TryGetValue(pRunStyle.VerticalTextAlignment, ret.VerticalTextAlignment);
+                            TryGetValue(pRunStyle.Spacing, ret.Spacing);
+                            TryGetValue(pRunStyle.CharacterScale, ret.CharacterScale);
                             TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
                             ret.IsUnderline = null != pRunStyle.Underline;
 
@@ -453,11 +478,11 @@ namespace zalsaRen.Interop.FontServices
                         if (null != pstyle.StyleRunProperties)  // overwrite color
                         {
                             var pRunStyle = pstyle.StyleRunProperties;
-                            TryGetValue<string>(pRunStyle.Color, ref ret.Color);
-                            TryGetValue<string>(pRunStyle.FontSize, ref ret.FontSize);
-                            TryGetValue<VerticalPositionValues>(pRunStyle.VerticalTextAlignment, ref ret.VerticalPositionAlignment);
-                            TryGetValue<int>(pRunStyle.Spacing, ref ret.Spacing);
-                            TryGetValue<long>(pRunStyle.CharacterScale, ref ret.CharacterScale);
+                            TryGetValue(pRunStyle.Color, ref ret.Color);
+                            TryGetValue(pRunStyle.FontSize, ref ret.FontSize);
+                            TryGetValue(pRunStyle.VerticalTextAlignment, ret.VerticalTextAlignment);
+                            TryGetValue(pRunStyle.Spacing, ret.Spacing);
+                            TryGetValue(pRunStyle.CharacterScale, ret.CharacterScale);
                             TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
                             ret.IsUnderline = null != pRunStyle.Underline;
 
@@ -483,11 +508,11 @@ namespace zalsaRen.Interop.FontServices
             // and all earlier layers.
             if (null != rp) // _comment : 檢查 Run Style. 自訂樣式優於Run內格式
             {
-                TryGetValue<string>(rp.Color, ref ret.Color);
-                TryGetValue<string>(rp.FontSize, ref ret.FontSize);
-                TryGetValue<VerticalPositionValues>(rp.VerticalTextAlignment, ref ret.VerticalPositionAlignment);
-                TryGetValue<int>(rp.Spacing, ref ret.Spacing);
-                TryGetValue<long>(rp.CharacterScale, ref ret.CharacterScale);
+                TryGetValue(rp.Color, ref ret.Color);
+                TryGetValue(rp.FontSize, ref ret.FontSize);
+                TryGetValue(rp.VerticalTextAlignment, ret.VerticalTextAlignment);
+                TryGetValue(rp.Spacing, ret.Spacing);
+                TryGetValue(rp.CharacterScale, ret.CharacterScale);
                 TryGetRunFonts(rp.RunFonts, ret.FontFamily);
                 ret.IsUnderline = null != rp.Underline;
                 // True whenever the run has a bold element, making it the final bold value

@@ -21,7 +21,7 @@ namespace zalsaRen.Interop.ParagraphStyle
         /// chain (3), the default paragraph style (3.5), document defaults (4), host application
         /// defaults (5).
         /// </summary>
-        public static Indentation GetHierachicalParagraphIndentation(Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.Word2007)
+        public static Indentation GetHierachicalParagraphIndentation(Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2007)
         {
             List<Value_Priority_Pair> resultList = new List<Value_Priority_Pair>();
             StyleDefinitionsPart stylesPart = wd.MainDocumentPart.StyleDefinitionsPart;
@@ -253,7 +253,7 @@ namespace zalsaRen.Interop.ParagraphStyle
         /// Table variant of the same resolution: the previous-paragraph step is replaced by the
         /// enclosing table's style at priority 3.
         /// </summary>
-        public static Indentation GetHierachicalParagraphIndentationTable(Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.Word2007)
+        public static Indentation GetHierachicalParagraphIndentationTable(Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2007)
         {
             StyleDefinitionsPart stylesPart = wd.MainDocumentPart.StyleDefinitionsPart;
             IEnumerable<Style> fullStyles = ParagraphPropertiesHelper.FastGetFullStyles(wd, ha);
@@ -465,17 +465,15 @@ namespace zalsaRen.Interop.ParagraphStyle
 
             resultObject = null;
 
-            // This MergeProperties overload returns the merged result instead of filling a
-            // reference.
-            Indentation paraIndent = InitializationServices.MergeProperties(resultObject, resultList);
-            return paraIndent;
+            InitializationServices.MergeProperties(ref resultObject, resultList);
+            return (Indentation)resultObject;
         }
 
         /// <summary>
         /// Chooses the table variant when the third ancestor's local name equals "tb"; any
         /// exception from the parent chain leaves isWithinTable false.
         /// </summary>
-        public static Indentation GetHierachicalParagraphIndentationEx(Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.Word2007)
+        public static Indentation GetHierachicalParagraphIndentationEx(Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2007)
         {
             bool isWithinTable = false;
             try

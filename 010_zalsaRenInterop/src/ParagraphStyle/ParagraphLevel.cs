@@ -15,7 +15,7 @@ namespace zalsaRen.Interop.ParagraphStyle {
 		/// <summary>
 		/// Resolves the level corresponding to the paragraph.  
 		/// </summary>
-		public static Level GetParagraphLevel(Paragraph element, WordprocessingDocument wd, Core.HostApplications ha = Core.HostApplications.Web) {
+		public static Level GetParagraphLevel(Paragraph element, WordprocessingDocument wd, Core.HostApplications ha = Core.HostApplications.Unknown) {
 			var numberingDefinitionsPart = wd.MainDocumentPart.NumberingDefinitionsPart;
 			// Assumes the numbering part exists; only its Numbering root is null-checked below.
 			var numbering = numberingDefinitionsPart.Numbering;

@@ -33,14 +33,19 @@ namespace zalsaRen.Interop.ParagraphStyle
                 // Where and Cast are deferred, so the cached value is a query that re-reads the
                 // styles part each time it is enumerated.
                 fastStyles = wd.MainDocumentPart.StyleDefinitionsPart.Styles.Where(style => style.LocalName == "style").Cast<Style>();
-                if(ha == HostApplications.Word)
+                if(ha == HostApplications.MsOffice2010)
                 {
                     // Only the Word host merges in the with-effects styles. Other hosts use
                     // styles.xml alone.
-                    var styleswitheffectspart = wd.MainDocumentPart.StylesWithEffectsPart.Styles.Where(o => o.LocalName == "style").Cast<Style>();
                     // Union keeps the first occurrence by StyleComparer's equality, so a style
-                    // from styles.xml wins over the matching with-effects entry.
-                    fastStyles = fastStyles.Union(styleswitheffectspart, new StyleComparer());
+                    // from styles.xml wins over the matching with-effects entry. A document without
+                    // the with-effects part keeps styles.xml alone.
+                    try
+                    {
+                        var styleswitheffectspart = wd.MainDocumentPart.StylesWithEffectsPart.Styles.Where(o => o.LocalName == "style").Cast<Style>();
+                        fastStyles = fastStyles.Union(styleswitheffectspart, new StyleComparer());
+                    }
+                    catch { }
                 }
                 DocumentElementPropertyCache.WordDocDefaultPropertyCache.StoreProperty(wd, "Styles-Full", fastStyles);
             }
@@ -71,7 +76,7 @@ namespace zalsaRen.Interop.ParagraphStyle
         #endregion
 
         #region Paragraph Properties Helper - multi-value - Non-Table
-        private static object QParagraphPropertiesMultiValuePropertyNonTable(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.Word)
+        private static object QParagraphPropertiesMultiValuePropertyNonTable(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2010)
         {
             #region initialization
             List<Value_Priority_Pair> values = new List<Value_Priority_Pair>();
@@ -120,7 +125,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             {
                 Level pl;
                 // The host passed here is always Word, whatever ha the caller supplied.
-                pl = ParagraphLevel.GetParagraphLevel(element, wd,HostApplications.Word);
+                pl = ParagraphLevel.GetParagraphLevel(element, wd,HostApplications.MsOffice2010);
                 if (pl != null)
                     if (pl.PreviousParagraphProperties != null)
                     {
@@ -304,7 +309,7 @@ namespace zalsaRen.Interop.ParagraphStyle
         #endregion
 
         #region Paragraph Properties Helper - multi-value - Table
-        private static object QParagraphPropertiesMultiValuePropertyTable(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.Word)
+        private static object QParagraphPropertiesMultiValuePropertyTable(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2010)
         {
             #region initializations
             StyleDefinitionsPart stylesPart = wd.MainDocumentPart.StyleDefinitionsPart;
@@ -340,7 +345,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             if (element.ParagraphProperties.NumberingProperties != null)
             {
                 Level pl;
-                pl = ParagraphLevel.GetParagraphLevel(element, wd, HostApplications.Word);
+                pl = ParagraphLevel.GetParagraphLevel(element, wd, HostApplications.MsOffice2010);
                 if (pl != null)
                 {
                     if (pl.PreviousParagraphProperties != null)
@@ -499,7 +504,7 @@ namespace zalsaRen.Interop.ParagraphStyle
         #endregion
 
         #region Paragraph Properties Helper - single-value - Non-Table
-        private static object QParagraphPropertiesSingleValuePropertyNonTable(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.Word)
+        private static object QParagraphPropertiesSingleValuePropertyNonTable(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2010)
         {
             #region initializations
             StyleDefinitionsPart stylesPart = wd.MainDocumentPart.StyleDefinitionsPart;
@@ -534,7 +539,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             if (element.ParagraphProperties.NumberingProperties != null)
             {
                 Level pl;
-                pl = ParagraphLevel.GetParagraphLevel(element, wd, HostApplications.Word);
+                pl = ParagraphLevel.GetParagraphLevel(element, wd, HostApplications.MsOffice2010);
                 if (pl != null)
                 {
                     if (pl.PreviousParagraphProperties != null)
@@ -686,7 +691,7 @@ namespace zalsaRen.Interop.ParagraphStyle
         #endregion
 
         #region Paragraph Properties Helper - single-value - Table
-        private static object QParagraphPropertiesSingleValuePropertyTable(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.Word)
+        private static object QParagraphPropertiesSingleValuePropertyTable(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2010)
         {
             #region initializations
             StyleDefinitionsPart stylesPart = wd.MainDocumentPart.StyleDefinitionsPart;
@@ -725,7 +730,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             if (element.ParagraphProperties.NumberingProperties != null)
             {
                 Level pl;
-                pl = ParagraphLevel.GetParagraphLevel(element, wd, HostApplications.Word);
+                pl = ParagraphLevel.GetParagraphLevel(element, wd, HostApplications.MsOffice2010);
                 if (pl != null)
                     if (pl.PreviousParagraphProperties != null)
                     {
@@ -874,7 +879,7 @@ namespace zalsaRen.Interop.ParagraphStyle
         /// <param name="wd">The document from which the paragraph is taken</param>
         /// <param name="ha">The application who invokes this function</param>
         /// <returns>merged Property</returns>
-        public static T QParagraphPropertiesMultiValueProperty<T>(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.Word)
+        public static T QParagraphPropertiesMultiValueProperty<T>(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2010)
         {
             // The dynamic cast applies any conversion to T at runtime. A null result cast to a
             // non-nullable value type T throws.
@@ -891,7 +896,7 @@ namespace zalsaRen.Interop.ParagraphStyle
         /// <param name="wd">The document from which the paragraph is taken</param>
         /// <param name="ha">The application who invokes this function</param>
         /// <returns>resolved Property</returns>
-        public static T QParagraphPropertiesSingleValueProperty<T>(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.Word)
+        public static T QParagraphPropertiesSingleValueProperty<T>(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2010)
         {
             // The runtime-bound cast lets the object result convert to T. A null result with a
             // value-type T throws at this point.
@@ -906,7 +911,7 @@ namespace zalsaRen.Interop.ParagraphStyle
         /// <param name="wd">The document from which the paragraph is taken</param>
         /// <param name="ha">The application who invokes this function</param>
         /// <returns>merged Property</returns>
-        public static object QParagraphPropertiesMultiValueProperty(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.Word)
+        public static object QParagraphPropertiesMultiValueProperty(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2010)
         {
             try
             {
@@ -928,7 +933,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             }
         }
 
-        public static object QParagraphPropertiesSingleValueProperty(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.Word)
+        public static object QParagraphPropertiesSingleValueProperty(string propertyName, Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2010)
         {
             try
             {

@@ -2,7 +2,6 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Presentation;
 using DocumentFormat.OpenXml.Wordprocessing;
-using cyreFen.WorkFlow.Agility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
