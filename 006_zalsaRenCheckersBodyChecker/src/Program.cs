@@ -13,15 +13,15 @@ namespace zalsaRen.Checkers.BodyChecker
             // prepares the task from them.
             Task task = new Task();
             task.AddAChecker(new zalsaRenBodyChecker());
-            task.FilePath = @"C:\Users\miveto\Desktop\基于android平台的文件检索及收藏加密功能的设计与实现.docx";
+            task.FilePath = args[0];
             task.taskType = "nkub";
             task.taskSetting = new TaskSettings()
             {
-                StandardFormatDocumentPath = @"E:\Programs\ProjectEssayCompiler\TestDrive\zalsaRen\standard format.docx",
+                StandardFormatDocumentPath = args[1],
             };
             task.Initialize();
-            // DetectionOnly runs the checkers to report findings.
-            task.Run(TaskRunMode.DetectionOnly);
+            // Console runs the checkers and lists the findings.
+            task.Run(TaskRunMode.Console);
         }
     }
 }

@@ -48,9 +48,9 @@ namespace zalsaRen.Checkers.BodyChecker
         private void CheckLineSpacing(zalsaRen.Core.Task task)
         {
             //获取标准文档正文行距
-            Paragraph standardFormatParagraph = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.Body, 0, task);
+            Paragraph standardFormatParagraph = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.MainDocumentBody, 0, task);
             //将指定Paragraph对象转换为段落对象。
-            ParagraphInfoEx standardFormat = new ParagraphInfoEx(task.TaskObjectRoot, standardFormatParagraph, task.taskSetting.hostApp);
+            ParagraphInfoEx standardFormat = new ParagraphInfoEx(task.taskSetting.standardDocument, standardFormatParagraph, task.taskSetting.hostApp);
             //获取标准行距
             SpacingBetweenLines standardSpacingBetweenLines = standardFormat["SpacingBetweenLines", true];
 
@@ -74,7 +74,7 @@ namespace zalsaRen.Checkers.BodyChecker
                     if (!IsEqual(standardSpacingBetweenLines, spacingBetweenLines))
                     {
                         Console.WriteLine("wrong");
-                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.SpacingBetweenLines, "该段行距错误", task.documentStructure.MainDocumentBody[i], task, true));
+                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "该段行距错误", task.documentStructure.MainDocumentBody[i], task, true));
                     }
 
                 }
@@ -82,13 +82,13 @@ namespace zalsaRen.Checkers.BodyChecker
 
         }
         /// <summary>
-        /// Compares only AfterLines, After and Line. Each of these must be present on both
-        /// arguments, because .Value is read directly.
+        /// Compares BeforeLines, Before, AfterLines, After and Line. Each of these must be present
+        /// on both arguments, because .Value is read directly.
         /// </summary>
         private bool IsEqual(SpacingBetweenLines A, SpacingBetweenLines B)
         {
-            if (A.AfterLines.Value != B.AfterLines.Value) return false;
-            if (A.After.Value != B.After.Value) return false;
+            if (A.BeforeLines.Value != B.BeforeLines.Value) return false;
+            if (A.Before.Value != B.Before.Value) return false;
 
             if (A.AfterLines.Value != B.AfterLines.Value) return false;
             if (A.After.Value != B.After.Value) return false;
@@ -110,16 +110,16 @@ namespace zalsaRen.Checkers.BodyChecker
         private void CheckBodyChineseAndEnglishFonts(zalsaRen.Core.Task task)
         {
             //获取标准中英文字体字号
-            Paragraph standardchineseformatParagraph = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.Body, 0, task);
-            Paragraph standardenglishformatParagraph = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.BodyEnglish, 0, task);
+            Paragraph standardchineseformatParagraph = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.MainDocumentBody, 0, task);
+            Paragraph standardenglishformatParagraph = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.MainDocumentBodyInEnglish, 0, task);
 
             // Each template paragraph must hold at least one Run; otherwise indexing [0] throws.
             Run standardformatrun1 = standardchineseformatParagraph.Elements<Run>().ToArray()[0];
             Run standardformatrun2 = standardenglishformatParagraph.Elements<Run>().ToArray()[0];
 
             //将指定Run对象转换为真正的run
-            RunInfoEx standardChineseformat = new RunInfoEx(task.TaskObjectRoot, standardformatrun1, task.taskSetting.hostApp);
-            RunInfoEx standardEnglishformat = new RunInfoEx(task.TaskObjectRoot, standardformatrun2, task.taskSetting.hostApp);
+            RunInfoEx standardChineseformat = new RunInfoEx(task.taskSetting.standardDocument, standardformatrun1, task.taskSetting.hostApp);
+            RunInfoEx standardEnglishformat = new RunInfoEx(task.taskSetting.standardDocument, standardformatrun2, task.taskSetting.hostApp);
 
             // Font and size are kept as the strings the indexer returns, so matching is by exact
             // text, not by numeric size.
@@ -161,12 +161,12 @@ namespace zalsaRen.Checkers.BodyChecker
                             if (standardchineseFontSize != lfontsize)
                             {
                                 Console.WriteLine(lfontsize);
-                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.SpacingBetweenLines, "字体大小错误" +lfontsize, runArray[runindex], task, true));
+                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体大小错误" +lfontsize, runArray[runindex], task, true));
                             }
                             if (standardEnglish != lenglish)
                             {
                                 Console.WriteLine(lenglish);
-                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.SpacingBetweenLines, "字体错误"+lenglish, runArray[runindex], task, true));
+                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体错误"+lenglish, runArray[runindex], task, true));
                             }
                         }
                         else
@@ -175,12 +175,12 @@ namespace zalsaRen.Checkers.BodyChecker
                             if (standardEnglishFontSize != lfontsize)
                             {
                                 Console.WriteLine(lfontsize);
-                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.SpacingBetweenLines, "字体大小错误"+lfontsize, runArray[runindex], task, true));
+                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体大小错误"+lfontsize, runArray[runindex], task, true));
                             }
                             if (standarddEnglish != lenglish)
                             {
                                 Console.WriteLine(lenglish);
-                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.SpacingBetweenLines, "字体错误"+lenglish, runArray[runindex], task, true));
+                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体错误"+lenglish, runArray[runindex], task, true));
                             }
                         }
                     }

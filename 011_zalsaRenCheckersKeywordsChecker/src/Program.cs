@@ -13,18 +13,18 @@ namespace zalsaRen.Checkers.KeywordsChecker
         {
             zalsaRen.Core.Task tk = new zalsaRen.Core.Task();
             tk.AddAChecker(new zalsaRenKeywordsChecker());
-            tk.FilePath = @"C:\Users\sampleuser\Desktop\9.docx";
+            tk.FilePath = args[0];
             tk.taskType = "lanvodor";
             tk.taskSetting = new TaskSettings()
             {
-                StandardFormatDocumentPath = @"D:\zalsaRen\standard format.docx"
+                StandardFormatDocumentPath = args[1]
             };
             // Initialize comes after the checker, file path, task type and settings are all
             // assigned, so it sees the finished configuration.
             tk.Initialize();
-            // CheckSync runs the check on the calling thread, so Main returns only after checking
-            // ends.
-            tk.Run(TaskRunMode.CheckSync);
+            // Console runs the check on the calling thread and lists the findings, so Main returns
+            // only after checking ends.
+            tk.Run(TaskRunMode.Console);
         }
     }
 }

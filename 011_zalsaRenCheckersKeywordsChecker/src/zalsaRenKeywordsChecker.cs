@@ -43,7 +43,7 @@ namespace zalsaRen.Checkers.KeywordsChecker
         }
         private void CheckChineseKeywords(Task task)
         {
-            var standardKeywordCN = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.关键词中文标准格式, 0, task);
+            var standardKeywordCN = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.KeywordInChinese, 0, task);
             var standardKeywordCNRuns = standardKeywordCN.Elements<Run>().ToArray();
             int a1=0;
             // The template's label run is found by its text, so the reference font and size come
@@ -53,11 +53,13 @@ namespace zalsaRen.Checkers.KeywordsChecker
                 a1++;
                 if (a1 >= standardKeywordCNRuns.Count())
                 {
+                    // No run of the template starts with the label: its first run is the reference.
+                    a1 = 0;
                     break;
                 }
             }
             var RunCN = standardKeywordCNRuns[a1];
-            var standardRunInfoCN = new RunInfoEx(task.TaskObjectRoot, RunCN, task.taskSetting.hostApp);
+            var standardRunInfoCN = new RunInfoEx(task.taskSetting.standardDocument, RunCN, task.taskSetting.hostApp);
             // The font and size values are kept as strings and compared with plain string
             // equality. Two values count as matching only if their text is identical.
             string standrandKeywordfonts = standardRunInfoCN["runfonts"];
@@ -70,14 +72,14 @@ namespace zalsaRen.Checkers.KeywordsChecker
                 // millimetres. Any non-zero value, however small, is reported on the paragraph.
                 if (0!=keywordsCN[0].QParagraphEffectiveLeftIndentationInMilimeter(task.TaskObjectRoot, task.taskSetting.paperWidth, true, task.taskSetting.hostApp, false))
                 {
-                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", keywordsCN[0], task, true));
+                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", keywordsCN[0], task, true));
                 }
                 var KeywordsCNFirst = keywordsCN[0];
                 // This text check is separate from the run scan below, so a paragraph with a wrong
                 // label can be reported by both.
                 if (!KeywordsCNFirst.InnerText.StartsWith("关键词"))
                 {
-                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", keywordsCN[0], task, true));
+                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", keywordsCN[0], task, true));
                 }
                 var KeywordsCNFirstRuns = KeywordsCNFirst.Elements<Run>().ToArray();
                 int m = 0;
@@ -87,8 +89,8 @@ namespace zalsaRen.Checkers.KeywordsChecker
                     string text = KeywordsCNFirstRuns[m].InnerText.TrimStart();
                     // Word may split the label across runs, so any run starting with "关键词", "键词"
                     // or "词" counts as the end of the label. For example, with runs ["关", "键词：",
-                    // "人工智能；"], m becomes 1. Run 0 is then checked against the label format, run 1
-                    // is not checked here, and content checking starts at run 2.
+                    // "人工智能；"], m becomes 1. Runs 0 and 1 are then checked against the label
+                    // format, and content checking starts at run 2.
                     if (text.StartsWith("关键词") || text.StartsWith("键词") || text.StartsWith("词"))
                     {
                         break;
@@ -97,33 +99,32 @@ namespace zalsaRen.Checkers.KeywordsChecker
                 }
                 if (m < KeywordsCNFirstRuns.Count())
                 {
-                    // Only the runs before m are compared with the label format. Run m itself,
-                    // which holds the rest of the label, is checked by neither this loop nor the
-                    // content loop.
-                    for (int n = 0; n < m; n++)
+                    // The runs up to m, which holds the rest of the label, are compared with the
+                    // label format.
+                    for (int n = 0; n <= m; n++)
                     {
                         var KeywordsCNFirstRunInfo = new RunInfoEx(task.TaskObjectRoot, KeywordsCNFirstRuns[n], task.taskSetting.hostApp);
                         string fonts = KeywordsCNFirstRunInfo["runfonts"];
                         string fontSize = KeywordsCNFirstRunInfo["FontSize"];                      
                         if (fonts != standrandKeywordfonts)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsCNFirstRuns[n], task, true));                           
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsCNFirstRuns[n], task, true));                           
                         }
                         if (fontSize != standrandKeywordfontSize)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsCNFirstRuns[n], task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsCNFirstRuns[n], task, true));
                         }
                     }                   
                 }
                 else
                 {
-                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsCNFirst, task, true));
+                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsCNFirst, task, true));
                 }
                 // The content template is a separate standard part. Only its first run supplies
                 // the reference font and size.
-                var standardKeywordCNContent = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.关键词中文具体内容格式,0,task);
+                var standardKeywordCNContent = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.KeywordInChineseContent,0,task);
                 var standardKeywordCNContentRuns = standardKeywordCNContent.Elements<Run>().ToArray();
-                var KeywordsCNContentRunInfo = new RunInfoEx(task.TaskObjectRoot, standardKeywordCNContentRuns[0], task.taskSetting.hostApp);
+                var KeywordsCNContentRunInfo = new RunInfoEx(task.taskSetting.standardDocument, standardKeywordCNContentRuns[0], task.taskSetting.hostApp);
                 string KeywordsCNContentfonts = KeywordsCNContentRunInfo["runfonts"];
                 string KeywordsCNContentfontSize = KeywordsCNContentRunInfo["FontSize"];
                 m = m + 1;
@@ -136,11 +137,11 @@ namespace zalsaRen.Checkers.KeywordsChecker
                     string fontSize = KeywordsCNFirstRunInfo["FontSize"];
                     if (KeywordsCNContentfonts != fonts)
                     {
-                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsCNFirstRuns[n], task, true));
+                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsCNFirstRuns[n], task, true));
                     }
                     if (KeywordsCNContentfontSize != fontSize)
                     {
-                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsCNFirstRuns[n], task, true));
+                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsCNFirstRuns[n], task, true));
                     }
                 }
                 System.Console.WriteLine(KeywordsCNContentfonts);
@@ -160,11 +161,11 @@ namespace zalsaRen.Checkers.KeywordsChecker
                         System.Console.WriteLine(fontSize);
                         if (KeywordsCNContentfonts != fonts)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsCNFirstRuns1[n], task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsCNFirstRuns1[n], task, true));
                         }
                         if (KeywordsCNContentfontSize != fontSize)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsCNFirstRuns1[n], task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsCNFirstRuns1[n], task, true));
                         }
                     }
                 }
@@ -172,7 +173,7 @@ namespace zalsaRen.Checkers.KeywordsChecker
         }
         private void CheckEnglishKeywords(Task task)
         {
-            var standardKeywordEN = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.关键词英文标准格式,0,task);
+            var standardKeywordEN = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.KeywordInEnglish,0,task);
             var standardKeywordENRuns = standardKeywordEN.Elements<Run>().ToArray();
             int a1 = 0;
             // The label run in the English template is located by its "Keywords" prefix. Its font,
@@ -182,11 +183,12 @@ namespace zalsaRen.Checkers.KeywordsChecker
                 a1++;
                 if (a1 >= standardKeywordENRuns.Count())
                 {
+                    a1 = 0;
                     break;
                 }
             }
             var RunEN = standardKeywordENRuns[a1];
-            var standardRunInfoEN = new RunInfoEx(task.TaskObjectRoot, RunEN, task.taskSetting.hostApp);
+            var standardRunInfoEN = new RunInfoEx(task.taskSetting.standardDocument, RunEN, task.taskSetting.hostApp);
             string standrandKeywordfonts = standardRunInfoEN["runfonts"];
             string standrandKeywordfontSize = standardRunInfoEN["FontSize"];
             // Boldness is compared only for the English label. The Chinese label check has no
@@ -200,12 +202,12 @@ namespace zalsaRen.Checkers.KeywordsChecker
                 // exactly zero millimetres. Any non-zero value is reported on the paragraph.
                 if(0!=keywordsEN[0].QParagraphEffectiveLeftIndentationInMilimeter(task.TaskObjectRoot,task.taskSetting.paperWidth,true,task.taskSetting.hostApp,false))
                 {
-                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", keywordsEN[0], task, true));
+                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", keywordsEN[0], task, true));
                 }
                 var KeywordsENFirst = keywordsEN[0];
                 if (!KeywordsENFirst.InnerText.StartsWith("Keywords"))
                 {
-                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", keywordsEN[0], task, true));
+                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", keywordsEN[0], task, true));
                 }
                 var KeywordsENFirstRuns = KeywordsENFirst.Elements<Run>().ToArray();
                 int m = 0;
@@ -224,10 +226,10 @@ namespace zalsaRen.Checkers.KeywordsChecker
                 }
                 if (m < KeywordsENFirstRuns.Count())
                 {
-                    // Runs before m must match the standard label run's font, size and boldness.
+                    // Runs up to m must match the standard label run's font, size and boldness.
                     // Each differing property adds its own exception, so a single run can be
                     // reported up to three times.
-                    for (int n = 0; n < m; n++)
+                    for (int n = 0; n <= m; n++)
                     {
                         var KeywordsENFirstRunInfo = new RunInfoEx(task.TaskObjectRoot, KeywordsENFirstRuns[n], task.taskSetting.hostApp);
                         string fonts = KeywordsENFirstRunInfo["runfonts"];
@@ -235,25 +237,25 @@ namespace zalsaRen.Checkers.KeywordsChecker
                         bool fontBold = KeywordsENFirstRunInfo["isbold"];
                         if (fonts != standrandKeywordfonts)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
                         }
                         if (fontSize != standrandKeywordfontSize)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
                         }
                         if (fontBold != standrandfontBold)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
                         }
                     }
                 }
                 else
                 {
-                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsENFirst, task, true));
+                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirst, task, true));
                 }
-                var standardKeywordENContent = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.关键词英文具体内容格式, 0, task);
+                var standardKeywordENContent = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.KeywordInEnglishContent, 0, task);
                 var standardKeywordENContentRuns = standardKeywordENContent.Elements<Run>().ToArray();
-                var KeywordsENContentRunInfo = new RunInfoEx(task.TaskObjectRoot, standardKeywordENContentRuns[0], task.taskSetting.hostApp);
+                var KeywordsENContentRunInfo = new RunInfoEx(task.taskSetting.standardDocument, standardKeywordENContentRuns[0], task.taskSetting.hostApp);
                 string KeywordsENContentfonts = KeywordsENContentRunInfo["runfonts"];
                 string KeywordsENContentfontSize = KeywordsENContentRunInfo["FontSize"];
                 // Content starts at the run after the one that ended the label. Boldness is not
@@ -266,11 +268,11 @@ namespace zalsaRen.Checkers.KeywordsChecker
                     string fontSize = KeywordsENFirstRunInfo["FontSize"];
                     if (KeywordsENContentfonts != fonts)
                     {
-                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
+                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
                     }
                     if (KeywordsENContentfontSize != fontSize)
                     {
-                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
+                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
                     }
                 }
                 // Every English keyword paragraph after the first is checked entirely as content.
@@ -284,11 +286,11 @@ namespace zalsaRen.Checkers.KeywordsChecker
                         string fontSize = KeywordsENContentRunInfoEx["FontSize"];
                         if (KeywordsENContentfonts != fonts)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsENFirstRuns1[n], task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirstRuns1[n], task, true));
                         }
                         if (KeywordsENContentfontSize != fontSize)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.样式格式错误, "关键词格式错误", KeywordsENFirstRuns1[n], task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirstRuns1[n], task, true));
                         }
                     }
                 }

@@ -1,7 +1,6 @@
 using System;
 using zalsaRen;
 using DocumentFormat.OpenXml.Wordprocessing;
-using zalsaRen.Util;
 using zalsaRen.Checkers.AbstractChecker;
 
 namespace zalsaRenAbstractChecker
@@ -15,10 +14,9 @@ namespace zalsaRenAbstractChecker
             AbstractChecker chker = new AbstractChecker();
 
             // init task
-            string path1 = "D:7.docx";  //检测文件demo
-            // Both paths are absolute and point to a single machine, so they must be edited before
-            // running elsewhere.
-            string path2 = @"E:\百项\毕设\zalsaRen\standard format.docx"; //标准格式文件
+            string path1 = args[0];  //检测文件demo
+            // Both paths come from the command line.
+            string path2 = args[1]; //标准格式文件
             // The task type value is passed through as given and decides which check set the task
             // uses.
             string type = "nkuB";                                             //检测类型
@@ -34,7 +32,7 @@ namespace zalsaRenAbstractChecker
             tsk.AddAChecker(chker);
 
             //run
-            tsk.Run(zalsaRen.Core.TaskRunMode.RUN_TASK);
+            tsk.Run(zalsaRen.Core.TaskRunMode.Console);
             
 
 

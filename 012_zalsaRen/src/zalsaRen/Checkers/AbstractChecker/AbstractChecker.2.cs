@@ -1,10 +1,8 @@
 #define InsideTest
 #define UnitTest
 
+using System;
 using zalsaRen.Core;
-using zalsaRen.Util;
-using zalsaRen.Util.Log;
-using zalsaRen.Application;
 
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
@@ -13,10 +11,15 @@ using DocumentFormat.OpenXml.Wordprocessing;
 namespace zalsaRen.Checkers.AbstractChecker
 {
     /// <summary>
+    /// Handles TaskResultsEvent, raised with the checker's results.
+    /// </summary>
+    public delegate void TaskResultsEventHandler(object sender, EventArgs e);
+
+    /// <summary>
     /// Abstract-section checker. Initialize and GenerateReport are empty, so running it records no
     /// results and produces no report.
     /// </summary>
-    public class AbstractChecker : IEssayChecker
+    public partial class AbstractChecker : IEssayChecker
     {
         public event TaskResultsEventHandler TaskResultsEvent;
 

@@ -14,7 +14,7 @@ namespace zalsaRen.Checkers.AbstractChecker
     /// Checks the abstract headings and bodies of a thesis against the standard template and adds
     /// one issue per offending text run for each failed check.
     /// </summary>
-    public class AbstractChecker:IEssayChecker
+    public partial class AbstractChecker:IEssayChecker
     
     {
 
@@ -55,7 +55,7 @@ namespace zalsaRen.Checkers.AbstractChecker
             // Properties of the checked run are resolved against the task's document, while the
             // template run was resolved against the standard document, so the two sides may
             // resolve through different styles.
-            RunInfoEx runInfoEx = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.Word);
+            RunInfoEx runInfoEx = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
 
             // The values are compared as returned by RunInfoEx, so the check depends on both sides
             // using the same form for the same setting.
@@ -139,11 +139,11 @@ namespace zalsaRen.Checkers.AbstractChecker
         {
 
             Paragraph standardChineseAbstract =
-                StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.ChineseAbstract, 0, task);
-            Paragraph standarddetail = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.AbstractContent, 0, task);
+                StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.abstractCN, 0, task);
+            Paragraph standarddetail = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.abstractCN_Content, 0, task);
             Paragraph standardEnglishAbstract =
-                StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.EnglishAbstract, 0, task);            
-            Paragraph standardenglishdetail = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.EnglishAbstractContent, 0, task);
+                StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.abstractEN, 0, task);            
+            Paragraph standardenglishdetail = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.abstractEN_Content, 0, task);
 
             Paragraph chineseAbstract = task.documentStructure.ChineseAbstract;
             List<Paragraph> chineseAbstractContents = task.documentStructure.ChineseAbstractContents;
@@ -152,10 +152,10 @@ namespace zalsaRen.Checkers.AbstractChecker
             // Each template is reduced to its first run, so every run of the checked paragraph is
             // compared with that one run. First() throws if a template paragraph has no runs, and
             // these lookups run before the null checks below.
-            RunInfoEx chineseAbstractrunfont = new RunInfoEx(task.taskSetting.standardDocument,standardChineseAbstract.Elements<Run>().First(),HostApplications.Word);
-            RunInfoEx cadetailrunfont = new RunInfoEx(task.taskSetting.standardDocument,standarddetail.Elements<Run>().First(),HostApplications.Word);
-            RunInfoEx englishAbstractrunfont = new RunInfoEx(task.taskSetting.standardDocument, standardEnglishAbstract.Elements<Run>().First(), HostApplications.Word);
-            RunInfoEx endetailrunfont = new RunInfoEx(task.taskSetting.standardDocument, standardenglishdetail.Elements<Run>().First(), HostApplications.Word);
+            RunInfoEx chineseAbstractrunfont = new RunInfoEx(task.taskSetting.standardDocument,standardChineseAbstract.Elements<Run>().First(),HostApplications.MsOffice2010);
+            RunInfoEx cadetailrunfont = new RunInfoEx(task.taskSetting.standardDocument,standarddetail.Elements<Run>().First(),HostApplications.MsOffice2010);
+            RunInfoEx englishAbstractrunfont = new RunInfoEx(task.taskSetting.standardDocument, standardEnglishAbstract.Elements<Run>().First(), HostApplications.MsOffice2010);
+            RunInfoEx endetailrunfont = new RunInfoEx(task.taskSetting.standardDocument, standardenglishdetail.Elements<Run>().First(), HostApplications.MsOffice2010);
 
             // Without a Chinese heading nothing is checked, including the English heading and both
             // bodies.
@@ -169,7 +169,7 @@ namespace zalsaRen.Checkers.AbstractChecker
             if (chineseAbstract.InnerText != standardChineseAbstract.InnerText)
             {
                 task.AddEssayExceptionToEssayExceptionCollection(
-                    new EssayException(ExceptionType.Content
+                    new EssayException(ExceptionType.Element
                                        , "摘  要两字的内容不正确"
                                        , chineseAbstract
                                        , task
@@ -186,7 +186,7 @@ namespace zalsaRen.Checkers.AbstractChecker
             if (englishAbstract.InnerText != standardEnglishAbstract.InnerText)
             {
                 task.AddEssayExceptionToEssayExceptionCollection(
-                    new EssayException(ExceptionType.Content
+                    new EssayException(ExceptionType.Element
                                        , "此处Abstract的格式不正确"
                                        , englishAbstract
                                        , task
@@ -210,7 +210,7 @@ namespace zalsaRen.Checkers.AbstractChecker
             {
                 if (run.InnerText.Replace(" ","") != "")
                 {
-                    RunInfoEx runInfoEx = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.Word);
+                    RunInfoEx runInfoEx = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
                     if (!(runInfoEx["isbold"] == englishAbstractrunfont["isbold"]))
                     {
                         task.AddEssayExceptionToEssayExceptionCollection(
@@ -286,7 +286,7 @@ namespace zalsaRen.Checkers.AbstractChecker
                 {
                     if (run.InnerText.Replace(" ","") != "")
                     {
-                        RunInfoEx runInfoEx = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.Word);
+                        RunInfoEx runInfoEx = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
                         if (!(runInfoEx["isbold"] == endetailrunfont["isbold"]))
                         {
                             task.AddEssayExceptionToEssayExceptionCollection(

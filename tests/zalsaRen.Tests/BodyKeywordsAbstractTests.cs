@@ -1,0 +1,54 @@
+using Xunit;
+using zalsaRen.Checkers.AbstractChecker;
+using zalsaRen.Checkers.BodyChecker;
+using zalsaRen.Checkers.KeywordsChecker;
+
+namespace zalsaRen.Tests
+{
+    public class BodyKeywordsAbstractTests
+    {
+        const string Kaiti = "<w:rPr><w:rFonts w:ascii=\"楷体\" w:eastAsia=\"楷体\" w:hAnsi=\"楷体\"/><w:sz w:val=\"24\"/></w:rPr>";
+
+        [Fact]
+        public void EachCheckerReportsNothingOnAThesisThatFollowsTheTemplate()
+        {
+            Assert.Empty(Check.Findings(new Thesis(), new zalsaRenBodyChecker()));
+            Assert.Empty(Check.Findings(new Thesis(), new zalsaRenKeywordsChecker()));
+            Assert.Empty(Check.Findings(new Thesis(), new AbstractChecker()));
+        }
+
+        [Fact]
+        public void BodyCheckerReportsARunInAnotherFontAndALatinParagraphWithOtherLineSpacing()
+        {
+            var thesis = new Thesis();
+            thesis["body.1"] = Thesis.P(Thesis.Spacing + Thesis.Indent, (Kaiti, "论文格式检查是一项繁琐的工作。"));
+            thesis["body.3"] = thesis["body.3"].Replace("w:line=\"360\"", "w:line=\"480\"");
+            thesis["body.2"] = thesis["body.2"].Replace("w:line=\"360\"", "w:line=\"480\"");
+
+            Assert.Equal(new[] { "该段行距错误@Office Open XML is the format of the documents.", "字体错误楷体@论文格式检查是一项繁琐的工作。" },
+                Check.Findings(thesis, new zalsaRenBodyChecker()));
+        }
+
+        [Fact]
+        public void KeywordsCheckerReportsALabelInAnotherFontAndAnIndentedKeywordLine()
+        {
+            var thesis = new Thesis();
+            thesis["keywordsCN"] = Thesis.P("", (Kaiti, "关键词："), (Thesis.Text, "格式检查；论文"));
+            thesis["keywordsEN"] = Thesis.P("<w:ind w:left=\"420\"/>", (Thesis.Label, "Keywords:"), (Thesis.Text, " format checking; thesis"));
+
+            Assert.Equal(new[] { "关键词格式错误@关键词：", "关键词格式错误@Keywords: format checking; thesis" },
+                Check.Findings(thesis, new zalsaRenKeywordsChecker()));
+        }
+
+        [Fact]
+        public void AbstractCheckerReportsATitleWrittenOtherwiseAndABoldRun()
+        {
+            var thesis = new Thesis();
+            thesis["abstractCN"] = Thesis.P(Thesis.Center, (Thesis.Title, "摘要"));
+            thesis["abstractCN.text"] = Thesis.P(Thesis.Indent, (Thesis.Text, "本文研究"), (Thesis.Label, "论文格式的自动检查。"));
+
+            Assert.Equal(new[] { "摘  要两字的内容不正确@摘要", "此处是否加粗出现错误@论文格式的自动检查。" },
+                Check.Findings(thesis, new AbstractChecker()));
+        }
+    }
+}

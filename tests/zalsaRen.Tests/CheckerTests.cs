@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+using zalsaRen.Core;
+
+namespace zalsaRen.Tests
+{
+    /// <summary>Runs a checker through a Task as its console entry joins them, and returns the findings as text.</summary>
+    static class Check
+    {
+        public static List<string> Findings(Thesis thesis, IEssayChecker checker)
+        {
+            using var task = thesis.Initialize(checker);
+            task.Run(TaskRunMode.Shell);
+            return task.GetEssayExceptionSnapShot().Select(e => e.ToString()).ToList();
+        }
+    }
+}
