@@ -157,8 +157,8 @@ namespace zalsaRen.Core
                     break;
                 }
             }
-            // Paragraph-level exceptions are appended; Union drops duplicates by reference.
-            return mergedResult= finalList.Union(from paraException in essayException where paraException.faultyElement.LocalName == "p" select paraException);
+            // Paragraph-level exceptions, as folded above, are appended; Union drops duplicates by reference.
+            return mergedResult= finalList.Union(from paraException in z.Values where paraException.faultyElement.LocalName == "p" select paraException);
         }
     }
     public sealed class DisplayReadyEssayException : EssayException

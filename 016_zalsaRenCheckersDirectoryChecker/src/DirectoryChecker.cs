@@ -10,7 +10,7 @@ using zalsaRen.Interop;
 namespace zalsaRen.Checkers.DirectoryChecker
 {
     /// <summary>
-    /// Checks the table of contents title and entries against the TocTitle and TocContent formats
+    /// Checks the table of contents title and entries against the Menu and MenuContent formats
     /// of the standard document. Every mismatch is added to the task as an error.
     /// </summary>
     public class DirectoryChecker : IEssayChecker
@@ -41,15 +41,15 @@ namespace zalsaRen.Checkers.DirectoryChecker
         /// </summary>
         public void CommonRunBug(Run run, RunInfoEx standardRuninfo, zalsaRen.Core.Task task)
         {
-            RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.WINWORD);
+            RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
             if (stringRuninfo["isbold"] != standardRuninfo["isbold"])
             {
-                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.format, "此处是否加粗出现错误",
+                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "此处是否加粗出现错误",
                         run, task, true));
             }
             if (stringRuninfo["isitalic"] != standardRuninfo["isitalic"])
             {
-                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.format, "此处是否倾斜有错误",
+                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "此处是否倾斜有错误",
                         run, task, true));
             }
             // A colour mismatch is ignored when the run is "auto" or "0000FF", so the blue of a
@@ -58,7 +58,7 @@ namespace zalsaRen.Checkers.DirectoryChecker
                 && stringRuninfo["color"] != "auto"
                 && stringRuninfo["color"] != "0000FF")
             {
-                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.format, "此处字体的颜色不正确",
+                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "此处字体的颜色不正确",
                         run, task, true));
             }
         }
@@ -70,18 +70,18 @@ namespace zalsaRen.Checkers.DirectoryChecker
             if (theParagraph == null)
                 return;
             List<Paragraph> menuList = task.documentStructure.MenuList;
-            Paragraph standardDirectoryTitle = zalsaRen.Core.DocumentStructure.StandardFormats.GetStandardFormatByDocumentPart(zalsaRen.Core.DocumentStructure.DocumentParts.TocTitle, 0, task);
-            Paragraph standardDirectory = zalsaRen.Core.DocumentStructure.StandardFormats.GetStandardFormatByDocumentPart(zalsaRen.Core.DocumentStructure.DocumentParts.TocContent, 0, task);
+            Paragraph standardDirectoryTitle = zalsaRen.Core.DocumentStructure.StandardFormats.GetStandardFormatByDocumentPart(zalsaRen.Core.DocumentStructure.DocumentParts.Menu, 0, task);
+            Paragraph standardDirectory = zalsaRen.Core.DocumentStructure.StandardFormats.GetStandardFormatByDocumentPart(zalsaRen.Core.DocumentStructure.DocumentParts.MenuContent, 0, task);
             // First() throws when the standard paragraph has no run, so the standard template must
             // give a run to both the TOC title and the TOC content.
-            RunInfoEx standardDirectoryTitleRuninfo = new RunInfoEx(task.taskSetting.standardDocument, standardDirectoryTitle.Elements<Run>().First(), HostApplications.WINWORD);
-            RunInfoEx standardDirectoryRuninfo = new RunInfoEx(task.taskSetting.standardDocument, standardDirectory.Elements<Run>().First(), HostApplications.WINWORD);
+            RunInfoEx standardDirectoryTitleRuninfo = new RunInfoEx(task.taskSetting.standardDocument, standardDirectoryTitle.Elements<Run>().First(), HostApplications.MsOffice2010);
+            RunInfoEx standardDirectoryRuninfo = new RunInfoEx(task.taskSetting.standardDocument, standardDirectory.Elements<Run>().First(), HostApplications.MsOffice2010);
             // Compares the whole title text including spaces, so a title with one space too many
             // or too few is reported once as a content error.
             if (theParagraph.InnerText != standardDirectoryTitle.InnerText)
             {
                 task.AddEssayExceptionToEssayExceptionCollection(new EssayException(
-                        ExceptionType.content, "目录中间缺少空格或多空格", theParagraph, task, true)
+                        ExceptionType.Element, "目录中间缺少空格或多空格", theParagraph, task, true)
                         );
             }
             foreach (Run run in theParagraph.Elements<Run>())
@@ -97,15 +97,15 @@ namespace zalsaRen.Checkers.DirectoryChecker
 
                     CommonRunBug(run, standardDirectoryTitleRuninfo, task);
   
-                    RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.WINWORD);
+                    RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
                     if (standardDirectoryTitleRuninfo["runfonts"] != stringRuninfo["runfonts"])
                     {
-                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.format, "此处字体的格式不正确",
+                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "此处字体的格式不正确",
                                 run, task, true));
                     }
                     if (standardDirectoryTitleRuninfo["fontsize"] != stringRuninfo["fontsize"])
                     {
-                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.format, "此处字体的大小不正确",
+                        task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "此处字体的大小不正确",
                                 run, task, true));
                     }
 
@@ -140,11 +140,11 @@ namespace zalsaRen.Checkers.DirectoryChecker
                                         continue;
 
                                     CommonRunBug(run, standardDirectoryRuninfo, task);
-                                    RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.WINWORD);
+                                    RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
                                     if (stringRuninfo["runfonts"] != standardDirectoryRuninfo["runfonts"]
                                         && stringRuninfo["runfonts"] != "Times New Roman")
                                     {
-                                        task.AddEssayExceptionToEssayExceptionCollection(new zalsaRen.Core.EssayException(ExceptionType.format, "此处 的字体不正确",
+                                        task.AddEssayExceptionToEssayExceptionCollection(new zalsaRen.Core.EssayException(ExceptionType.Formatting, "此处 的字体不正确",
                                                 run, task, true));
                                     }
                                 }
@@ -164,7 +164,7 @@ namespace zalsaRen.Checkers.DirectoryChecker
                                             continue;
 
                                         CommonRunBug(run, standardDirectoryRuninfo, task);
-                                        RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.WINWORD);
+                                        RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
                                         // Hyperlinked entries accept "黑体" as well as "Times New
                                         // Roman" besides the standard font. Plain entries accept
                                         // only "Times New Roman".
@@ -179,7 +179,7 @@ namespace zalsaRen.Checkers.DirectoryChecker
                                             // have no such condition.
                                             if ((run.InnerText[0].ToString()).First() >= 128)
                                             {
-                                                task.AddEssayExceptionToEssayExceptionCollection(new zalsaRen.Core.EssayException(ExceptionType.format, "此处 的字体不正确",
+                                                task.AddEssayExceptionToEssayExceptionCollection(new zalsaRen.Core.EssayException(ExceptionType.Formatting, "此处 的字体不正确",
                                                         run, task, true));
                                             }
                                         }
@@ -199,11 +199,11 @@ namespace zalsaRen.Checkers.DirectoryChecker
                                 if ((run.InnerText[0].ToString()).First() >= 65 && (run.InnerText[0].ToString()).First() <= 122)
                                     continue;
                                 CommonRunBug(run, standardDirectoryRuninfo, task);
-                                RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.WINWORD);
+                                RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
                                 if (stringRuninfo["runfonts"] != standardDirectoryRuninfo["runfonts"]
                                     && stringRuninfo["runfonts"] != "Times New Roman")
                                 {
-                                    task.AddEssayExceptionToEssayExceptionCollection(new zalsaRen.Core.EssayException(ExceptionType.format, "此处 的字体不正确",
+                                    task.AddEssayExceptionToEssayExceptionCollection(new zalsaRen.Core.EssayException(ExceptionType.Formatting, "此处 的字体不正确",
                                             run, task, true));
                                 }
 

@@ -13,16 +13,16 @@ namespace zalsaRen.Checkers.DirectoryChecker
             Console.WriteLine("===================Task Information===================");
             DirectoryChecker oneChecker = new DirectoryChecker();
             zalsaRen.Core.Task task = new zalsaRen.Core.Task();
-            task.FilePath = @"D:0312906.docx";
+            task.FilePath = args[0];
 
-            task.taskSetting.StandardFormatDocumentPath = @"..\..\..\standard format.docx";
+            task.taskSetting.StandardFormatDocumentPath = args[1];
             task.taskType = "nkuB"; 
             // Initialize comes after the file path, reference document and task type are set and
             // before the checker is added, so it can read all three.
             task.Initialize();
             task.AddAChecker(oneChecker);
-            // TaskRunMode.End runs the task to completion.
-            task.Run(TaskRunMode.End);
+            // TaskRunMode.Console runs the task to completion and lists the findings.
+            task.Run(TaskRunMode.Console);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace zalsaRen.Tests
             thesis["body.3"] = thesis["body.3"].Replace("w:line=\"360\"", "w:line=\"480\"");
             thesis["body.2"] = thesis["body.2"].Replace("w:line=\"360\"", "w:line=\"480\"");
 
-            Assert.Equal(new[] { "该段行距错误@Office Open XML is the format of the documents.", "字体错误楷体@论文格式检查是一项繁琐的工作。" },
+            Assert.Equal(new[] { "字体错误楷体@论文格式检查是一项繁琐的工作。", "该段行距错误@Office Open XML is the format of the documents." },
                 Check.Findings(thesis, new zalsaRenBodyChecker()));
         }
 
@@ -47,7 +47,7 @@ namespace zalsaRen.Tests
             thesis["abstractCN"] = Thesis.P(Thesis.Center, (Thesis.Title, "摘要"));
             thesis["abstractCN.text"] = Thesis.P(Thesis.Indent, (Thesis.Text, "本文研究"), (Thesis.Label, "论文格式的自动检查。"));
 
-            Assert.Equal(new[] { "摘  要两字的内容不正确@摘要", "此处是否加粗出现错误@论文格式的自动检查。" },
+            Assert.Equal(new[] { "此处是否加粗出现错误@论文格式的自动检查。", "摘  要两字的内容不正确@摘要" },
                 Check.Findings(thesis, new AbstractChecker()));
         }
     }

@@ -5,14 +5,14 @@ using zalsaRen.Core;
 
 namespace zalsaRen.Tests
 {
-    /// <summary>Runs a checker through a Task as its console entry joins them, and returns the findings as text.</summary>
+    /// <summary>Runs a checker through a Task as its console entry joins them, and returns the findings as the console lists them.</summary>
     static class Check
     {
         public static List<string> Findings(Thesis thesis, IEssayChecker checker)
         {
             using var task = thesis.Initialize(checker);
             task.Run(TaskRunMode.Shell);
-            return task.GetEssayExceptionSnapShot().Select(e => e.ToString()).ToList();
+            return task.GetEssayExceptionCollectionSnapShot().Merge().Select(e => e.ToString()).ToList();
         }
     }
 }

@@ -175,18 +175,16 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
             // These parts are left out of the per-part loop; list paragraphs are handled
             // separately by LviCheck.
             var TargetDps = ((IEnumerable<DocumentParts>)Enum.GetValues(typeof(DocumentParts))).Where(dp =>
-                       !(dp == DocumentParts.EssayHeading || dp == DocumentParts.EssayTailer ||
-                       dp == DocumentParts.EssayTposer || dp == DocumentParts.EssayHposer  ||
-                       dp == DocumentParts.Confidential || dp == DocumentParts.StudentInformation ||
-                       dp == DocumentParts.CNAbstractContent || dp == DocumentParts.ENAbstractContent ||
-                       dp == DocumentParts.References || dp == DocumentParts.AcknowledgementsTitle ||
-                       dp == DocumentParts.LviLists || dp == DocumentParts.ReferenceNumTitle)
+                       !(dp == DocumentParts.CoverInfo ||
+                       dp == DocumentParts.abstractCN_Content || dp == DocumentParts.abstractEN_Content ||
+                       dp == DocumentParts.ReferneceContent || dp == DocumentParts.Acknowledgement ||
+                       dp == DocumentParts.LviParagraph)
                        );
 
 
             // The document default font size, used whenever a paragraph's first run yields no
             // readable size.
-            var defaultFontSz = double.Parse(((HpsMeasureType)(zalsaRen.Interop.DocumentSpecificDefault.GetDefaultOrSettingByPropertyName<FontSize>(tsk.TaskObjectRoot, tsk.taskSetting.hostApp))).Val);
+            var defaultFontSz = double.Parse(((HpsMeasureType)(zalsaRen.Interop.DocumentSpecificDefault.GetDefaultOrSettingByPropertyName<FontSize>("FontSize", typeof(FontSize), tsk.TaskObjectRoot, tsk.taskSetting.hostApp))).Val);
             double FontSize_taskSettings = defaultFontSz;
             #endregion
 
@@ -214,7 +212,7 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
                     // reference justification and is never compared.
                     Justification thisJust = new Justification();
 
-                    just = ParagraphPropertiesHelper.QParagraphPropertiesSingleValueProperty<Justification>(_p, tsk.TaskObjectRoot, tsk.taskSetting.hostApp);
+                    just = ParagraphPropertiesHelper.QParagraphPropertiesSingleValueProperty<Justification>("Justification", _p, tsk.taskSetting.standardDocument, tsk.taskSetting.hostApp);
 
                     // -1 marks "no reference yet"; the first paragraph of each part seeds these
                     // values at the bottom of the loop.
@@ -244,7 +242,7 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
                         }
                         #endregion
                         Indentation i= ParagraphIndentation.GetHierachicalParagraphIndentationEx(p, tsk.TaskObjectRoot, tsk.taskSetting.hostApp);
-                        Justification thisP = ParagraphPropertiesHelper.QParagraphPropertiesSingleValueProperty("Justification", p, tsk.TaskObjectRoot, tsk.taskSetting.hostApp);
+                        Justification thisP = (Justification)ParagraphPropertiesHelper.QParagraphPropertiesSingleValueProperty("Justification", p, tsk.TaskObjectRoot, tsk.taskSetting.hostApp);
                         if (thisJust.Val != null)
                         {
                             // Justified (Both) and Left count as equivalent, and every other
@@ -255,31 +253,29 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
                                 if (!((thisJust.Val == JustificationValues.Both && thisP.Val == JustificationValues.Left) ||
                                     (thisJust.Val == JustificationValues.Left && thisP.Val == JustificationValues.Both)))
                                 {
-                                    tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "该段落对齐情况与同类型上一段落不统一", p, tsk, true));
+                                    tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Alignment, "该段落对齐情况与同类型上一段落不统一", p, tsk, true));
                                     thisJust = thisP;
                                 }
                             }
                         }
 
                         #region left indentation (effective)
-                        double _currentLInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, checkOutLineLevel: false, app: tsk.taskSetting.hostApp);
+                        double _currentLInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, paperWidth: tsk.taskSetting.paperWidth, firstLine: false, ha: tsk.taskSetting.hostApp);
                         // InThreshold returns true when the difference exceeds the threshold, so
                         // this reports a deviation and then moves the reference to the deviating
                         // value.
                         if (currentLInd != -1 && InThreshold(tsk.taskSetting.threshold, _currentLInd, currentLInd))
                         {
-                            tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "该段落左缩进情况与同类型上一段落不统一", p, tsk, true));
+                            tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Alignment, "该段落左缩进情况与同类型上一段落不统一", p, tsk, true));
                             currentLInd = _currentLInd;
                         }
                         #endregion
 
                         #region right indentation (effective)
-                        // The right indentation is always measured as in Word, whatever the host
-                        // application setting.
-                        double _currentRInd = DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, app: HostApplications.WORD);
+                        double _currentRInd = DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, paperWidth: tsk.taskSetting.paperWidth);
                         if (currentRInd != -1 && InThreshold(tsk.taskSetting.threshold, _currentRInd, currentRInd))
                         {
-                            tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "该段落右缩进情况与同类型上一段落不统一", p, tsk, true));
+                            tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Alignment, "该段落右缩进情况与同类型上一段落不统一", p, tsk, true));
                             currentRInd = _currentRInd;
                         }
 
@@ -287,15 +283,14 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
 
                         #region Good indenting
                         // The first-line indent of two characters is required only for parts whose
-                        // name ends in "Content" (plus RVIMContent), with LoremIpsumContent
-                        // exempt.
-                        if ((dp == DocumentParts.RVIMContent || dp.ToString().EndsWith("Content")) && dp != DocumentParts.LoremIpsumContent)
+                        // name ends in "Content".
+                        if (dp.ToString().EndsWith("Content"))
                         {
                             // false selects the two-character comparison, which uses the font size
                             // in half-points.
                             if (TestForLeftIndentationFirstLine(tsk, _p, p, false, FontSize))
                             {
-                                tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, dp.ToLocalizedString() + "首行应当缩进2字符", p, tsk, true));
+                                tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Alignment, dp.ToReadableChinese(0) + "首行应当缩进2字符", p, tsk, true));
                                 
                             }
                         }
@@ -306,7 +301,7 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
                         {
                             if (TestForCenterStatus(tsk, p))
                             {
-                                tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, dp.ToLocalizedString() + "未居中", p, tsk, true));
+                                tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Alignment, dp.ToReadableChinese(0) + "未居中", p, tsk, true));
                             }
                         }
                         #endregion
@@ -320,12 +315,12 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
                         // comparisons above for the first paragraph of each part.
                         if (currentLInd == -1)
                         {
-                            currentLInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, checkOutLineLevel: false, app: tsk.taskSetting.hostApp);
+                            currentLInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, paperWidth: tsk.taskSetting.paperWidth, firstLine: false, ha: tsk.taskSetting.hostApp);
                         }
 
                         if (currentRInd == -1)
                         {
-                            currentRInd = DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, app: HostApplications.WORD);
+                            currentRInd = DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, paperWidth: tsk.taskSetting.paperWidth);
                         }
                     }
                     #endregion
@@ -349,7 +344,7 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
             for (int listLevel = 1; listLevel < LviCollection.Length; listLevel++)
             {
                 just = new Justification();
-                _p = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.LviLists, listLevel, tsk);
+                _p = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.LviParagraph, listLevel, tsk);
                 // Mutates the standard-format paragraph in place so that a missing justification
                 // counts as Left for later comparisons.
                 if(_p.ParagraphProperties.Justification == null)
@@ -369,7 +364,7 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
                     // 0.35277… ≈ 4.23 mm.
                     FontSize = double.Parse(ri.FontSize) / 2 * 0.35277777777777775;
 
-                    Justification thisP = ParagraphPropertiesHelper.QParagraphPropertiesSingleValueProperty("Justification", p, tsk.TaskObjectRoot, tsk.taskSetting.hostApp);
+                    Justification thisP = (Justification)ParagraphPropertiesHelper.QParagraphPropertiesSingleValueProperty("Justification", p, tsk.TaskObjectRoot, tsk.taskSetting.hostApp);
                     // The first paragraph of a level becomes the reference, so it is never
                     // reported as mismatched.
                     if (just.Val == null)
@@ -384,7 +379,7 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
                         {
                             // The last argument differs from the other reports here (false instead
                             // of true).
-                            tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "自适应::本段与本类段落的上一个对齐情况不一致", p, tsk, false));
+                            tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Alignment, "自适应::本段与本类段落的上一个对齐情况不一致", p, tsk, false));
                             just = thisP;
                         }
                     }
@@ -393,26 +388,26 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
                     // itself and passes.
                     if (currentLInd == -1)
                     {
-                        currentLInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, checkOutLineLevel: false, app: tsk.taskSetting.hostApp);
+                        currentLInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, paperWidth: tsk.taskSetting.paperWidth, firstLine: false, ha: tsk.taskSetting.hostApp);
                     }
 
                     if (currentRInd == -1)
                     {
-                        currentRInd = DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, app: HostApplications.WORD);
+                        currentRInd = DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, paperWidth: tsk.taskSetting.paperWidth);
                     }
 
-                    double _currentLInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, checkOutLineLevel: false, app: tsk.taskSetting.hostApp);
+                    double _currentLInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, paperWidth: tsk.taskSetting.paperWidth, firstLine: false, ha: tsk.taskSetting.hostApp);
                     if (InThreshold(tsk.taskSetting.threshold, _currentLInd, currentLInd))
                     {
-                        tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "该段落左缩进情况与同类型上一段落不统一", p, tsk, true));
+                        tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Alignment, "该段落左缩进情况与同类型上一段落不统一", p, tsk, true));
                         currentLInd = _currentLInd;
                     }
 
-                    double _currentRInd = DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, app: HostApplications.WORD);
+                    double _currentRInd = DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, paperWidth: tsk.taskSetting.paperWidth);
 
                     if (InThreshold(tsk.taskSetting.threshold, _currentRInd, currentRInd))
                     {
-                        tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "该段落右缩进情况与同类型上一段落不统一", p, tsk, true));
+                        tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Alignment, "该段落右缩进情况与同类型上一段落不统一", p, tsk, true));
                         currentRInd = _currentRInd;
                     }
 
@@ -422,17 +417,17 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
                     // millimetres is reported, which in effect requires zero.
                     if (TestForRightIndentation(tsk, p))
                     {
-                        tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "段落右缩进设置错误，应当为0", p, tsk, true));
+                        tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Alignment, "段落右缩进设置错误，应当为0", p, tsk, true));
 
                     }
 
-                    // Reports only when the two values are some combination of Left and Both that
-                    // are not equal, so other mismatches against the standard go unreported here.
+                    // Reports every difference from the standard except Left against Both, which
+                    // count as equivalent.
                     if (thisP.Val.Value != _p.ParagraphProperties.Justification.Val.Value)
                     {
-                        if (thisP.Val.Value == JustificationValues.Both || _p.ParagraphProperties.Justification.Val.Value == JustificationValues.Left)
-                            if (thisP.Val.Value == JustificationValues.Left || _p.ParagraphProperties.Justification.Val.Value == JustificationValues.Both)
-                                tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.MARKUP_ALIGNMENT, "段落对齐设置错误，应当为" + (_p.ParagraphProperties.Justification.Val.Value).ToString(), p, tsk, true));
+                        if (thisP.Val.Value != JustificationValues.Both || _p.ParagraphProperties.Justification.Val.Value != JustificationValues.Left)
+                            if (thisP.Val.Value != JustificationValues.Left || _p.ParagraphProperties.Justification.Val.Value != JustificationValues.Both)
+                                tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Alignment, "段落对齐设置错误，应当为" + (_p.ParagraphProperties.Justification.Val.Value).ToString(), p, tsk, true));
                     }
 
                     #endregion
@@ -445,7 +440,7 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
         /// </summary>
         static bool TestForRightIndentation(Task tsk, Paragraph p)
         {
-         return DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, app: HostApplications.WORD) > tsk.taskSetting.threshold;
+         return DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(p, tsk.TaskObjectRoot, paperWidth: tsk.taskSetting.paperWidth) > tsk.taskSetting.threshold;
         }
 
         /// <summary>
@@ -456,15 +451,15 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
         static bool TestForLeftIndentationFirstLine(Task tsk, Paragraph _p, Paragraph p, bool firstLine, double fontSize)
         {
             if (firstLine)
-                return Math.Abs(DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, checkOutLineLevel: false, app: tsk.taskSetting.hostApp) -
-                        DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(_p, tsk.TaskObjectRoot, a4width: tsk.taskSetting.paperWidth, checkOutLineLevel: false, app: tsk.taskSetting.hostApp)) > tsk.taskSetting.threshold;
+                return Math.Abs(DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(p, tsk.TaskObjectRoot, paperWidth: tsk.taskSetting.paperWidth, firstLine: false, ha: tsk.taskSetting.hostApp) -
+                        DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(_p, tsk.TaskObjectRoot, paperWidth: tsk.taskSetting.paperWidth, firstLine: false, ha: tsk.taskSetting.hostApp)) > tsk.taskSetting.threshold;
             else
             {
                 // Half-points to millimetres: 21 / 2 = 10.5 pt ≈ 3.70 mm, so two characters ≈ 7.41
                 // mm.
                 fontSize = 0.35277777777777775 * (fontSize / 2);
                 double memo1, memo2;
-                DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeterDualValue(p, tsk.TaskObjectRoot, out memo1, out memo2, a4width: tsk.taskSetting.paperWidth, app: tsk.taskSetting.hostApp);
+                DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeterDualValue(p, tsk.TaskObjectRoot, out memo1, out memo2, paperWidth: tsk.taskSetting.paperWidth, ha: tsk.taskSetting.hostApp);
                 // The difference between the two indent values must be within the threshold of two
                 // character widths.
                 return Math.Abs(Math.Abs(memo1 - memo2) - fontSize * 2) > tsk.taskSetting.threshold;
@@ -475,7 +470,7 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
         {
             // Anything other than Centered counts as failing, including statuses the helper cannot
             // decide.
-            return ParagraphCenterStatus.Centered != DocumentAlignmentHelper.QParagraphCenterStatusEx(p, tsk.TaskObjectRoot, tsk.taskSetting.threshold, tsk.taskSetting.hostApp, 146.4);
+            return ParagraphCenterStatus.WellCentered != DocumentAlignmentHelper.QParagraphCenterStatusEx(p, tsk.TaskObjectRoot, tsk.taskSetting.threshold, tsk.taskSetting.hostApp, 146.4);
         }
 
         /// <summary>
