@@ -56,7 +56,7 @@ namespace zalsaRen.Tests
             thesis.Lines.InsertRange(thesis.Lines.FindIndex(l => l.Key == "abstractCN"), english);
             using var task = thesis.Initialize();
 
-            Assert.Equal(new[] { DocumentParts.abstractEN, DocumentParts.KeywordInEnglish, DocumentParts.abstractCN, DocumentParts.KeywordInChinese,
+            Assert.Equal(new[] { DocumentParts.CoverInfo, DocumentParts.abstractEN, DocumentParts.KeywordInEnglish, DocumentParts.abstractCN, DocumentParts.KeywordInChinese,
                 DocumentParts.Menu, DocumentParts.MainDocumentBody, DocumentParts.Reference, DocumentParts.Acknowledgement },
                 task.documentStructure.documentElementSequence.documentKeyElmentSequence);
             Assert.Equal(DocumentParts.Appendix, task.taskSetting.standardDocumentKeyElementSequence.documentKeyElmentSequence.Last());

@@ -29,15 +29,15 @@ namespace zalsaRen.Checkers.FixedDocumentElementChecker {
                     var targetElement = task.documentStructure.AllParagraph[docIndex.Value];
                     // Bibliography and appendix only need to begin with the template text, with no
                     // trimming on either side.
-                    if (key == DocumentParts.Bibliography || key == DocumentParts.Appendix) {
+                    if (key == DocumentParts.Reference || key == DocumentParts.Appendix) {
                         if (!targetElement.InnerText.StartsWith(para.InnerText)) {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.FormatError, DocumentPartsExtensions.ToLocalizedString(key, -1, "zh-cn") + "的写法错误" + para.InnerText, targetElement, task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, DocumentPartsExtensions.ToReadableChinese(key, -1) + "的写法错误" + para.InnerText, targetElement, task, true));
                         }
                     } else {
                         // Other sections must match the template text exactly once leading and
                         // trailing whitespace are trimmed.
                         if (targetElement.InnerText.Trim() != para.InnerText.Trim()) {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.FormatError, DocumentPartsExtensions.ToLocalizedString(key, -1, "zh-cn") + "的写法应为" + para.InnerText, targetElement, task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, DocumentPartsExtensions.ToReadableChinese(key, -1) + "的写法应为" + para.InnerText, targetElement, task, true));
                         }
                     }
                 }

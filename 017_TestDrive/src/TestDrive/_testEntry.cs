@@ -7,18 +7,18 @@ namespace TestDrive
     {
         /// <summary>
         /// Builds a task for one document against the standard format template, registers only this
-        /// checker, and runs it in dry mode.
+        /// checker, runs it and lists its findings.
         /// </summary>
-        static void Main()
+        static void Main(string[] args)
         {
             var task = new Task();
-            task.FilePath = @"C:\Users\tester\Desktop\testFiles\9_debug.docx";
+            task.FilePath = args[0];
             task.taskType = "nkuB";
-            task.taskSetting.StandardFormatDocumentPath = @"E:\Programs\ProjectEssayCompiler\TestDrive\zalsaRen\standard format.docx";
+            task.taskSetting.StandardFormatDocumentPath = args[1];
             task.Initialize();
             var act = new zalsaRenDocumentKeyElementSequenceChecker();
             task.AddAChecker(act);
-            task.Run(TaskRunMode.Dry);
+            task.Run(TaskRunMode.Console);
         }
     }
 }

@@ -4,17 +4,15 @@ namespace TestDrive
     using DocumentFormat.OpenXml.Wordprocessing;
     using zalsaRen.Core;
     using zalsaRen.Core.DocumentStructure;
-    using zalsaRen.Core.SchemaSpecification;
     using System.IO.Packaging;
-    using System.Windows;
 
     class _testEntry
     {
-        static void Main()
+        static void Main(string[] args)
         {
             // Opened read-only, because the checker only reads the document and records its
             // findings on the task.
-            WordprocessingDocument document = WordprocessingDocument.Open(@"g:\testdrive\2.docx", false);
+            WordprocessingDocument document = WordprocessingDocument.Open(args[0], false);
             DocumentFormat.OpenXml.Wordprocessing.Document doc = document.MainDocumentPart.Document;
 
             NumberingInstance numberingInstance;
@@ -25,11 +23,12 @@ namespace TestDrive
             // The checker reads the cover lines from this structure, so it has to be built before
             // Run is called.
             t.documentStructure = DocumentStructure.
-                GenerateDocumentStructure(document, HostApplications.Word);
+                GenerateDocumentStructure(document, HostApplications.MsOffice2010);
 
             zalsaRen.Checkers.DocumentSignatureChecker.DocumentSignatureChecker s = 
                 new zalsaRen.Checkers.DocumentSignatureChecker.DocumentSignatureChecker();
-            s.Run(t);
+            t.AddAChecker(s);
+            t.Run(TaskRunMode.Console);
         }
     }
 }

@@ -42,7 +42,7 @@ namespace zalsaRen.Checkers.DocumentKeyElementSequenceChecker
                     // instead.
                     try
                     {
-                        previousElementOfCurrentSwitchingElement = keyElementSequence.documentKeyElmentSequence[currentIndex];
+                        previousElementOfCurrentSwitchingElement = standardElementSequence.documentKeyElmentSequence[currentIndex];
                         if (currentIndex > standardElementSequence.documentKeyElmentSequence.IndexOf(keyElementSequence.documentKeyElmentSequence[i + 1]))
                         {
                             previousElementOfCurrentSwitchingElement = keyElementSequence.documentKeyElmentSequence[0];
@@ -54,8 +54,8 @@ namespace zalsaRen.Checkers.DocumentKeyElementSequenceChecker
                         previousElementOfCurrentSwitchingElement = keyElementSequence.documentKeyElmentSequence[0];
                     }
 
-                    var errorStr = "错误关键字顺序:" + (keyElementSequence.documentKeyElmentSequence[i + 1].ToLocalizedString() + "应当紧贴" + previousElementOfCurrentSwitchingElement.ToLocalizedString() + "之后出现");
-                    tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Error, errorStr, tsk.documentStructure.NoWherePointer, tsk, true));
+                    var errorStr = "错误关键字顺序:" + (keyElementSequence.documentKeyElmentSequence[i + 1].ToReadableChinese(0) + "应当紧贴" + previousElementOfCurrentSwitchingElement.ToReadableChinese(0) + "之后出现");
+                    tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.ElementSequence, errorStr, tsk.documentStructure.NoWherePointer, tsk, true));
                 }
 
             // Lists template elements absent from the document. Except yields distinct items, so
@@ -67,7 +67,7 @@ namespace zalsaRen.Checkers.DocumentKeyElementSequenceChecker
                 // are not reported as missing.
                 if (standardElementSequence.documentKeyElementParagraphDictionary[ce].GetAttributes().Where(o => o.LocalName == "conditional").Count() == 0)
                 {
-                    tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Information, "缺少关键元素" + ce.ToLocalizedString(), tsk.documentStructure.NoWherePointer, tsk, true));
+                    tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Element, "缺少关键元素" + ce.ToReadableChinese(0), tsk.documentStructure.NoWherePointer, tsk, true));
                 }
             }
             #endregion

@@ -9,7 +9,7 @@ namespace zalsaRen.Checkers.DocumentSignatureChecker
     /// Compares the cover-page title and author lines with the file's Title and Creator properties,
     /// adding one format issue for each that differs or cannot be read.
     /// </summary>
-    internal class DocumentSignatureChecker : IEssayChecker
+    public class DocumentSignatureChecker : IEssayChecker
     {
         public void CheckSignature(Task task)
         {
@@ -18,8 +18,8 @@ namespace zalsaRen.Checkers.DocumentSignatureChecker
             // The cover line index depends on whether the cover uses the multi-major or the
             // single-major layout.
             int index = documentStructure.IsMultiMajor
-                ? DocumentStructure.GetItemMappedID("中文题目：", true)
-                : DocumentStructure.GetItemMappedID("中文题目：", false);
+                ? DocumentStructureHelper.GetItemMapped(false, "中文题目：")
+                : DocumentStructureHelper.GetItemMapped(true, "中文题目：");
 
             Paragraph paragraph = documentStructure.IsMultiMajor
                 ? documentStructure.CoverMultiMajorInfoList[index]
@@ -41,7 +41,7 @@ namespace zalsaRen.Checkers.DocumentSignatureChecker
                 {
                     task.AddEssayExceptionToEssayExceptionCollection(
                         new EssayException(
-                            ExceptionType.FormatIssue, 
+                            ExceptionType.Signature, 
                             "文档题目签名与文档题目签名不符", 
                             paragraph, 
                             task,
@@ -52,7 +52,7 @@ namespace zalsaRen.Checkers.DocumentSignatureChecker
             {
                 task.AddEssayExceptionToEssayExceptionCollection(
                     new EssayException(
-                        ExceptionType.FormatIssue,
+                        ExceptionType.Signature,
                         "文档题目签名与文档题目签名不符", 
                         paragraph, 
                         task,
@@ -60,8 +60,8 @@ namespace zalsaRen.Checkers.DocumentSignatureChecker
             }
 
             index = documentStructure.IsMultiMajor
-                ? DocumentStructure.GetItemMappedID("姓名：", true)
-                : DocumentStructure.GetItemMappedID("姓名：", false);
+                ? DocumentStructureHelper.GetItemMapped(false, "姓名：")
+                : DocumentStructureHelper.GetItemMapped(true, "姓名：");
 
             paragraph = documentStructure.IsMultiMajor
                  ? documentStructure.CoverMultiMajorInfoList[index]
@@ -81,7 +81,7 @@ namespace zalsaRen.Checkers.DocumentSignatureChecker
                 {
                     task.AddEssayExceptionToEssayExceptionCollection(
                         new EssayException(
-                            ExceptionType.FormatIssue, 
+                            ExceptionType.Signature, 
                             "文档作者签名与姓名不符", 
                             paragraph, 
                             task,
@@ -92,7 +92,7 @@ namespace zalsaRen.Checkers.DocumentSignatureChecker
             {
                 task.AddEssayExceptionToEssayExceptionCollection(
                     new EssayException(
-                        ExceptionType.FormatIssue, 
+                        ExceptionType.Signature, 
                         "文档作者签名与姓名不符", 
                         paragraph, 
                         task,
