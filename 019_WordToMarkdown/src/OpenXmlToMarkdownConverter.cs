@@ -102,7 +102,7 @@ namespace WordToMarkdown
             // For this host, styles from the styles-with-effects part are merged in, with
             // duplicates removed by StyleComparer. If that part is absent the exception is
             // swallowed, and only the regular styles are used.
-            if (ha == HostApplications.Wps)
+            if (ha == HostApplications.WPS)
             {
                 try
                 {
@@ -148,7 +148,8 @@ namespace WordToMarkdown
                                 {
                                     // Outline level is recorded first, so the numbering and regex
                                     // levels below only fill in paragraphs that have no level yet.
-                                    paragraphOutputLevels.Add(paragraph, style.StyleParagraphProperties.OutlineLevel.Val.Value);
+                                    // Outline levels count from 0, heading levels from 1.
+                                    paragraphOutputLevels.Add(paragraph, style.StyleParagraphProperties.OutlineLevel.Val.Value + 1);
                                     isTitleNodes.Add(paragraph, true);
                                 }
                             }
@@ -218,12 +219,13 @@ namespace WordToMarkdown
                         paragraphHardNumbering.Add(paragraph, paramgraphParser.GetParagraphFormatValue(paragraph));
                     }
 
-                    // Indentation is stored only for paragraphs without any level. Those
-                    // paragraphs are later emitted as indented code blocks.
+                    // Indentation is stored only for paragraphs without any level whose indent
+                    // passes the threshold. Those paragraphs are later emitted as indented code
+                    // blocks.
                     double paragraphLeftIndentation = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(paragraph,
                         doc, generationOptions.PaperWidth, true, generationOptions.HostApplication, false);
 
-                    if (!paragraphOutputLevels.ContainsKey(paragraph) && paragraphLeftIndentation != 0)
+                    if (!paragraphOutputLevels.ContainsKey(paragraph) && paragraphLeftIndentation > generationOptions.TreatAsCodeIndentationThreshold)
                     {
                         paragraphIndentation.Add(paragraph, paragraphLeftIndentation);
                     }

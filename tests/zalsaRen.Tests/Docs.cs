@@ -16,21 +16,21 @@ namespace zalsaRen.Tests
         public static WordprocessingDocument Open(string body, string styles = null, string numbering = null)
         {
             var stream = new MemoryStream();
-            Write(stream, body, styles, numbering, null, null);
+            Write(stream, body, styles, numbering, null, null, null);
             stream.Position = 0;
             return WordprocessingDocument.Open(stream, true);
         }
 
         /// <summary>Writes the document to a new file in the temporary folder and returns its path.</summary>
-        public static string Save(string body, string styles = null, string numbering = null, string title = null, string creator = null)
+        public static string Save(string body, string styles = null, string numbering = null, string title = null, string creator = null, string hyperlink = null)
         {
             string path = Path.Combine(Path.GetTempPath(), "zalsaRen-" + Guid.NewGuid() + ".docx");
             using (var stream = File.Create(path))
-                Write(stream, body, styles, numbering, title, creator);
+                Write(stream, body, styles, numbering, title, creator, hyperlink);
             return path;
         }
 
-        static void Write(Stream stream, string body, string styles, string numbering, string title, string creator)
+        static void Write(Stream stream, string body, string styles, string numbering, string title, string creator, string hyperlink)
         {
             using (var doc = WordprocessingDocument.Create(stream, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
             {
@@ -40,6 +40,8 @@ namespace zalsaRen.Tests
                 Write(main.AddNewPart<DocumentSettingsPart>(), "<w:settings " + Ns + "/>");
                 if (numbering != null)
                     Write(main.AddNewPart<NumberingDefinitionsPart>(), "<w:numbering " + Ns + ">" + numbering + "</w:numbering>");
+                if (hyperlink != null)
+                    main.AddHyperlinkRelationship(new Uri(hyperlink), true, "rIdLink");
                 doc.PackageProperties.Title = title;
                 doc.PackageProperties.Creator = creator;
             }

@@ -69,8 +69,16 @@ namespace zalsaRen.Core.DocumentStructure
             Region region = Region.Cover;
             foreach (Paragraph p in ds.AllParagraph)
             {
-                if (numbering != null)
-                    ds.RecordNumbering(p, numbering, styleDict);
+                // Counts each automatically numbered paragraph in document order.
+                NumberFormatValues numberFormat;
+                try
+                {
+                    if (numbering != null)
+                        DocumentStructureHelper.GetParagraphLevelNumbering(p, doc, numbering.Elements<NumberingInstance>(), numbering.Elements<AbstractNum>(), ds.paragraphNumbering, styleDict, out numberFormat, false, false);
+                }
+                catch
+                {
+                }
                 string text = Normalize(p.InnerText);
                 if (text == "")
                     continue;
@@ -251,7 +259,7 @@ namespace zalsaRen.Core.DocumentStructure
             if (DocumentStructureHelper.IsParagraphEndingWithTitleInalidTrailingChars(p) || p.InnerText.Trim().Length > 50)
                 return 0;
             OutlineLevel outline = p.ParagraphProperties == null ? null : p.ParagraphProperties.OutlineLevel;
-            foreach (Style s in StyleChain(p, styleDict))
+            foreach (Style s in DocumentStructureHelper.StyleChain(p, styleDict))
                 if (outline == null && s.StyleParagraphProperties != null)
                     outline = s.StyleParagraphProperties.OutlineLevel;
             if (outline != null && outline.Val != null && outline.Val.Value < 9)
@@ -265,60 +273,13 @@ namespace zalsaRen.Core.DocumentStructure
             return m.Success ? m.Groups[1].Value.Count(c => c == '.') + 1 : 0;
         }
 
-        static IEnumerable<Style> StyleChain(Paragraph p, Dictionary<string, Style> styleDict)
-        {
-            Style style;
-            string id = p.ParagraphProperties == null || p.ParagraphProperties.ParagraphStyleId == null ? null : p.ParagraphProperties.ParagraphStyleId.Val.Value;
-            var seen = new HashSet<string>();
-            while (id != null && seen.Add(id) && styleDict.TryGetValue(id, out style))
-            {
-                yield return style;
-                id = style.BasedOn == null ? null : style.BasedOn.Val.Value;
-            }
-        }
-
-        static NumberingProperties GetNumberingProperties(Paragraph p, Dictionary<string, Style> styleDict)
-        {
-            NumberingProperties numPr = p.ParagraphProperties == null ? null : p.ParagraphProperties.NumberingProperties;
-            if (numPr == null)
-                numPr = StyleChain(p, styleDict).Where(s => s.StyleParagraphProperties != null && s.StyleParagraphProperties.NumberingProperties != null)
-                    .Select(s => s.StyleParagraphProperties.NumberingProperties).FirstOrDefault();
-            return numPr == null || numPr.NumberingId == null || numPr.NumberingId.Val == 0 ? null : numPr;
-        }
-
         /// <summary>The list level (1-based) of a numbered or bulleted paragraph, 0 for others.</summary>
         static int ListLevel(Paragraph p, Dictionary<string, Style> styleDict)
         {
-            NumberingProperties numPr = GetNumberingProperties(p, styleDict);
+            NumberingProperties numPr = DocumentStructureHelper.GetNumberingProperties(p, styleDict);
             if (numPr == null)
                 return 0;
             return numPr.NumberingLevelReference == null ? 1 : numPr.NumberingLevelReference.Val.Value + 1;
-        }
-
-        /// <summary>
-        /// Counts an automatically numbered paragraph in document order, so that its label and level
-        /// text are known; bullets (level texts with no number) are left out.
-        /// </summary>
-        void RecordNumbering(Paragraph p, Numbering numbering, Dictionary<string, Style> styleDict)
-        {
-            NumberingProperties numPr = GetNumberingProperties(p, styleDict);
-            if (numPr == null)
-                return;
-            int ilvl = numPr.NumberingLevelReference == null ? 0 : numPr.NumberingLevelReference.Val.Value;
-            var abstractNums = numbering.Elements<AbstractNum>();
-            var instances = numbering.Elements<NumberingInstance>();
-            try
-            {
-                AbstractNum abstractNum;
-                Level level = ParagraphNumbering.GetResolvedLevel(numPr.NumberingId.Val, ilvl, abstractNums, instances, styleDict, out abstractNum);
-                if (level == null || level.LevelText == null || !Regex.IsMatch(level.LevelText.Val.Value, @"%\d"))
-                    return;
-                paragraphNumbering.AdjustNumberingInformation(abstractNum.AbstractNumberId.Value, ilvl, level.LevelText.Val.Value, level.StartNumberingValue.Val.Value, level.LevelRestart.Val.Value, abstractNums, instances, p, styleDict);
-                paragraphNumbering.ParagraphNumberingLevelText[p] = level.LevelText.Val.Value;
-            }
-            catch
-            {
-            }
         }
     }
 }

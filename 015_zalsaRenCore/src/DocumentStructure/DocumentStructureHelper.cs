@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using zalsaRen.Core.EnvironmentVariables;
 using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 
 namespace zalsaRen.Core.DocumentStructure
@@ -48,6 +50,64 @@ namespace zalsaRen.Core.DocumentStructure
             // An exact match is lowercased first, but the prefix test uses the raw text, so
             // "Abstract:" matches only through the exact "abstract" check.
             return Keys.Contains<string>(temp.ToLowerInvariant()) || Keys.Any(o => temp.StartsWith(o));
+        }
+
+        /// <summary>
+        /// The list level (1-based) of an automatically numbered or bulleted paragraph, or -1. The
+        /// paragraph is counted in paragraphNumbering, once and in document order, so that its label
+        /// (GetParagraphLevelStringUnformated, "" for a bullet) and its number format
+        /// (GetParagraphFormatValue) can be read back.
+        /// </summary>
+        public static int GetParagraphLevelNumbering(Paragraph paragraph, WordprocessingDocument doc, IEnumerable<NumberingInstance> numberingInstances, IEnumerable<AbstractNum> abstractNums,
+            ParagraphNumbering paragraphNumbering, Dictionary<string, Style> styles, out NumberFormatValues numberFormat, bool treatNumIdAsAbstractId, bool ignoreStyleNumbering)
+        {
+            numberFormat = NumberFormatValues.Decimal;
+            NumberingProperties numPr = GetNumberingProperties(paragraph, styles, ignoreStyleNumbering);
+            if (numPr == null || numberingInstances == null || abstractNums == null)
+                return -1;
+            int ilvl = numPr.NumberingLevelReference == null ? 0 : numPr.NumberingLevelReference.Val.Value;
+            AbstractNum abstractNum;
+            Level level = ParagraphNumbering.GetResolvedLevel(numPr.NumberingId.Val, ilvl, abstractNums, numberingInstances, styles, out abstractNum, treatNumIdAsAbstractId);
+            if (level == null)
+                return -1;
+            if (level.NumberingFormat != null && level.NumberingFormat.Val != null)
+                numberFormat = level.NumberingFormat.Val.Value;
+            string levelText = level.LevelText == null ? "" : level.LevelText.Val.Value;
+            if (Regex.IsMatch(levelText, @"%\d"))
+            {
+                paragraphNumbering.AdjustNumberingInformation(abstractNum.AbstractNumberId.Value, ilvl, levelText, level.StartNumberingValue.Val.Value, level.LevelRestart.Val.Value, abstractNums, numberingInstances, paragraph, styles);
+                paragraphNumbering.ParagraphNumberingLevelText[paragraph] = levelText;
+            }
+            else
+                paragraphNumbering.ParagraphNumberingDecimalFmt[paragraph] = "";
+            paragraphNumbering.ParagraphNumberingFormat[paragraph] = numberFormat;
+            return ilvl + 1;
+        }
+
+        /// <summary>
+        /// The numbering of a paragraph: its own, else (unless ignoreStyleNumbering) that of its
+        /// style chain; null for none or numId 0.
+        /// </summary>
+        internal static NumberingProperties GetNumberingProperties(Paragraph p, Dictionary<string, Style> styles, bool ignoreStyleNumbering = false)
+        {
+            NumberingProperties numPr = p.ParagraphProperties == null ? null : p.ParagraphProperties.NumberingProperties;
+            if (numPr == null && !ignoreStyleNumbering)
+                numPr = StyleChain(p, styles).Where(s => s.StyleParagraphProperties != null && s.StyleParagraphProperties.NumberingProperties != null)
+                    .Select(s => s.StyleParagraphProperties.NumberingProperties).FirstOrDefault();
+            return numPr == null || numPr.NumberingId == null || numPr.NumberingId.Val == 0 ? null : numPr;
+        }
+
+        /// <summary>The paragraph's style, then the styles it is based on.</summary>
+        internal static IEnumerable<Style> StyleChain(Paragraph p, Dictionary<string, Style> styles)
+        {
+            Style style;
+            string id = p.ParagraphProperties == null || p.ParagraphProperties.ParagraphStyleId == null ? null : p.ParagraphProperties.ParagraphStyleId.Val.Value;
+            var seen = new HashSet<string>();
+            while (id != null && seen.Add(id) && styles.TryGetValue(id, out style))
+            {
+                yield return style;
+                id = style.BasedOn == null ? null : style.BasedOn.Val.Value;
+            }
         }
 
         public static bool IsParagraphEndingWithTitleInalidTrailingChars(Paragraph p)

@@ -182,6 +182,12 @@ namespace zalsaRen.Core.DocumentStructure
         /// </summary>
         internal Dictionary<Paragraph, string> ParagraphNumberingDecimalFmt = new Dictionary<Paragraph, string>();
 
+        /// <summary>
+        /// Per paragraph, the number format of its level, recorded by
+        /// DocumentStructureHelper.GetParagraphLevelNumbering.
+        /// </summary>
+        internal Dictionary<Paragraph, NumberFormatValues> ParagraphNumberingFormat = new Dictionary<Paragraph, NumberFormatValues>();
+
 
         private List<NumberingInforamtion> numberingInformation = new List<NumberingInforamtion>();
 
@@ -403,6 +409,13 @@ namespace zalsaRen.Core.DocumentStructure
             {
                 throw new ApplicationException("This paragraph does not contain numbering inforamtion");
             }
+        }
+        public NumberFormatValues GetParagraphFormatValue(Paragraph p)
+        {
+            NumberFormatValues format;
+            if (ParagraphNumberingFormat.TryGetValue(p, out format))
+                return format;
+            throw new ApplicationException("This paragraph does not have a numbering property");
         }
         public string GetParagraphLevelStringUnformated(Paragraph p) {
             try
