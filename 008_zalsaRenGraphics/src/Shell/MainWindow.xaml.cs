@@ -100,8 +100,8 @@ namespace zalsaRen.Graphics.Shell
             // constructor has no dictionary, so InitTextForGlobalizaion and UI_DrawText need it to
             // be set first, as this method does.
             MainWindow w = new MainWindow();
-            w.LanguageBox.ItemsSource = zalsaRen.Graphics.Globalization.Environment.SupportedLanguages;
-            w.shellResourceDictionary = zalsaRen.Graphics.Globalization.Environment.SettingFile.ResourceDictionary;
+            w.LanguageBox.ItemsSource = Environment.SupportedLanguages;
+            w.shellResourceDictionary = Environment.SettingFile.ResourceDictionary;
             w.InitTextForGlobalizaion();
             return w;
         }
@@ -578,8 +578,8 @@ namespace zalsaRen.Graphics.Shell
             // SelectedIndex is used as an index into SupportedLanguageIDs, so that list must share
             // the order of SupportedLanguages bound in Create. The new culture is only stored
             // here; TakeAffectNextTimeTextBlock tells the user it applies on the next start.
-            zalsaRen.Graphics.Globalization.Environment.SettingFile.DisplayCulture =
-                zalsaRen.Graphics.Globalization.Environment.SupportedLanguageIDs
+            Environment.SettingFile.DisplayCulture =
+                Environment.SupportedLanguageIDs
                 [LanguageBox.SelectedIndex];
         }
     }

@@ -23,6 +23,9 @@ namespace zalsaRen.Core.Platform
         public string Type { get => type; set => type = value; }
         public string Name { get => name; set => name = value; }
         public string FilePath { get => localPath; set => localPath = value; }
+        /// <summary>True once Load has succeeded.</summary>
+        [XmlIgnore]
+        public bool IsLoaded { get; protected set; }
     }
     [XmlInclude(typeof(Component))]
     public class CheckerComponent : Component
@@ -42,6 +45,7 @@ namespace zalsaRen.Core.Platform
             Checker = Activator.CreateInstance(t) as IEssayChecker;
             CheckerDescription = Checker.GetDescription(argument);
             Name = Checker.GetName(argument);
+            IsLoaded = true;
         }
 
 
@@ -88,5 +92,9 @@ namespace zalsaRen.Core.Platform
 
     }
 
-    public class ComponentCollection : List<Component> { }
+    public class ComponentCollection : List<Component>
+    {
+        public ComponentCollection() { }
+        public ComponentCollection(IEnumerable<Component> components) : base(components) { }
+    }
 }
