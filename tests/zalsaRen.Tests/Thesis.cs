@@ -75,6 +75,8 @@ namespace zalsaRen.Tests
 
         public Thesis Add(string key, string xml) { Lines.Add(new KeyValuePair<string, string>(key, xml)); return this; }
 
+        public Thesis Insert(string beforeKey, string key, string xml) { Lines.Insert(Lines.FindIndex(l => l.Key == beforeKey), new KeyValuePair<string, string>(key, xml)); return this; }
+
         public string this[string key]
         {
             get => Lines.First(l => l.Key == key).Value;
