@@ -50,10 +50,7 @@ namespace zalsaRen.Tests
         [Fact]
         public void DocumentElementSequenceListsKeyPartsInTheThesisOrder()
         {
-            var thesis = new Thesis();
-            var english = thesis.Lines.Where(l => l.Key == "abstractEN" || l.Key == "abstractEN.text" || l.Key == "keywordsEN").ToList();
-            thesis.Lines.RemoveAll(english.Contains);
-            thesis.Lines.InsertRange(thesis.Lines.FindIndex(l => l.Key == "abstractCN"), english);
+            var thesis = new Thesis().Move("abstractCN", "abstractEN", "abstractEN.text", "keywordsEN");
             using var task = thesis.Initialize();
 
             Assert.Equal(new[] { DocumentParts.CoverInfo, DocumentParts.abstractEN, DocumentParts.KeywordInEnglish, DocumentParts.abstractCN, DocumentParts.KeywordInChinese,

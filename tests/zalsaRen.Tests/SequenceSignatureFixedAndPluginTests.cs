@@ -15,10 +15,7 @@ namespace zalsaRen.Tests
         [Fact]
         public void SequenceCheckerReportsAnEnglishAbstractBeforeTheChineseOneAndAMissingPart()
         {
-            var thesis = new Thesis();
-            var english = thesis.Lines.Where(l => l.Key == "abstractEN" || l.Key == "abstractEN.text" || l.Key == "keywordsEN").ToList();
-            thesis.Lines.RemoveAll(english.Contains);
-            thesis.Lines.InsertRange(thesis.Lines.FindIndex(l => l.Key == "abstractCN"), english);
+            var thesis = new Thesis().Move("abstractCN", "abstractEN", "abstractEN.text", "keywordsEN");
             thesis.Remove("acknowledgement").Remove("acknowledgement.text");
 
             Assert.Equal(new[] { "错误关键字顺序:中文摘要应当紧贴未知文档元素之后出现;缺少关键元素致谢@" },
@@ -28,11 +25,8 @@ namespace zalsaRen.Tests
         [Fact]
         public void SequenceCheckerNamesThePredecessorFromTheTemplateWhenAPartIsMissingBeforeIt()
         {
-            var thesis = new Thesis();
+            var thesis = new Thesis().Move("reference", "acknowledgement", "acknowledgement.text");
             thesis.Lines.RemoveAll(l => l.Key.StartsWith("menu"));
-            var acknowledgement = thesis.Lines.Where(l => l.Key.StartsWith("acknowledgement")).ToList();
-            thesis.Lines.RemoveAll(acknowledgement.Contains);
-            thesis.Lines.InsertRange(thesis.Lines.FindIndex(l => l.Key == "reference"), acknowledgement);
 
             Assert.Equal(new[] { "错误关键字顺序:参考文献应当紧贴正文之后出现;缺少关键元素目录@" },
                 Check.Findings(thesis, new zalsaRenDocumentKeyElementSequenceChecker()));

@@ -75,6 +75,15 @@ namespace zalsaRen.Tests
 
         public Thesis Add(string key, string xml) { Lines.Add(new KeyValuePair<string, string>(key, xml)); return this; }
 
+        /// <summary>Moves the lines with these keys, in their order, to just before the line beforeKey.</summary>
+        public Thesis Move(string beforeKey, params string[] keys)
+        {
+            var moved = Lines.Where(l => keys.Contains(l.Key)).ToList();
+            Lines.RemoveAll(moved.Contains);
+            Lines.InsertRange(Lines.FindIndex(l => l.Key == beforeKey), moved);
+            return this;
+        }
+
         public Thesis Insert(string beforeKey, string key, string xml) { Lines.Insert(Lines.FindIndex(l => l.Key == beforeKey), new KeyValuePair<string, string>(key, xml)); return this; }
 
         public string this[string key]
