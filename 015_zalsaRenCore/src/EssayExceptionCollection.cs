@@ -86,9 +86,8 @@ namespace zalsaRen.Core
             }
             foreach (Paragraph p in paraList)
             {
-                // Runs inside a hyperlink have the hyperlink as parent, so they never match here
-                // even though their paragraph was listed.
-                var ee=from o in possibilityRun where o.faultyElement.Parent as Paragraph == p select o;
+                // Runs inside a hyperlink belong to the paragraph that holds the hyperlink.
+                var ee=from o in possibilityRun where o.faultyElement.Ancestors<Paragraph>().FirstOrDefault() == p select o;
                 var sl=ee.ToList();
                 if (sl.Count == 0)
                     continue;
@@ -107,7 +106,7 @@ namespace zalsaRen.Core
                 // Removes these exceptions so repeated entries of the same paragraph yield nothing
                 // further.
                 possibilityRun = possibilityRun.Except(sl);
-                var actualRuns = p.Elements<Run>().ToList();
+                var actualRuns = p.Descendants<Run>().ToList();
                 bool[,] matrix = new bool[actualRuns.Count(),sl.Count()];
                 var b = new DisplayReadyEssayException();
                 var lastExc = sl[0];

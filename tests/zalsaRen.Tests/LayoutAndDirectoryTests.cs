@@ -44,7 +44,10 @@ namespace zalsaRen.Tests
             thesis["menu.2"] = thesis["menu.2"].Replace(Thesis.Text + "<w:t xml:space=\"preserve\">1.1 研究背景",
                 "<w:rPr><w:rFonts w:ascii=\"楷体\" w:eastAsia=\"楷体\" w:hAnsi=\"楷体\"/><w:sz w:val=\"24\"/></w:rPr><w:t xml:space=\"preserve\">1.1 研究背景");
 
-            Assert.Equal(new[] { "此处 的字体不正确@1.1 研究背景", "目录中间缺少空格或多空格@目录" }, Check.Findings(thesis, new DirectoryChecker()));
+            thesis["menu.3"] = "<w:p><w:hyperlink w:anchor=\"_Toc3\"><w:r><w:rPr><w:rFonts w:ascii=\"楷体\" w:eastAsia=\"楷体\" w:hAnsi=\"楷体\"/><w:sz w:val=\"24\"/></w:rPr><w:t>参考文献</w:t></w:r>" +
+                "<w:r><w:tab/></w:r><w:r>" + Thesis.Text + "<w:t>3</w:t></w:r></w:hyperlink></w:p>";
+
+            Assert.Equal(new[] { "此处 的字体不正确@1.1 研究背景", "此处 的字体不正确@参考文献", "目录中间缺少空格或多空格@目录" }, Check.Findings(thesis, new DirectoryChecker()));
         }
     }
 }
