@@ -68,7 +68,7 @@ namespace zalsaRen.Interop
 				}
 				defaultStyle =
 					styleChildElements
-						.FirstOrDefault(o => o.Type == StyleValues.Paragraph && o.Default.Value)
+						.FirstOrDefault(o => o.Type == StyleValues.Paragraph && o.Default != null && o.Default.Value)
 						;
 				// The full style list is cached with the default style, so later lookups for this
 				// document can skip scanning the style parts.

@@ -200,7 +200,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             // First throws if the full style list has no default paragraph style, and
             // Default.Value throws for styles whose Default attribute is absent and which come
             // before the default one.
-            Style defaultStyle = fullStyles.First(o => o.Type == StyleValues.Paragraph && o.Default.Value);
+            Style defaultStyle = fullStyles.First(o => o.Type == StyleValues.Paragraph && o.Default != null && o.Default.Value);
             if (defaultStyle.StyleParagraphProperties != null)
             {
                 if (defaultStyle.StyleParagraphProperties.Indentation != null)
@@ -433,7 +433,7 @@ namespace zalsaRen.Interop.ParagraphStyle
                 }
             }
 
-            Style defaultStyle = fullStyles.First(o => o.Type == StyleValues.Paragraph && o.Default.Value);
+            Style defaultStyle = fullStyles.First(o => o.Type == StyleValues.Paragraph && o.Default != null && o.Default.Value);
             if (defaultStyle.StyleParagraphProperties != null)
             {
                 if (defaultStyle.StyleParagraphProperties.Indentation != null)

@@ -259,7 +259,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             #region document-defaults
             // First throws InvalidOperationException when no paragraph style is marked as default.
             // The table multi-value variant uses FirstOrDefault and skips this source instead.
-            Style style1 = stylesInXML.First(o => o.Type == StyleValues.Paragraph && o.Default == true);
+            Style style1 = stylesInXML.First(o => o.Type == StyleValues.Paragraph && o.Default != null && o.Default == true);
             if (style1.StyleParagraphProperties != null)
             {
                 if (style1.StyleParagraphProperties.GetType().GetProperty(propertyName).GetValue(style1.StyleParagraphProperties, null) != null)
@@ -455,7 +455,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             #region document-defaults
             // FirstOrDefault lets a document without a default paragraph style skip this source
             // instead of throwing.
-            Style style = stylesInXML.FirstOrDefault(o => o.Type == StyleValues.Paragraph && o.Default == true);
+            Style style = stylesInXML.FirstOrDefault(o => o.Type == StyleValues.Paragraph && o.Default != null && o.Default == true);
             if (style != null)
             {
                 if (style.StyleParagraphProperties != null)
@@ -651,7 +651,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             #endregion
             #region document-defaults
             // Throws InvalidOperationException if no default paragraph style exists.
-            Style style1 = stylesInXML.First(o => o.Type == StyleValues.Paragraph && o.Default == true);
+            Style style1 = stylesInXML.First(o => o.Type == StyleValues.Paragraph && o.Default != null && o.Default == true);
             if (style1.StyleParagraphProperties != null)
             {
                 if (style1.StyleParagraphProperties.GetType().GetProperty(propertyName).GetValue(style1.StyleParagraphProperties, null) != null)
@@ -831,7 +831,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             #endregion
             #region document-defaults (deprecated)
             // First throws when the styles contain no default paragraph style.
-            Style style = stylesInXML.First(o => o.Type == StyleValues.Paragraph && o.Default == true);
+            Style style = stylesInXML.First(o => o.Type == StyleValues.Paragraph && o.Default != null && o.Default == true);
             if (style.StyleParagraphProperties != null)
             {
                 if (style.StyleParagraphProperties.GetType().GetProperty(propertyName).GetValue(style.StyleParagraphProperties, null) != null)

@@ -252,7 +252,8 @@ namespace zalsaRen.Core.DocumentStructure
 
         /// <summary>
         /// The heading level (1-based) from the outline level of the paragraph or its styles, else
-        /// from its automatic numbering, else from a hand-written number such as 第1章 or 1.2; 0 for no heading.
+        /// from automatic numbering in the form of a chapter number (%1, %1.%2, 第%1章; lists such as
+        /// %1. or (%1) are no headings), else from a hand-written number such as 第1章 or 1.2; 0 for no heading.
         /// </summary>
         int GetHeadingLevel(Paragraph p, Dictionary<string, Style> styleDict)
         {
@@ -265,7 +266,7 @@ namespace zalsaRen.Core.DocumentStructure
             if (outline != null && outline.Val != null && outline.Val.Value < 9)
                 return outline.Val.Value + 1;
             if (paragraphNumbering.ParagraphNumberingLevelText.ContainsKey(p))
-                return Regex.IsMatch(paragraphNumbering.GetParagraphLevelText(p), @"^第?%\d(\.%\d)*[.．章节]?$") ? paragraphNumbering.GetTitleParagraphLevelInferedByNumbering(p) : 0;
+                return Regex.IsMatch(paragraphNumbering.GetParagraphLevelText(p), @"^第?%\d(\.%\d)*[章节]?$") ? paragraphNumbering.GetTitleParagraphLevelInferedByNumbering(p) : 0;
             string text = p.InnerText.Trim();
             if (Regex.IsMatch(text, @"^第[0-9一二三四五六七八九十]+章"))
                 return 1;
