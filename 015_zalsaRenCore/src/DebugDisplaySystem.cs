@@ -25,6 +25,8 @@ namespace zalsaRen.Core
             bool isLastLine = false;
             int tLength = this.OutPut.Length;
             int nLine = 0;
+            int start = 0; // characters of OutPut printed on the lines before
+            int columns = 0;
 
 
             while (true)
@@ -36,30 +38,26 @@ namespace zalsaRen.Core
                 return;
                 }
                 Console.Write("* ");
+                columns = 0;
                 try
                 {
                     for (int i = 0; i < 56; i++)
                     {
 
-                        Console.Write(this.OutPut[pIndex + nLine * 56]);
                         // Characters above 255 count as two columns, so such a line holds fewer
-                        // characters.
-                        if (OutPut[pIndex + nLine * 56] > 255) { i++; }
+                        // characters; one that would pass column 56 begins the next line.
+                        if (OutPut[start + pIndex] > 255 && ++i == 56) { break; }
+                        Console.Write(this.OutPut[start + pIndex]);
                         pIndex++;
+                        columns = i + 1;
                     }
+                    start += pIndex;
                     pIndex = 0;
-                    Console.Write(" *\n");
+                    Console.Write(" *".PadLeft(58 - columns, ' ') + "\n");
                 }
                 catch
                 {
-                    try
-                    {
-                        Console.Write(this.OutPut.Substring(nLine * 56, 56 - pIndex) + " *".PadLeft(58 - pIndex, ' '));
-                    }
-                    catch
-                    {
-                        Console.Write(" *".PadLeft(58 - pIndex, ' '));
-                    }
+                    Console.Write(" *".PadLeft(58 - columns, ' '));
 
                     isLastLine = true;
                 }

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml.Wordprocessing;
 using Xunit;
@@ -74,6 +76,22 @@ namespace zalsaRen.Tests
             Assert.Equal("字体错误;字号错误@论文格式检查是一项繁琐的工作。", merged[0].ToString());
             Assert.Equal(ExceptionType.Font | ExceptionType.Formatting, merged[0].exceptionType);
             Assert.Same(task.documentStructure.NoWherePointer, merged[1].faultyElement);
+        }
+
+        [Fact]
+        public void DisplayToConsolePrintsEveryCharacterOnceInLinesOf56Columns()
+        {
+            const string text = "1错误关键字顺序:中文摘要应当紧贴未知文档元素之后出现;错误关键字顺序:参考文献应当紧贴正文之后出现@致谢TYPE:ElementSequence";
+            var console = Console.Out;
+            var written = new StringWriter();
+            Console.SetOut(written);
+            try { new DebugDisplaySystem { Title = "Exception", OutPut = text }.DisplayToConsole(); }
+            finally { Console.SetOut(console); }
+
+            var lines = written.ToString().Split('\n').Where(l => l.StartsWith("* ")).ToList();
+            Assert.True(lines.Count > 2);
+            Assert.All(lines, l => Assert.Equal(60, l.Sum(c => c > 255 ? 2 : 1)));
+            Assert.Equal(text, string.Concat(lines.Select(l => l.Substring(2, l.Length - 4).TrimEnd())));
         }
     }
 }
