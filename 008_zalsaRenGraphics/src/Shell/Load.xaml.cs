@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows;
+using System.Windows.Media.Animation;
 using System.Reflection;
 using zalsaRen.Core.Platform;
 using zalsaRen.Graphics.Globalization;
@@ -25,6 +26,8 @@ namespace zalsaRen.Graphics.Shell
         // The Load Event
         private void Load_Loaded(object sender, RoutedEventArgs e)
         {
+            // The arcs and the text turn while the language pack and the checkers load.
+            (grid1.Resources["rateOfChaos"] as Storyboard).Begin(this);
             // Thread it in order that the UI will not block
             ThreadPool.QueueUserWorkItem((o) =>
             {
