@@ -442,7 +442,7 @@ namespace obraVex
             }
             if (sender == Documentation)
             {
-                System.Diagnostics.Process.Start(@"x:\zalsaRen Documentation.chm");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(@"x:\zalsaRen Documentation.chm") { UseShellExecute = true });
             }
             if (sender == WhatsNew)
             {
@@ -474,7 +474,7 @@ namespace obraVex
             {
                 // The button text is started as a path. The placeholder text and any failure to
                 // start are swallowed.
-                System.Diagnostics.Process.Start((sender as Button).Content.ToString());
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo((sender as Button).Content.ToString()) { UseShellExecute = true });
             }
             catch
             {

@@ -318,7 +318,7 @@ namespace zalsaRenBugCheckSystem
                 // Process.Start passes the link to the shell, which opens it with the default
                 // handler for that URI. A missing file or bad URI shows the navigation message
                 // instead.
-                System.Diagnostics.Process.Start((sender as Hyperlink).NavigateUri.ToString());
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo((sender as Hyperlink).NavigateUri.ToString()) { UseShellExecute = true });
             }
             catch
             {
