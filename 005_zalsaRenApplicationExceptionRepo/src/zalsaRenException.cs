@@ -98,12 +98,12 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
     { MatchCollection matches = fileWalker.Matches(StackTrace);
       foreach (Match m in matches)
       {
-        System.Diagnostics.Process.Start(m.Groups[1].Value);
+        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(m.Groups[1].Value) { UseShellExecute = true });
       }
     }
     public void OpenTestFile()
     {
-      System.Diagnostics.Process.Start(TestFilePath);
+      System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(TestFilePath) { UseShellExecute = true });
     }
     public void Distribute(string toMemberID)
     {
@@ -162,12 +162,12 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
     {
       string emailAddress = DeveloperInformation.GetDeveloperEmailByID(toMemberID);
       
-      System.Diagnostics.Process.Start("mailto:" + emailAddress + "?subject=zalsaRen Runtime Exception Notification&body=" + 
+      System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mailto:" + emailAddress + "?subject=zalsaRen Runtime Exception Notification&body=" + 
         "ExceptionTypeName:" + EscapeForMail(ExceptionTypeName) + "%0a" +
         "SourceFileLocation:" + EscapeForMail(SourceFilePath) + "%0a" +
         "TestFilePath:" + EscapeForMail(@"x:\zalsaren bug check system\testfiles\"+TestFilePath) + "%0a" +
         "StackTrace:" + EscapeForMail(StackTrace) + "%0a" +
-      "Message" + EscapeForMail(Message));
+      "Message" + EscapeForMail(Message)) { UseShellExecute = true });
       
       
       
