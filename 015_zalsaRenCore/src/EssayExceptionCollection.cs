@@ -141,13 +141,16 @@ namespace zalsaRen.Core
                     }
                     if (ll == possibilityRuns.Count)
                         break;
+                    // A gap between problem runs ends this entry; the next group starts another.
                     if (match)
                     {
                         match = false;
                         finalList.Add(b);
+                        b = new DisplayReadyEssayException();
                     }
                     if (ll < sl.Count)
                     {
+                        lastExc = sl[ll];
                         currentRunIdx = actualRuns.IndexOf(possibilityRuns[ll]);
                         possiRun = possibilityRuns[ll];
                         lastRun = actualRuns[currentRunIdx];

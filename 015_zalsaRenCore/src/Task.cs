@@ -237,17 +237,19 @@ namespace zalsaRen.Core
                 report.DistributionID = ApplicationExceptionReportingRecordingRedistributing.DeveloperInformation.GetIDByDeveloperName(DeveloperName);
 
                 report.TestFilePath = this.FilePath;
-                report.Distribute(report.DistributionID);
-                report.Notify(report.DistributionID); 
 
                 //This info is key to distribute to correct developers;
                 var referencedAssemblies = System.Reflection.Assembly.GetCallingAssembly().GetReferencedAssemblies().ToList();
                 referencedAssemblies.Add(System.Reflection.Assembly.GetCallingAssembly().GetName());
-                var q = referencedAssemblies.FirstOrDefault(o => o.Name.ToLowerInvariant() == ex.Source.ToLowerInvariant());
+                // An exception from an assembly the caller does not reference, or with no source,
+                // is reported without a version.
+                var q = referencedAssemblies.FirstOrDefault(o => string.Equals(o.Name, ex.Source, StringComparison.OrdinalIgnoreCase));
 
 
-                string version = q.Version.ToString();
+                string version = q == null ? null : q.Version.ToString();
                 report.AssemblyVersion = version;
+                report.Distribute(report.DistributionID);
+                report.Notify(report.DistributionID); 
 
                 throw ex;
             }
@@ -422,7 +424,9 @@ namespace zalsaRen.Core
                 if (!Disposed)//if not yet disposed, release all resources;
                 {
                     Disposed = true;
-                    this.TaskObjectRoot.Dispose();
+                    // Initialize may never have opened the document.
+                    if (this.TaskObjectRoot != null)
+                        this.TaskObjectRoot.Dispose();
 
                 }
               

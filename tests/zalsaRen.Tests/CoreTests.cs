@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml.Wordprocessing;
@@ -64,18 +65,41 @@ namespace zalsaRen.Tests
         [Fact]
         public void MergeFoldsTwoFindingsOnOneRunIntoOneEntry()
         {
-            using var task = new Thesis().Initialize();
+            var thesis = new Thesis();
+            thesis["body.2"] = Thesis.P(Thesis.Spacing + Thesis.Indent, (Thesis.Text, "国内"), (Thesis.Text, "已有一些"), (Thesis.Text, "研究。"));
+            using var task = thesis.Initialize();
             var run = task.documentStructure.MainDocumentBody[0].Elements<Run>().First();
             task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体错误", run, task, true));
             task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "字号错误", run, task, true));
             task.AddEssayExceptionToEssayExceptionCollection(new EssayException(task) { Description = "纸张宽度设置错误" });
+            var runs = task.documentStructure.MainDocumentBody[1].Elements<Run>().ToList();
+            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体错误", runs[0], task, true));
+            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体错误", runs[2], task, true));
 
             var merged = task.GetEssayExceptionCollectionSnapShot().Merge().ToList();
 
-            Assert.Equal(2, merged.Count);
-            Assert.Equal("字体错误;字号错误@论文格式检查是一项繁琐的工作。", merged[0].ToString());
+            Assert.Equal(new[] { "字体错误;字号错误@论文格式检查是一项繁琐的工作。", "字体错误@国内", "字体错误@研究。", "纸张宽度设置错误@" }, merged.Select(e => e.ToString()));
             Assert.Equal(ExceptionType.Font | ExceptionType.Formatting, merged[0].exceptionType);
-            Assert.Same(task.documentStructure.NoWherePointer, merged[1].faultyElement);
+            Assert.Same(task.documentStructure.NoWherePointer, merged[3].faultyElement);
+        }
+
+        [Fact]
+        public void AStartOverrideOfOneNumberingInstanceLeavesTheOtherInstancesOfItsAbstractNumberingAlone()
+        {
+            using var doc = Docs.Open("", null, Thesis.Numbering + "<w:num w:numId=\"2\"><w:abstractNumId w:val=\"0\"/><w:lvlOverride w:ilvl=\"0\"><w:startOverride w:val=\"5\"/></w:lvlOverride></w:num>");
+            var numbering = doc.MainDocumentPart.NumberingDefinitionsPart.Numbering;
+            Level Resolve(int numId) => ParagraphNumbering.GetResolvedLevel(numId, 0, numbering.Elements<AbstractNum>(), numbering.Elements<NumberingInstance>(), new Dictionary<string, Style>(), out _);
+
+            Assert.Equal(5, Resolve(2).StartNumberingValue.Val.Value);
+            Assert.Equal(1, Resolve(1).StartNumberingValue.Val.Value);
+        }
+
+        [Fact]
+        public void ATaskWhoseDocumentDidNotOpenDisposesQuietly()
+        {
+            var task = new Task { FilePath = Path.Combine(Path.GetTempPath(), "zalsaRen-missing.docx") };
+            Assert.Throws<FileNotFoundException>(task.Initialize);
+            task.Dispose();
         }
 
         [Fact]

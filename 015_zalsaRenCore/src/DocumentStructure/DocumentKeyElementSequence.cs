@@ -263,8 +263,7 @@ namespace zalsaRen.Core.DocumentStructure
         }
 
         /// <summary>
-        /// Returns the position of the first match; when dp is absent it returns the last index,
-        /// not -1, and -1 only for an empty collection.
+        /// Returns the position of the first match, or -1 when dp is absent.
         /// </summary>
         public static int IndexOf(this IEnumerable<DocumentParts> dpCollection, DocumentParts dp)
         {
@@ -278,7 +277,7 @@ namespace zalsaRen.Core.DocumentStructure
                 }
             }
 
-            return list.Length - 1;
+            return -1;
         }
     }
 }

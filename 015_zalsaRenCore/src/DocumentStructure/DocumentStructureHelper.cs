@@ -47,9 +47,8 @@ namespace zalsaRen.Core.DocumentStructure
 
         public static bool IsNextKeywords(string temp)
         {
-            // An exact match is lowercased first, but the prefix test uses the raw text, so
-            // "Abstract:" matches only through the exact "abstract" check.
-            return Keys.Contains<string>(temp.ToLowerInvariant()) || Keys.Any(o => temp.StartsWith(o));
+            // Both the exact match and the prefix test read the text lowercased, as the keys are.
+            return Keys.Contains<string>(temp.ToLowerInvariant()) || Keys.Any(o => temp.ToLowerInvariant().StartsWith(o));
         }
 
         /// <summary>

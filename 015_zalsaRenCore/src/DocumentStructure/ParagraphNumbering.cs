@@ -158,9 +158,10 @@ namespace zalsaRen.Core.DocumentStructure
             if (!treatNumIdAsAbstractId)
                 if (levelOverride != null && resolvedLevel != null)
             {
-                // The start override replaces the abstract level's start in place, so later
-                // lookups of the same abstract level see the changed value.
-                resolvedLevel.StartNumberingValue.Val = levelOverride.Elements<StartOverrideNumberingValue>().First().Val;
+                // The start override applies to a copy, so other instances of the same abstract
+                // level keep the level's own start.
+                resolvedLevel = (Level)resolvedLevel.CloneNode(true);
+                resolvedLevel.StartNumberingValue = new StartNumberingValue { Val = levelOverride.Elements<StartOverrideNumberingValue>().First().Val };
             }
             if (resolvedLevel == null)
                 return null;
