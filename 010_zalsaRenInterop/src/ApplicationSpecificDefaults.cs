@@ -52,7 +52,9 @@ namespace zalsaRen.Interop
                     }
                     else if (propertyName == "SpacingBetweenLines")
                     {
-                        return new SpacingBetweenLines() { Before = "0", After = "320", BeforeLines = 0, Line = "1.08", AfterLines = 320 };
+                        // Line is in 240ths of a line (259 is 1.08 lines); After is in twips, and the
+                        // zero *Lines values leave Before and After to say the spacing.
+                        return new SpacingBetweenLines() { Before = "0", After = "320", BeforeLines = 0, Line = "259", AfterLines = 0 };
                     }
 
                     // An unrecognised property name falls through to the final null.

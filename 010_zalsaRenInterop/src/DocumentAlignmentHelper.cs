@@ -91,14 +91,18 @@ namespace zalsaRen.Interop
 
 
             //默认字体大小
-            double ftsz = double.Parse(new Helper(wd.MainDocumentPart.Document).GetRunInfo(para.ChildElements.First<Run>() == null ? para.ChildElements.First<Hyperlink>().ChildElements.First<Run>() : para.ChildElements.First<Run>()).FontSize.Value) / 2*0.35277777777777775;
+            // From the first run, or the first run of the first hyperlink; with neither, Helper gives
+            // the default size.
+            double ftsz = double.Parse(new Helper(wd.MainDocumentPart.Document).GetRunInfo(para.ChildElements.First<Run>() == null ? para.ChildElements.First<Hyperlink>()?.ChildElements.First<Run>() : para.ChildElements.First<Run>()).FontSize.Value) / 2*0.35277777777777775;
           
             ParagraphLineAlignmentHelper lah = new ParagraphLineAlignmentHelper( paraInd,Predefinedftsz,ftsz);
             System.Collections.IEnumerator tabEnum = customTabs.GetEnumerator();
             // Reset and then MoveNext leave Current on the first tab stop. Each tab element below
-            // uses up one stop. When MoveNext fails, Current is the last stop.
+            // uses up one stop. Once the stops are used up, every further tab takes the last stop.
             tabEnum.Reset();
             tabEnum.MoveNext();
+            TabStop customTab = null;
+            bool ismovingSuccess = true;
             
             //足需要在段落布局中找到非空格开头的文字，空格开头的文字可以通过移动tab一次性放空格，在matcher模式下不被考虑。
             bool foundNonSPaceStartingNonSpaceCharacter = false;
@@ -130,8 +134,9 @@ namespace zalsaRen.Interop
                         {
                            
                             //读取制表位设置
-                            TabStop customTab = tabEnum.Current as TabStop;
-                            bool ismovingSuccess = tabEnum.MoveNext();
+                            if (ismovingSuccess)
+                                customTab = tabEnum.Current as TabStop;
+                            ismovingSuccess = tabEnum.MoveNext();
 
                             // A stop without a Position throws a NullReferenceException here. That
                             // tab is then skipped and adds no length.
@@ -139,8 +144,10 @@ namespace zalsaRen.Interop
                             {
                                 if (!ismovingSuccess)
                                 {
-                                    bool isLeadingTab = customTab.Position.HasValue ? customTab.Position.Value == 1 : false;
-                                    double positionInMilimeter = customTab.Position.Value / 0.017638888888888888;
+                                    // A left-aligned stop puts the text at its position; any other at
+                                    // that distance from the right. Positions are in twips.
+                                    bool isLeadingTab = customTab.Val != null && customTab.Val.Value == TabStopValues.Left;
+                                    double positionInMilimeter = customTab.Position.Value * 0.017638888888888888;
 
                                     if (isLeadingTab)
                                     {
@@ -233,7 +240,7 @@ namespace zalsaRen.Interop
 
             //默认字体大小
             
-            double ftsz = double.Parse(new Helper(wd.MainDocumentPart.Document).GetRunInfo(para.ChildElements.First<Run>() == null ? para.ChildElements.First<Hyperlink>().ChildElements.First<Run>() : para.ChildElements.First<Run>()).FontSize.Value) / 2*0.35277777777777775;
+            double ftsz = double.Parse(new Helper(wd.MainDocumentPart.Document).GetRunInfo(para.ChildElements.First<Run>() == null ? para.ChildElements.First<Hyperlink>()?.ChildElements.First<Run>() : para.ChildElements.First<Run>()).FontSize.Value) / 2*0.35277777777777775;
 
             // Unset values are written as "0", so the constructor's parsing always has a number to
             // read.
@@ -301,11 +308,11 @@ namespace zalsaRen.Interop
             }
 
             //绑定到本段落的制表位清单
-            TabChar[] customTabs = new TabChar[0];
+            TabStop[] customTabs = new TabStop[0];
 
             if (para.ParagraphProperties.Tabs.Count() != 0)
             {
-                customTabs = para.ParagraphProperties.Tabs.ChildElements.Cast<TabChar>().ToArray();
+                customTabs = para.ParagraphProperties.Tabs.ChildElements.Cast<TabStop>().ToArray();
             }
 
             // DefaultTabStop twips times 0.01764 gives millimetres. For example, 720 gives 12.7
@@ -325,7 +332,8 @@ namespace zalsaRen.Interop
 
             // Remembers the character class of the previous run's last character. Extra spacing is
             // then added only where that class changes between runs.
-            bool currentSyntax = Extentions.IsSyntaxRequringAdditionalSpacingBetweenRun(currentOxe.InnerText.Last<char>());
+            // A run holding only a tab or a break has no last character and counts as neither class.
+            bool currentSyntax = Extentions.IsSyntaxRequringAdditionalSpacingBetweenRun(currentOxe.InnerText.LastOrDefault<char>());
 
             while (currentOxe.NextSibling() != null)
             {
@@ -334,7 +342,7 @@ namespace zalsaRen.Interop
                 {
 
                     Run r = currentOxe as Run;
-                    bool rTailSyntax = Extentions.IsSyntaxRequringAdditionalSpacingBetweenRun(r.InnerText.Last<char>());
+                    bool rTailSyntax = Extentions.IsSyntaxRequringAdditionalSpacingBetweenRun(r.InnerText.LastOrDefault<char>());
 
                     //仅仅最后一个文字间添加一个空格是需要的，其他都不需要
                     if (r.NextSibling<Run>() != null)
@@ -360,7 +368,7 @@ namespace zalsaRen.Interop
                 if (currentOxe.LocalName == "tab")
                 {
                     //读取制表位设置
-                    TabChar customTab = tcEnum.Current as TabChar;
+                    TabStop customTab = tcEnum.Current as TabStop;
                     bool ismovingSuccess = tcEnum.MoveNext();
 
 
@@ -602,7 +610,7 @@ namespace zalsaRen.Interop
                 //如果字符数优势明显
                 if (LeftCharIndent != 0)
                 {
-                    minimalIndentOnParagraphLine += firstLineCharIndent;
+                    minimalIndentOnParagraphLine += LeftCharIndent;
                     return minimalIndentOnParagraphLine;
                 }
                 else

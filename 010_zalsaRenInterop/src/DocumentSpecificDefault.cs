@@ -122,10 +122,10 @@ namespace zalsaRen.Interop
 				}
 			}
 			catch { }
-			// Falls back to matching settings child elements by their element class name when the
-			// settings type has no property of that name.
-			dynamic v2p2C = realSettings.ChildElements.Where(o => o.GetType().Name == propertyName);
-			if (v2p2C.GetType().Name == propertyName && v2p2C != null)
+			// Falls back to the first settings child element whose class name is the property name
+			// when the settings type has no property of that name.
+			dynamic v2p2C = realSettings.ChildElements.FirstOrDefault(o => o.GetType().Name == propertyName);
+			if (v2p2C != null)
 			{
 				DocumentElementPropertyCache.WordDocDefaultPropertyCache.StoreProperty(wordDoc, propertyName, v2p2C);
 				return v2p2C;

@@ -107,11 +107,6 @@ namespace zalsaRen.Interop
                 textWidthInCentimeterBasedOnRun += (fontHightInCentiMeterBasedOnRun * wordScaleFactorBasedOnRun + spaceWidthBetweenCharactersInCentimeterBasedOnRun) / 2;
             }
 
-            // Adds one more unit for every two half-width characters; an odd count drops the
-            // remainder.
-            textWidthInCentimeterBasedOnRun +=( fontHightInCentiMeterBasedOnRun * wordScaleFactorBasedOnRun +
-                spaceWidthBetweenCharactersInCentimeterBasedOnRun) * (nonEnglishCharacters / 2);
-
             return textWidthInCentimeterBasedOnRun;
         }
 
@@ -131,26 +126,24 @@ namespace zalsaRen.Interop
             wordScaleFactorBasedOnRun = (long)runInfo.CharacterScale.Val == 0 ? 1 : (long)runInfo.CharacterScale.Val / 100.0;
 
             
-            int nonEnglishCharacters = run.InnerText.Where((char o) => { return (o.InAlphabetOrNumber() || o.IsPunctuation()) || o == ' '; }).Count();
+            // Only the text after the leading whitespace is counted, and of it only the half-width
+            // characters add half a unit; TrimStart removes full-width spaces too, not just spaces.
+            int nonEnglishCharacters = run.InnerText.TrimStart().Where((char o) => { return (o.InAlphabetOrNumber() || o.IsPunctuation()) || o == ' '; }).Count();
 
-            // TrimStart removes all leading whitespace, not just spaces.
             int countSpaceStart = run.InnerText.Length - run.InnerText.TrimStart().Length;
-            // The half-width count minus the leading whitespace; only these characters add half a
-            // unit.
-            int countSpaceEndBasedOnStart = nonEnglishCharacters - countSpaceStart;
 
             double textWidthInCentimeterBasedOnRun = 0;
             // Only characters after the leading whitespace decide whether the last spacing is
             // removed.
             if (run.InnerText.Length- countSpaceStart > 1)
             {
-                textWidthInCentimeterBasedOnRun = (run.InnerText.Length - nonEnglishCharacters) * (spaceWidthBetweenCharactersInCentimeterBasedOnRun + fontHightInCentiMeterBasedOnRun * wordScaleFactorBasedOnRun) -
-                spaceWidthBetweenCharactersInCentimeterBasedOnRun + countSpaceEndBasedOnStart * (spaceWidthBetweenCharactersInCentimeterBasedOnRun + fontHightInCentiMeterBasedOnRun * wordScaleFactorBasedOnRun) / 2;
+                textWidthInCentimeterBasedOnRun = (run.InnerText.Length - countSpaceStart - nonEnglishCharacters) * (spaceWidthBetweenCharactersInCentimeterBasedOnRun + fontHightInCentiMeterBasedOnRun * wordScaleFactorBasedOnRun) -
+                spaceWidthBetweenCharactersInCentimeterBasedOnRun + nonEnglishCharacters * (spaceWidthBetweenCharactersInCentimeterBasedOnRun + fontHightInCentiMeterBasedOnRun * wordScaleFactorBasedOnRun) / 2;
             }
             else
             {
-                textWidthInCentimeterBasedOnRun = (run.InnerText.Length - nonEnglishCharacters) * (spaceWidthBetweenCharactersInCentimeterBasedOnRun + fontHightInCentiMeterBasedOnRun * wordScaleFactorBasedOnRun) +
-                countSpaceEndBasedOnStart * (spaceWidthBetweenCharactersInCentimeterBasedOnRun + fontHightInCentiMeterBasedOnRun * wordScaleFactorBasedOnRun) / 2;
+                textWidthInCentimeterBasedOnRun = (run.InnerText.Length - countSpaceStart - nonEnglishCharacters) * (spaceWidthBetweenCharactersInCentimeterBasedOnRun + fontHightInCentiMeterBasedOnRun * wordScaleFactorBasedOnRun) +
+                nonEnglishCharacters * (spaceWidthBetweenCharactersInCentimeterBasedOnRun + fontHightInCentiMeterBasedOnRun * wordScaleFactorBasedOnRun) / 2;
             }
 
 

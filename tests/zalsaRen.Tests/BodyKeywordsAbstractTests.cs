@@ -25,6 +25,7 @@ namespace zalsaRen.Tests
             thesis["body.3"] = thesis["body.3"].Replace("w:line=\"360\"", "w:line=\"480\"");
             thesis["body.2"] = thesis["body.2"].Replace("w:line=\"360\"", "w:line=\"480\"");
             thesis.Insert("reference", "body.4", Thesis.P(Thesis.Spacing.Replace("<w:spacing ", "<w:spacing w:before=\"240\" ") + Thesis.Indent, (Thesis.Text, "Spacing before a paragraph counts too.")));
+            thesis.Insert("reference", "body.5", Thesis.P(Thesis.Spacing.Replace(" w:afterLines=\"0\"", "") + Thesis.Indent, (Thesis.Text, "Spacing given in points only is the same.")));
 
             Assert.Equal(new[] { "字体错误楷体@论文格式检查是一项繁琐的工作。", "该段行距错误@Office Open XML is the format of the documents.", "该段行距错误@Spacing before a paragraph counts too." },
                 Check.Findings(thesis, new zalsaRenBodyChecker()));

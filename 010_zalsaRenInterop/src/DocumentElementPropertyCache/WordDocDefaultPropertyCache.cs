@@ -2,13 +2,15 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Threading;
 
 namespace zalsaRen.Interop.DocumentElementPropertyCache
 {
     /// <summary>
     /// Caches default properties per document, keyed by the WordprocessingDocument instance, so
-    /// another instance of the same file gets its own entries.
+    /// another instance of the same file gets its own entries. An entry lives only as long as its
+    /// document.
     /// </summary>
     static class WordDocDefaultPropertyCache
     {
@@ -17,19 +19,16 @@ namespace zalsaRen.Interop.DocumentElementPropertyCache
         /// while holding it.
         /// </summary>
         static ReaderWriterLockSlim syncGate = new ReaderWriterLockSlim(LockRecursionPolicy.NoRecursion);
-        static Dictionary<WordprocessingDocument, Dictionary<String, dynamic>> _ProeprtyCache =
-            new Dictionary<WordprocessingDocument, Dictionary<string, dynamic>>();
+        static ConditionalWeakTable<WordprocessingDocument, Dictionary<String, dynamic>> _ProeprtyCache =
+            new ConditionalWeakTable<WordprocessingDocument, Dictionary<string, dynamic>>();
         public static void StoreProperty(DocumentFormat.OpenXml.Packaging.WordprocessingDocument wd, string propertyName, dynamic value)
         {
             syncGate.EnterWriteLock();
-            if (_ProeprtyCache.ContainsKey(wd) == false)
-            {
-                _ProeprtyCache.Add(wd, new Dictionary<string, dynamic>());
-            }
+            var documentCache = _ProeprtyCache.GetOrCreateValue(wd);
 
             // The first value stored for a name wins; later stores for that name change nothing.
-            if (_ProeprtyCache[wd].ContainsKey(propertyName) == false)
-                _ProeprtyCache[wd].Add(propertyName, value);
+            if (documentCache.ContainsKey(propertyName) == false)
+                documentCache.Add(propertyName, value);
             syncGate.ExitWriteLock();
 
         }
@@ -43,12 +42,12 @@ namespace zalsaRen.Interop.DocumentElementPropertyCache
             dynamic ret = null;
             syncGate.EnterReadLock();
 
-            if (_ProeprtyCache.ContainsKey(wd))
+            if (_ProeprtyCache.TryGetValue(wd, out var documentCache))
             {
 
-                if (_ProeprtyCache[wd].ContainsKey(propertyName))
+                if (documentCache.ContainsKey(propertyName))
                 {
-                    ret = _ProeprtyCache[wd][propertyName];
+                    ret = documentCache[propertyName];
                 }
             }
             syncGate.ExitReadLock();

@@ -87,8 +87,8 @@ namespace zalsaRen.Interop.FontServices {
 		public RunInfo(Run applicationSettingRun) {
 			// This fixed marker text sets settings runs apart from runs taken from document text.
 			this.Text = "_%&&_#$@!Application Settings";
-			this.FontSize = applicationSettingRun.RunProperties.FontSize.ToString();
-			this.Color = applicationSettingRun.RunProperties.Color.ToString();
+			this.FontSize = applicationSettingRun.RunProperties.FontSize.Val;
+			this.Color = applicationSettingRun.RunProperties.Color.Val;
 			this.IsBold = (applicationSettingRun.RunProperties.Bold != null) ? true : false;
 			this.IsItalic = (applicationSettingRun.RunProperties.Italic != null) ? true : false;
 			this.IsUnderline = (applicationSettingRun.RunProperties.Underline != null) ? true : false;
@@ -104,9 +104,9 @@ namespace zalsaRen.Interop.FontServices {
 			if (runinfo == null)
 				return false;
 
-			// FontFamily, CharacterScale and Color are compared by reference, so two separately
-			// built instances rarely count as equal here.
-			bool bRet = runinfo.CharacterScale == this.CharacterScale && runinfo.Color == this.Color && runinfo.FontFamily == FontFamily && runinfo.FontSize == this.FontSize && runinfo.IsBold == this.IsBold && runinfo.IsItalic == this.IsItalic && runinfo.IsUnderline == this.IsUnderline;
+			// FontFamily, CharacterScale, Color and FontSize are compared by their values, so two
+			// separately built instances of the same formatting are equal.
+			bool bRet = runinfo.CharacterScale.Val?.Value == this.CharacterScale.Val?.Value && runinfo.Color?.Value == this.Color?.Value && runinfo.FontFamily.ToString() == FontFamily.ToString() && runinfo.FontSize?.Value == this.FontSize?.Value && runinfo.IsBold == this.IsBold && runinfo.IsItalic == this.IsItalic && runinfo.IsUnderline == this.IsUnderline;
 			int otherSpacing, thisSpacing;
 			// Spacing is compared by its integer value. If either side's value can't be read, the
 			// runs are unequal.
@@ -224,20 +224,17 @@ namespace zalsaRen.Interop.FontServices {
 							this.DefaultRunInfo.FontSize = modifiedstyle.StyleRunProperties.FontSize.Val;
 						}
 
-						// A bold element with no val counts as on. An explicit false never clears
-						// a bold set by a base style.
-						if (modifiedstyle.StyleRunProperties.Bold != null && modifiedstyle.StyleRunProperties.Bold.Val == null || modifiedstyle.StyleRunProperties.Bold != null && modifiedstyle.StyleRunProperties.Bold.Val != null && modifiedstyle.StyleRunProperties.Bold.Val.Value) {
-							this.DefaultRunInfo.IsBold = true;
-						}
+						// A bold element with no val counts as on; an explicit false clears a bold
+						// set by a base style.
+						if (modifiedstyle.StyleRunProperties.Bold != null)
+							this.DefaultRunInfo.IsBold = modifiedstyle.StyleRunProperties.Bold.Val == null || modifiedstyle.StyleRunProperties.Bold.Val.Value;
 
-						if (modifiedstyle.StyleRunProperties.Italic != null && modifiedstyle.StyleRunProperties.Italic.Val == null || modifiedstyle.StyleRunProperties.Italic != null && modifiedstyle.StyleRunProperties.Italic.Val != null && modifiedstyle.StyleRunProperties.Italic.Val.Value) {
-							this.DefaultRunInfo.IsItalic = true;
-						}
+						if (modifiedstyle.StyleRunProperties.Italic != null)
+							this.DefaultRunInfo.IsItalic = modifiedstyle.StyleRunProperties.Italic.Val == null || modifiedstyle.StyleRunProperties.Italic.Val.Value;
 
 						// Underline counts as on unless its val is None.
-						if (modifiedstyle.StyleRunProperties.Underline != null && modifiedstyle.StyleRunProperties.Underline.Val == null || modifiedstyle.StyleRunProperties.Underline != null && modifiedstyle.StyleRunProperties.Underline.Val != null && modifiedstyle.StyleRunProperties.Underline.Val != UnderlineValues.None) {
-							this.DefaultRunInfo.IsUnderline = true;
-						}
+						if (modifiedstyle.StyleRunProperties.Underline != null)
+							this.DefaultRunInfo.IsUnderline = modifiedstyle.StyleRunProperties.Underline.Val == null || modifiedstyle.StyleRunProperties.Underline.Val != UnderlineValues.None;
 
 						if (modifiedstyle.StyleRunProperties.Color != null && modifiedstyle.StyleRunProperties.Color.Val != null) {
 							this.DefaultRunInfo.Color = modifiedstyle.StyleRunProperties.Color.Val.Value;

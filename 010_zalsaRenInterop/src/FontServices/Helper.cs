@@ -11,18 +11,17 @@ namespace zalsaRen.Interop.FontServices
     public class Helper
     {
         /// <summary>
-        /// Static, so every Helper instance shares the DocInfo built by the most recent constructor
-        /// call.
+        /// The styles and defaults of the document this Helper was built for.
         /// </summary>
-        static DocInfo DocInfo;
+        DocInfo DocInfo;
 
         public void test() 
         {
             
         }
         /// <summary>
-        /// Building a Helper replaces the shared DocInfo for all instances, so two documents cannot
-        /// be queried in turn through separate Helpers.
+        /// Each Helper reads its own document, so two documents can be queried in turn through
+        /// separate Helpers.
         /// </summary>
         public Helper(DocumentFormat.OpenXml.Wordprocessing.Document doc)
         {
@@ -114,28 +113,17 @@ namespace zalsaRen.Interop.FontServices
                         styleInfo.FontSize = modifiedStyle.StyleRunProperties.FontSize.Val;
                     }
 
-                    // A Bold element with no val attribute means "on", and so does val=true. In
-                    // this method a style can only switch bold on; an explicit false does not
-                    // clear it.
-                    if ((modifiedStyle.StyleRunProperties.Bold != null && modifiedStyle.StyleRunProperties.Bold.Val == null)
-                        || (modifiedStyle.StyleRunProperties.Bold != null && modifiedStyle.StyleRunProperties.Bold.Val != null && modifiedStyle.StyleRunProperties.Bold.Val))
-                    {
-                        styleInfo.IsBold = true;
-                    }
+                    // A Bold element with no val attribute means "on", and so does val=true; an
+                    // explicit false turns off what a base style turned on.
+                    if (modifiedStyle.StyleRunProperties.Bold != null)
+                        styleInfo.IsBold = modifiedStyle.StyleRunProperties.Bold.Val == null || modifiedStyle.StyleRunProperties.Bold.Val;
 
-                    if ((modifiedStyle.StyleRunProperties.Italic != null && modifiedStyle.StyleRunProperties.Italic.Val == null)
-                        || (modifiedStyle.StyleRunProperties.Italic != null && modifiedStyle.StyleRunProperties.Italic.Val != null && modifiedStyle.StyleRunProperties.Italic.Val))
-                    {
-                        styleInfo.IsItalic = true;
-                    }
+                    if (modifiedStyle.StyleRunProperties.Italic != null)
+                        styleInfo.IsItalic = modifiedStyle.StyleRunProperties.Italic.Val == null || modifiedStyle.StyleRunProperties.Italic.Val;
 
                     // Underline counts as on unless its val is explicitly None.
-                    if ((modifiedStyle.StyleRunProperties.Underline != null && modifiedStyle.StyleRunProperties.Underline.Val == null)
-                        || (modifiedStyle.StyleRunProperties.Underline != null 
-                            && modifiedStyle.StyleRunProperties.Underline.Val!=null && modifiedStyle.StyleRunProperties.Underline.Val != UnderlineValues.None))
-                    {
-                        styleInfo.IsUnderline = true;
-                    }
+                    if (modifiedStyle.StyleRunProperties.Underline != null)
+                        styleInfo.IsUnderline = modifiedStyle.StyleRunProperties.Underline.Val == null || modifiedStyle.StyleRunProperties.Underline.Val != UnderlineValues.None;
 
                     // Color, vertical alignment, scale and spacing are taken from whichever style
                     // in the chain sets them last, so the most derived style wins.
@@ -181,10 +169,10 @@ namespace zalsaRen.Interop.FontServices
 
         /// <summary>
         /// Effective run formatting is layered from lowest to highest priority. The layers are:
-        /// document defaults, then the paragraph style chain, then the paragraph mark run
-        /// properties, then the run's character style chain, then direct run properties. Each later
-        /// layer overwrites the earlier ones. The font is resolved separately at the end, from the
-        /// most specific source to the least.
+        /// document defaults, then the paragraph style chain, then the run's character style
+        /// chain, then direct run properties; the paragraph mark's own run properties format only
+        /// the mark, not the runs. Each later layer overwrites the earlier ones. The font is
+        /// resolved separately at the end, from the most specific source to the least.
         /// </summary>
         [Obsolete("To query run infomration in a consistent API, try RunInfoEx class.")]
         public RunInfo GetRunInfo(DocumentFormat.OpenXml.Wordprocessing.Run run)
@@ -229,9 +217,11 @@ namespace zalsaRen.Interop.FontServices
             Paragraph prevParagraph = paragraph.PreviousSibling<Paragraph>();
             if (prevParagraph != null)
             {
+                // A style id that the styles part does not define counts as no style.
                 if (prevParagraph.ParagraphProperties != null
                     && prevParagraph.ParagraphProperties.ParagraphStyleId != null
-                    && prevParagraph.ParagraphProperties.ParagraphStyleId.Val != null)
+                    && prevParagraph.ParagraphProperties.ParagraphStyleId.Val != null
+                    && DocInfo.DocStyles.ContainsKey(prevParagraph.ParagraphProperties.ParagraphStyleId.Val))
                 {
                     DocumentFormat.OpenXml.Wordprocessing.Style currentStyle = DocInfo.DocStyles[prevParagraph.ParagraphProperties.ParagraphStyleId.Val];
                     if (currentStyle.NextParagraphStyle != null)
@@ -245,7 +235,8 @@ namespace zalsaRen.Interop.FontServices
             }
             if (paragraph.ParagraphProperties != null
                 && paragraph.ParagraphProperties.ParagraphStyleId != null
-                && paragraph.ParagraphProperties.ParagraphStyleId.Val != null)
+                && paragraph.ParagraphProperties.ParagraphStyleId.Val != null
+                && DocInfo.DocStyles.ContainsKey(paragraph.ParagraphProperties.ParagraphStyleId.Val))
             {
                 modifiedStyle = DocInfo.DocStyles[paragraph.ParagraphProperties.ParagraphStyleId.Val];
                 isDefault = false;
@@ -293,25 +284,16 @@ namespace zalsaRen.Interop.FontServices
                             runInfo.FontSize = modifiedStyle.StyleRunProperties.FontSize.Val;
                         }
 
-                        // Styles can only turn bold, italic and underline on. Only the paragraph
-                        // mark and direct run settings below can turn them back off.
-                        if ((modifiedStyle.StyleRunProperties.Bold != null && modifiedStyle.StyleRunProperties.Bold.Val == null)
-                            || (modifiedStyle.StyleRunProperties.Bold != null && modifiedStyle.StyleRunProperties.Bold.Val != null && modifiedStyle.StyleRunProperties.Bold.Val))
-                        {
-                            runInfo.IsBold = true;
-                        }
+                        // A style that sets bold, italic or underline turns it on or off over what
+                        // its base style set.
+                        if (modifiedStyle.StyleRunProperties.Bold != null)
+                            runInfo.IsBold = modifiedStyle.StyleRunProperties.Bold.Val == null || modifiedStyle.StyleRunProperties.Bold.Val;
 
-                        if ((modifiedStyle.StyleRunProperties.Italic != null && modifiedStyle.StyleRunProperties.Italic.Val == null)
-                            || (modifiedStyle.StyleRunProperties.Italic != null && modifiedStyle.StyleRunProperties.Italic.Val != null && modifiedStyle.StyleRunProperties.Italic.Val))
-                        {
-                            runInfo.IsItalic = true;
-                        }
+                        if (modifiedStyle.StyleRunProperties.Italic != null)
+                            runInfo.IsItalic = modifiedStyle.StyleRunProperties.Italic.Val == null || modifiedStyle.StyleRunProperties.Italic.Val;
 
-                        if ((modifiedStyle.StyleRunProperties.Underline != null && modifiedStyle.StyleRunProperties.Underline.Val == null) ||
-                            (modifiedStyle.StyleRunProperties.Underline != null && modifiedStyle.StyleRunProperties.Underline.Val != null && modifiedStyle.StyleRunProperties.Underline.Val != UnderlineValues.None))
-                        {
-                            runInfo.IsUnderline = true;
-                        }
+                        if (modifiedStyle.StyleRunProperties.Underline != null)
+                            runInfo.IsUnderline = modifiedStyle.StyleRunProperties.Underline.Val == null || modifiedStyle.StyleRunProperties.Underline.Val != UnderlineValues.None;
 
                         if (modifiedStyle.StyleRunProperties.Color != null && modifiedStyle.StyleRunProperties.Color.Val != null)
                         {
@@ -329,60 +311,6 @@ namespace zalsaRen.Interop.FontServices
                             && modifiedStyle.StyleRunProperties.Spacing.Val != null)
                             runInfo.Spacing.Val = modifiedStyle.StyleRunProperties.Spacing.Val;
                     }
-                }
-            }
-
-            //check run mark of paragraph
-            if (paragraph.ParagraphProperties != null && paragraph.ParagraphProperties.ParagraphMarkRunProperties != null)
-            {
-                ParagraphMarkRunProperties paraMarkRunProperties = paragraph.ParagraphProperties.ParagraphMarkRunProperties;
-                if (paraMarkRunProperties.Elements<FontSize>().Count() != 0)
-                {
-                    if (paraMarkRunProperties.Elements<FontSize>().First().Val != null)
-                        runInfo.FontSize = paraMarkRunProperties.Elements<FontSize>().First().Val.Value;
-                }
-                if (paraMarkRunProperties.Elements<Bold>().Count() != 0)
-                {
-                    Bold bold = paraMarkRunProperties.Elements<Bold>().First();
-                    // val absent or true counts as on; any other explicit value counts as off.
-                    if (bold.Val == null || (bold.Val != null && bold.Val.Value))
-                        runInfo.IsBold = true;
-                    else
-                        runInfo.IsBold = false;
-                }
-                if (paraMarkRunProperties.Elements<Italic>().Count() != 0)
-                {
-                    Italic italic = paraMarkRunProperties.Elements<Italic>().First();
-                    if (italic.Val == null || (italic.Val != null && italic.Val.Value))
-                        runInfo.IsItalic = true;
-                    else
-                        runInfo.IsItalic = false;
-                }
-                if (paraMarkRunProperties.Elements<Underline>().Count() != 0)
-                {
-                    Underline underline = paraMarkRunProperties.Elements<Underline>().First();
-                    if (underline.Val == null || (underline.Val != null && underline.Val != UnderlineValues.None))
-                        runInfo.IsUnderline = true;
-                    else
-                        runInfo.IsUnderline = false;
-                }
-
-                if (paraMarkRunProperties.Elements<VerticalTextAlignment>().Count() != 0)
-                {
-                    if(paraMarkRunProperties.Elements<VerticalTextAlignment>().First().Val!=null)
-                    runInfo.VerticalTextAlignment.Val = paraMarkRunProperties.Elements<VerticalTextAlignment>().First().Val;
-                }
-
-                if (paraMarkRunProperties.Elements<CharacterScale>().Count() != 0)
-                {
-                    if (paraMarkRunProperties.Elements<CharacterScale>().First().Val != null)
-                        runInfo.CharacterScale.Val = paraMarkRunProperties.Elements<CharacterScale>().First().Val;
-                }
-
-                if(paraMarkRunProperties.Elements<Spacing>().Count() != 0)
-                {
-                    if (paraMarkRunProperties.Elements<Spacing>().First().Val != null)
-                        runInfo.Spacing.Val = paraMarkRunProperties.Elements<Spacing>().First().Val;
                 }
             }
 
@@ -423,23 +351,14 @@ namespace zalsaRen.Interop.FontServices
                             {
                                 runInfo.FontSize = textStyle.StyleRunProperties.FontSize.Val;
                             }
-                            if ((textStyle.StyleRunProperties.Bold != null && textStyle.StyleRunProperties.Bold.Val == null)
-                                || (textStyle.StyleRunProperties.Bold != null && textStyle.StyleRunProperties.Bold.Val != null && textStyle.StyleRunProperties.Bold.Val))
-                            {
-                                runInfo.IsBold = true;
-                            }
+                            if (textStyle.StyleRunProperties.Bold != null)
+                                runInfo.IsBold = textStyle.StyleRunProperties.Bold.Val == null || textStyle.StyleRunProperties.Bold.Val;
 
-                            if ((textStyle.StyleRunProperties.Italic != null && textStyle.StyleRunProperties.Italic.Val == null)
-                                || (textStyle.StyleRunProperties.Italic != null && textStyle.StyleRunProperties.Italic.Val != null && textStyle.StyleRunProperties.Italic.Val))
-                            {
-                                runInfo.IsItalic = true;
-                            }
+                            if (textStyle.StyleRunProperties.Italic != null)
+                                runInfo.IsItalic = textStyle.StyleRunProperties.Italic.Val == null || textStyle.StyleRunProperties.Italic.Val;
 
-                            if ((textStyle.StyleRunProperties.Underline != null && textStyle.StyleRunProperties.Underline.Val == null) ||
-                                (textStyle.StyleRunProperties.Underline != null && textStyle.StyleRunProperties.Underline.Val != null && textStyle.StyleRunProperties.Underline.Val != UnderlineValues.None))
-                            {
-                                runInfo.IsUnderline = true;
-                            }
+                            if (textStyle.StyleRunProperties.Underline != null)
+                                runInfo.IsUnderline = textStyle.StyleRunProperties.Underline.Val == null || textStyle.StyleRunProperties.Underline.Val != UnderlineValues.None;
 
                             if (textStyle.StyleRunProperties.Color != null && textStyle.StyleRunProperties.Color.Val != null)
                             {
@@ -524,7 +443,8 @@ namespace zalsaRen.Interop.FontServices
                 //if not capture in the run level, continue to character style level
                 if (!isFontCaptured)
                 {
-                    for (int i = textStyles.Count - 1; i >= 0; i--)
+                    // The run's own character style comes before the styles it is based on.
+                    for (int i = 0; i < textStyles.Count && !isFontCaptured; i++)
                     {
                         if (textStyles[i].StyleRunProperties != null
                             && textStyles[i].StyleRunProperties.RunFonts != null)
@@ -535,18 +455,12 @@ namespace zalsaRen.Interop.FontServices
                     }
                 } 
              }
-            // The paragraph-level font is taken from the RunFonts of the paragraph mark's run
-            // properties (pPr/rPr), then from the paragraph style chain.
-            if (!isFontCaptured && paragraph.ParagraphProperties != null && paragraph.ParagraphProperties.ParagraphMarkRunProperties != null
-                && paragraph.ParagraphProperties.ParagraphMarkRunProperties.Elements<DocumentFormat.OpenXml.Wordprocessing.RunFonts>().Count() != 0)
-            {
-                runFonts = paragraph.ParagraphProperties.ParagraphMarkRunProperties.Elements<DocumentFormat.OpenXml.Wordprocessing.RunFonts>().First();
-                GetRunFonts(runFonts, ref isFontCaptured, ref runInfo.FontFamily.Font, GetTextType(run));
-            }
+            // The paragraph mark's run properties (pPr/rPr) format only the mark itself, so the
+            // paragraph-level font comes from the paragraph style chain.
             //if not capture in the paragraph level, continue to paragraph style level, the paragraph's own style before the styles it is based on
             if (!isFontCaptured && !isDefault)
             {
-                for (int i = 0; i < styleStack.Count; i++)
+                for (int i = 0; i < styleStack.Count && !isFontCaptured; i++)
                 {
                     if (styleStack[i].StyleRunProperties != null
                         && styleStack[i].StyleRunProperties.RunFonts != null)
@@ -635,9 +549,11 @@ namespace zalsaRen.Interop.FontServices
             Paragraph prevParagraph = paragraph.PreviousSibling<Paragraph>();
             if (prevParagraph != null)
             {
+                // A style id that the styles part does not define counts as no style.
                 if (prevParagraph.ParagraphProperties != null
                     && prevParagraph.ParagraphProperties.ParagraphStyleId != null
-                    && prevParagraph.ParagraphProperties.ParagraphStyleId.Val != null)
+                    && prevParagraph.ParagraphProperties.ParagraphStyleId.Val != null
+                    && DocInfo.DocStyles.ContainsKey(prevParagraph.ParagraphProperties.ParagraphStyleId.Val))
                 {
                     DocumentFormat.OpenXml.Wordprocessing.Style currentStyle = DocInfo.DocStyles[prevParagraph.ParagraphProperties.ParagraphStyleId.Val];
                     if (currentStyle.NextParagraphStyle != null)
@@ -652,7 +568,8 @@ namespace zalsaRen.Interop.FontServices
             }
             if (paragraph.ParagraphProperties != null
                 && paragraph.ParagraphProperties.ParagraphStyleId != null
-                && paragraph.ParagraphProperties.ParagraphStyleId.Val != null)
+                && paragraph.ParagraphProperties.ParagraphStyleId.Val != null
+                && DocInfo.DocStyles.ContainsKey(paragraph.ParagraphProperties.ParagraphStyleId.Val))
             {
                 modifiedStyle = DocInfo.DocStyles[paragraph.ParagraphProperties.ParagraphStyleId.Val];
                 paragraphInfo.ParagrahStyleId = paragraph.ParagraphProperties.ParagraphStyleId.Val;

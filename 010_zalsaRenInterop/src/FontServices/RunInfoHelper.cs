@@ -251,10 +251,9 @@ namespace zalsaRen.Interop.FontServices
             Table tbl = null;
             try
             {
-                // A run in a table sits in a paragraph inside a cell, so Parent.Parent is a Table
-                // only for unusual nesting; if run.Parent is null the access throws, which the
-                // empty catch absorbs.
-                tbl = run.Parent.Parent as Table;  // sometimes error
+                // A run in a table sits in a paragraph inside a cell inside a row, so the table is
+                // its nearest Table ancestor.
+                tbl = run.Ancestors<Table>().FirstOrDefault();
             }
             catch
             {
@@ -289,8 +288,8 @@ namespace zalsaRen.Interop.FontServices
                             styles.Push(aStyle.StyleId);
                         }
 
-                        // Each style in the chain overwrites the "table" toggle entry, so only the
-                        // most derived style that has run properties decides it.
+                        // Each style in the chain that sets bold or italic overwrites the "table"
+                        // toggle entry, so the most derived style that sets it decides it.
                         while (0 != styles.Count)
                         {
                             aStyle = DocInfo.AllStyles[styles.Pop()];
@@ -303,16 +302,16 @@ namespace zalsaRen.Interop.FontServices
                                 TryGetValue(pRunStyle.Spacing, ret.Spacing);
                                 TryGetValue(pRunStyle.CharacterScale, ret.CharacterScale);
                                 TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
-                                // Underline is set from presence alone, so any layer with run
-                                // properties but no underline element turns underline off again.
-                                ret.IsUnderline = null != pRunStyle.Underline;
+                                // A layer without an underline element keeps the underline of the
+                                // layers before it; val none turns it off.
+                                if (null != pRunStyle.Underline) ret.IsUnderline = null == pRunStyle.Underline.Val || pRunStyle.Underline.Val.Value != UnderlineValues.None;
 
                                 tableDefine = TryGetValue3(pRunStyle.Bold, ref boolTableBold);
                                 var iRet2 = TryGetValue3(pRunStyle.Italic, ref boolTableItalic);
 
-                                if (boldToggle.ContainsKey("table")) boldToggle["table"] = tableDefine ? boolTableBold ? 1 : -1 : 0;
+                                if (boldToggle.ContainsKey("table")) boldToggle["table"] = tableDefine ? boolTableBold ? 1 : -1 : boldToggle["table"];
                                 else boldToggle.Add("table", tableDefine ? boolTableBold ? 1 : -1 : 0);
-                                if (italicToggle.ContainsKey("table")) italicToggle["table"] = iRet2 ? boolTableItalic ? 1 : -1 : 0;
+                                if (italicToggle.ContainsKey("table")) italicToggle["table"] = iRet2 ? boolTableItalic ? 1 : -1 : italicToggle["table"];
                                 else italicToggle.Add("table", iRet2 ? boolTableItalic ? 1 : -1 : 0);
                             }
                         }
@@ -334,7 +333,8 @@ namespace zalsaRen.Interop.FontServices
 
             if (null != prePar && null != prePar.ParagraphProperties) // author style
             {
-                if (null != prePar.ParagraphProperties.ParagraphStyleId)
+                // A previous paragraph whose style names no next-style says nothing of this one.
+                if (null != prePar.ParagraphProperties.ParagraphStyleId && null != DocInfo.AllStyles[prePar.ParagraphProperties.ParagraphStyleId.Val.Value].NextParagraphStyle)
                 {
                     Stack<string> styles = new Stack<string>();
 
@@ -375,14 +375,14 @@ namespace zalsaRen.Interop.FontServices
                             TryGetValue(pRunStyle.Spacing, ret.Spacing);
                             TryGetValue(pRunStyle.CharacterScale, ret.CharacterScale);
                             TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
-                            ret.IsUnderline = null != pRunStyle.Underline;
+                            if (null != pRunStyle.Underline) ret.IsUnderline = null == pRunStyle.Underline.Val || pRunStyle.Underline.Val.Value != UnderlineValues.None;
 
                             paragrahDefine = TryGetValue3(pRunStyle.Bold, ref boolParagraghBold);
                             var iRet2 = TryGetValue3(pRunStyle.Italic, ref boolParagraghItalic);
 
-                            if (boldToggle.ContainsKey("paragraph")) boldToggle["paragraph"] = paragrahDefine ? boolParagraghBold ? 1 : -1 : 0;
+                            if (boldToggle.ContainsKey("paragraph")) boldToggle["paragraph"] = paragrahDefine ? boolParagraghBold ? 1 : -1 : boldToggle["paragraph"];
                             else boldToggle.Add("paragraph", paragrahDefine ? boolParagraghBold ? 1 : -1 : 0);
-                            if (italicToggle.ContainsKey("paragraph")) italicToggle["paragraph"] = iRet2 ? boolParagraghItalic ? 1 : -1 : 0;
+                            if (italicToggle.ContainsKey("paragraph")) italicToggle["paragraph"] = iRet2 ? boolParagraghItalic ? 1 : -1 : italicToggle["paragraph"];
                             else italicToggle.Add("paragraph", iRet2 ? boolParagraghItalic ? 1 : -1 : 0);
                         }
                     }
@@ -435,14 +435,14 @@ namespace zalsaRen.Interop.FontServices
                             TryGetValue(pRunStyle.Spacing, ret.Spacing);
                             TryGetValue(pRunStyle.CharacterScale, ret.CharacterScale);
                             TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
-                            ret.IsUnderline = null != pRunStyle.Underline;
+                            if (null != pRunStyle.Underline) ret.IsUnderline = null == pRunStyle.Underline.Val || pRunStyle.Underline.Val.Value != UnderlineValues.None;
 
                             paragrahDefine = TryGetValue3(pRunStyle.Bold, ref boolParagraghBold);
                             var iRet2 = TryGetValue3(pRunStyle.Italic, ref boolParagraghItalic);
 
-                            if (boldToggle.ContainsKey("paragraph")) boldToggle["paragraph"] = paragrahDefine ? boolParagraghBold ? 1 : -1 : 0;
+                            if (boldToggle.ContainsKey("paragraph")) boldToggle["paragraph"] = paragrahDefine ? boolParagraghBold ? 1 : -1 : boldToggle["paragraph"];
                             else boldToggle.Add("paragraph", paragrahDefine ? boolParagraghBold ? 1 : -1 : 0);
-                            if (italicToggle.ContainsKey("paragraph")) italicToggle["paragraph"] = iRet2 ? boolParagraghItalic ? 1 : -1 : 0;
+                            if (italicToggle.ContainsKey("paragraph")) italicToggle["paragraph"] = iRet2 ? boolParagraghItalic ? 1 : -1 : italicToggle["paragraph"];
                             else italicToggle.Add("paragraph", iRet2 ? boolParagraghItalic ? 1 : -1 : 0);
                         }
                     }
@@ -484,14 +484,14 @@ namespace zalsaRen.Interop.FontServices
                             TryGetValue(pRunStyle.Spacing, ret.Spacing);
                             TryGetValue(pRunStyle.CharacterScale, ret.CharacterScale);
                             TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
-                            ret.IsUnderline = null != pRunStyle.Underline;
+                            if (null != pRunStyle.Underline) ret.IsUnderline = null == pRunStyle.Underline.Val || pRunStyle.Underline.Val.Value != UnderlineValues.None;
 
                             runDefine = TryGetValue3(pRunStyle.Bold, ref boolRunBold);
                             var iRet2 = TryGetValue3(pRunStyle.Italic, ref boolRunItalic);
 
-                            if (boldToggle.ContainsKey("run")) boldToggle["run"] = runDefine ? boolRunBold ? 1 : -1 : 0;
+                            if (boldToggle.ContainsKey("run")) boldToggle["run"] = runDefine ? boolRunBold ? 1 : -1 : boldToggle["run"];
                             else boldToggle.Add("run", runDefine ? boolRunBold ? 1 : -1 : 0);
-                            if (italicToggle.ContainsKey("run")) italicToggle["run"] = iRet2 ? boolRunItalic ? 1 : -1 : 0;
+                            if (italicToggle.ContainsKey("run")) italicToggle["run"] = iRet2 ? boolRunItalic ? 1 : -1 : italicToggle["run"];
                             else italicToggle.Add("run", iRet2 ? boolRunItalic ? 1 : -1 : 0);
                         }
                     }
@@ -514,7 +514,7 @@ namespace zalsaRen.Interop.FontServices
                 TryGetValue(rp.Spacing, ret.Spacing);
                 TryGetValue(rp.CharacterScale, ret.CharacterScale);
                 TryGetRunFonts(rp.RunFonts, ret.FontFamily);
-                ret.IsUnderline = null != rp.Underline;
+                if (null != rp.Underline) ret.IsUnderline = null == rp.Underline.Val || rp.Underline.Val.Value != UnderlineValues.None;
                 // True whenever the run has a bold element, making it the final bold value
                 // regardless of the style toggles.
                 pAnyBold = TryGetValue3(rp.Bold, ref pCBold);  // TryGetValue3 會取得 rp 是否有內嵌Bold屬性，有則回傳True，並回傳自身屬性

@@ -17,9 +17,9 @@ namespace zalsaRen.Interop.ParagraphStyle
     {
         /// <summary>
         /// Priority order used here: paragraph's own indentation (0), its numbering level (1), its
-        /// style chain (2), numbering attached to its style (2.5), the previous paragraph's style
-        /// chain (3), the default paragraph style (3.5), document defaults (4), host application
-        /// defaults (5).
+        /// style chain (2), numbering attached to its style (2.5), the chain of the next style named
+        /// by the previous paragraph's style (3), the default paragraph style (3.5), document
+        /// defaults (4), host application defaults (5).
         /// </summary>
         public static Indentation GetHierachicalParagraphIndentation(Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2007)
         {
@@ -74,10 +74,10 @@ namespace zalsaRen.Interop.ParagraphStyle
                 var level = ParagraphLevel.GetParagraphLevel(element, wd, ha);
                 if (level != null)
                 {
-                    if (level.PreviousParagraphProperties != null)
+                    // A level whose paragraph properties set no indentation adds nothing, as in the
+                    // style-numbering step below.
+                    if (level.PreviousParagraphProperties != null && level.PreviousParagraphProperties.Indentation != null)
                     {
-                        // Unlike the style-numbering step below, the level's Indentation is added
-                        // even when null.
                         resultList.Add(
                             new Value_Priority_Pair
                             {
@@ -91,10 +91,9 @@ namespace zalsaRen.Interop.ParagraphStyle
             if (element.ParagraphProperties.ParagraphStyleId != null)
             {
                 string currentStyleId = (string)element.ParagraphProperties.ParagraphStyleId.Val;
-                // The lookup throws KeyNotFoundException when the paragraph names a style id that
-                // the style dictionary lacks; inclusive is true so the style's own indentation
-                // counts, not only its ancestors'.
-                resultObject = WalkStyleHierachyForParagraphIndentation(paraStyleDict[currentStyleId], paraStyleDict, true);
+                // A style id that the style dictionary lacks counts as no style; inclusive is true
+                // so the style's own indentation counts, not only its ancestors'.
+                resultObject = WalkStyleHierachyForParagraphIndentation(paraStyleDict.ContainsKey(currentStyleId) ? paraStyleDict[currentStyleId] : null, paraStyleDict, true);
                 if (resultObject != null)
                 {
                     resultList.Add(new Value_Priority_Pair { value = resultObject, priority = 2 });
@@ -104,8 +103,8 @@ namespace zalsaRen.Interop.ParagraphStyle
             if (element.ParagraphProperties.ParagraphStyleId != null && numbering != null)
             {
                 string currentStyleId = (string)element.ParagraphProperties.ParagraphStyleId.Val;
-                Style currentStyle = paraStyleDict[currentStyleId];
-                if (currentStyle.StyleParagraphProperties != null)
+                Style currentStyle;
+                if (paraStyleDict.TryGetValue(currentStyleId, out currentStyle) && currentStyle.StyleParagraphProperties != null)
                 {
                     if (currentStyle.StyleParagraphProperties.NumberingProperties != null && numbering != null)
                     {
@@ -168,18 +167,18 @@ namespace zalsaRen.Interop.ParagraphStyle
                     {
                         var previousStyleId =
                             (string)previousParagraph.ParagraphProperties.ParagraphStyleId.Val;
-                        var previousStyle = paraStyleDict[previousStyleId];
-                        if (previousStyle.NextParagraphStyle != null)
+                        Style previousStyle;
+                        if (paraStyleDict.TryGetValue(previousStyleId, out previousStyle) && previousStyle.NextParagraphStyle != null)
                         {
-                            // The next-style id is read into previousStyleId, but the walk below
-                            // starts from previousStyle itself.
+                            // The walk below starts from the next style the previous paragraph's
+                            // style names.
                             previousStyleId = (string)previousStyle.NextParagraphStyle.Val;
                             try
                             {
-                                // inclusive is false, so only the ancestors of the style are
-                                // walked.
-                                resultObject = WalkStyleHierachyForParagraphIndentation(previousStyle, paraStyleDict,
-                                                                                        false);
+                                // inclusive is true, so the next style itself counts, then its
+                                // ancestors.
+                                resultObject = WalkStyleHierachyForParagraphIndentation(paraStyleDict[previousStyleId], paraStyleDict,
+                                                                                        true);
                             }
                             catch (ApplicationException)
                             {
@@ -298,12 +297,11 @@ namespace zalsaRen.Interop.ParagraphStyle
                 var level = ParagraphLevel.GetParagraphLevel(element, wd, ha);
                 if (level != null)
                 {
-                    if (level.PreviousParagraphProperties != null)
+                    if (level.PreviousParagraphProperties != null && level.PreviousParagraphProperties.Indentation != null)
                     {
-                        // Here the whole level paragraph properties object is added, not its
-                        // Indentation as in the non-table variant.
+                        // The level's Indentation is added, as in the non-table variant.
                         resultList.Add(
-                            new Value_Priority_Pair { value = level.PreviousParagraphProperties, priority = 1 });
+                            new Value_Priority_Pair { value = level.PreviousParagraphProperties.Indentation, priority = 1 });
                     }
                 }
             }
@@ -448,8 +446,8 @@ namespace zalsaRen.Interop.ParagraphStyle
             }
 
             var docStyle = docDefault.ParagraphPropertiesDefault.ParagraphPropertiesBaseStyle;
-            // Unlike the non-table variant, a null ParagraphPropertiesBaseStyle throws here.
-            resultObject = docStyle.Indentation;
+            // As in the non-table variant, a null ParagraphPropertiesBaseStyle adds nothing.
+            resultObject = docStyle == null ? null : docStyle.Indentation;
             if (resultObject != null)
             {
                 resultList.Add(new Value_Priority_Pair { value = resultObject, priority = 4 });
@@ -470,7 +468,7 @@ namespace zalsaRen.Interop.ParagraphStyle
         }
 
         /// <summary>
-        /// Chooses the table variant when the third ancestor's local name equals "tb"; any
+        /// Chooses the table variant when the third ancestor (cell, row, table) is a table; any
         /// exception from the parent chain leaves isWithinTable false.
         /// </summary>
         public static Indentation GetHierachicalParagraphIndentationEx(Paragraph element, WordprocessingDocument wd, HostApplications ha = HostApplications.MsOffice2007)
@@ -478,7 +476,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             bool isWithinTable = false;
             try
             {
-                isWithinTable = element.Parent.Parent.Parent.LocalName == "tb";
+                isWithinTable = element.Parent.Parent.Parent.LocalName == "tbl";
             }
             catch
             {

@@ -172,14 +172,13 @@ namespace zalsaRen.Interop.ParagraphStyle
                         var numPropPara = styleNext.StyleParagraphProperties.NumberingProperties;
                         int localNumId = -1;
                         int localIlvl = 0;
-                        // NumberingLevelReference is read first. If ilvl is missing, the throw
-                        // also skips reading numId, so localNumId stays -1 and localIlvl stays 0.
-                        // If only numId is missing, localIlvl keeps the value already read and
-                        // localNumId stays -1.
+                        // NumberingId is read first. If only ilvl is missing, as in most styles,
+                        // the throw leaves localIlvl at 0 with localNumId already read; if numId is
+                        // missing, localNumId stays -1.
                         try
                         {
-                            localIlvl = numPropPara.NumberingLevelReference.Val;
                             localNumId = numPropPara.NumberingId.Val;
+                            localIlvl = numPropPara.NumberingLevelReference.Val;
                         }
                         catch (NullReferenceException)
                         {
@@ -227,8 +226,8 @@ namespace zalsaRen.Interop.ParagraphStyle
             }
             #endregion
             #region parent-next-paragraph-previous-sibling-para
-            // Only the nearest preceding Paragraph sibling is looked at. Its style counts here
-            // only when that style declares a next style.
+            // Only the nearest preceding Paragraph sibling is looked at. The next style its style
+            // declares counts here.
             Paragraph siblingPara = element.PreviousSibling<Paragraph>();
             if (siblingPara != null)
             {
@@ -243,10 +242,9 @@ namespace zalsaRen.Interop.ParagraphStyle
                         if (siblingStyle.NextParagraphStyle != null)
                         {
                             styleId = siblingStyle.NextParagraphStyle.Val;
-                            // The walk starts from the sibling's own style with the start
-                            // excluded, so only the styles it is based on contribute. styleId
-                            // holds the next-style id, but it is not passed to the walk.
-                            result = WalkStyleHierachyForMultiValueProperty(propertyName, siblingStyle, dict, false);
+                            // The walk starts from the next style the sibling's style names, that
+                            // style included, then the styles it is based on.
+                            result = WalkStyleHierachyForMultiValueProperty(propertyName, dict[styleId], dict, true);
                             if (result != null as dynamic)
                             {
                                 values.Add(new Value_Priority_Pair() { value = result, priority = 3 });
@@ -393,8 +391,8 @@ namespace zalsaRen.Interop.ParagraphStyle
                         int localIlvl = 0;
                         try
                         {
-                            localIlvl = numPropPara.NumberingLevelReference.Val;
                             localNumId = numPropPara.NumberingId.Val;
+                            localIlvl = numPropPara.NumberingLevelReference.Val;
                         }
                         catch (NullReferenceException)
                         {
@@ -587,8 +585,8 @@ namespace zalsaRen.Interop.ParagraphStyle
                         int localIlvl = 0;
                         try
                         {
-                            localIlvl = numPropPara.NumberingLevelReference.Val;
                             localNumId = numPropPara.NumberingId.Val;
+                            localIlvl = numPropPara.NumberingLevelReference.Val;
                         }
                         catch (NullReferenceException)
                         {
@@ -636,10 +634,9 @@ namespace zalsaRen.Interop.ParagraphStyle
                         if (siblingStyle.NextParagraphStyle != null)
                         {
                             styleId = siblingStyle.NextParagraphStyle.Val;
-                            // As in the multi-value path, the walk starts at the sibling's style
-                            // with that style excluded, and the next-style id in styleId is not
-                            // used by the call.
-                            result = WalkStyleHierachyForSingleValueProperty(propertyName, siblingStyle, dict, false);
+                            // As in the multi-value path, the walk starts at the next style the
+                            // sibling's style names, that style included.
+                            result = WalkStyleHierachyForSingleValueProperty(propertyName, dict[styleId], dict, true);
                             if (result != null as dynamic)
                             {
                                 return result;
@@ -774,8 +771,8 @@ namespace zalsaRen.Interop.ParagraphStyle
                         int localIlvl = 0;
                         try
                         {
-                            localIlvl = numPropPara.NumberingLevelReference.Val;
                             localNumId = numPropPara.NumberingId.Val;
+                            localIlvl = numPropPara.NumberingLevelReference.Val;
                         }
                         catch (NullReferenceException)
                         {
