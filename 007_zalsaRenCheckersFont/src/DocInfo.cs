@@ -36,12 +36,18 @@ namespace zalsaRen.Checkers.Font
         /// <param name="doc">文档</param>
         public DocInfo(Document doc)
         {	/*主document的样式*/
+            // A document without a styles part, docDefaults or run defaults keeps the placeholder
+            // values for what it lacks.
+            if (doc.MainDocumentPart.StyleDefinitionsPart == null)
+                return;
             // StyleId is the key, so two styles with the same id make Add throw, and a style
             // without an id throws on a null key.
             foreach (Style st in doc.MainDocumentPart.StyleDefinitionsPart.Styles.Elements<Style>())
                 DocStyles.Add(st.StyleId, st);
             /*文档样式*/
-            DocDefaultStyle = doc.MainDocumentPart.StyleDefinitionsPart.Styles.DocDefaults;
+            DocDefaultStyle = doc.MainDocumentPart.StyleDefinitionsPart.Styles.DocDefaults ?? DocDefaultStyle;
+            if (DocDefaultStyle.RunPropertiesDefault == null || DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle == null)
+                return;
 
             /*初始化注意起来比较烦*/
             if (DocDefaultStyle.RunPropertiesDefault.RunPropertiesBaseStyle.FontSize != null)

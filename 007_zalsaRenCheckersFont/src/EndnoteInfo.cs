@@ -37,8 +37,9 @@ namespace zalsaRen.Checkers.Font
             // The shared Helper comes from the main document, so each endnote paragraph is read
             // with the same context as body text.
             Helper h = new Helper(wd.MainDocumentPart.Document);
-            // Assumes an endnotes part exists; without one this throws NullReferenceException.
-            fns = wd.MainDocumentPart.EndnotesPart.Endnotes.Elements<Endnote>().ToList<Endnote>();
+            // A document with no endnotes part has no endnotes, and the list stays empty.
+            if (wd.MainDocumentPart.EndnotesPart != null)
+                fns = wd.MainDocumentPart.EndnotesPart.Endnotes.Elements<Endnote>().ToList<Endnote>();
             foreach (Endnote fn in fns)
             {
                 // Ids of zero or below are skipped, as with footnotes, so only real notes are

@@ -37,9 +37,9 @@ namespace zalsaRen.Checkers.Font
             // One Helper built from the main document serves every note paragraph, so notes are
             // read with the main document's context.
             Helper h = new Helper(wd.MainDocumentPart.Document);
-            // Assumes a footnotes part exists; a document with no footnotes throws
-            // NullReferenceException here.
-            fns = wd.MainDocumentPart.FootnotesPart.Footnotes.Elements<Footnote>().ToList<Footnote>();
+            // A document with no footnotes part has no footnotes, and the list stays empty.
+            if (wd.MainDocumentPart.FootnotesPart != null)
+                fns = wd.MainDocumentPart.FootnotesPart.Footnotes.Elements<Footnote>().ToList<Footnote>();
             foreach (Footnote fn in fns)
             {
                 // Only ids above zero are kept; the notes with id zero or below, which in Word

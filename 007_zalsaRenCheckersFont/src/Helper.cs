@@ -11,10 +11,9 @@ namespace zalsaRen.Checkers.Font
     public class Helper
     {
         /// <summary>
-        /// Static, so every Helper shares one DocInfo; constructing a Helper for another document
-        /// replaces the styles and defaults that all existing instances use.
+        /// The styles and defaults of the document this Helper was built for.
         /// </summary>
-        private static DocInfo DocInfo;
+        private DocInfo DocInfo;
         public void test()
         {
 
@@ -125,8 +124,7 @@ namespace zalsaRen.Checkers.Font
 
             // Properties are layered from lowest to highest priority, and each later layer
             // overwrites the earlier ones: document defaults, then the paragraph style chain (root
-            // first), then the paragraph-mark run properties, then the run style chain (root
-            // first), and last the direct run properties.
+            // first), then the run style chain (root first), and last the direct run properties.
             RunInfo runInfo = new RunInfo();
             runInfo.Text =  run.InnerText;
             //在这里先用默认值，后来再用run属性修改此处。
@@ -177,27 +175,17 @@ namespace zalsaRen.Checkers.Font
                         {
                             runInfo.FontSize = paragraphStyle.StyleRunProperties.FontSize.Val;
                         }
-                        // Inside a style chain, a Bold element with no Val means on. These checks
-                        // can only set IsBold to true, never to false. For example, if the base
-                        // style is bold and the derived style has Bold Val=false, the result stays
-                        // bold. Italic and Underline below follow the same rule.
-                        if ((paragraphStyle.StyleRunProperties.Bold != null && paragraphStyle.StyleRunProperties.Bold.Val == null)
-                            || ((paragraphStyle.StyleRunProperties.Bold != null && paragraphStyle.StyleRunProperties.Bold.Val != null) && paragraphStyle.StyleRunProperties.Bold.Val.Value == true))
-                        {
-                            runInfo.IsBold = true;
-                        }
-                        if ((paragraphStyle.StyleRunProperties.Italic != null && paragraphStyle.StyleRunProperties.Italic.Val == null)
-                            || ((paragraphStyle.StyleRunProperties.Italic != null && paragraphStyle.StyleRunProperties.Italic.Val != null) && paragraphStyle.StyleRunProperties.Italic.Val.Value == true))
-                        {
-                            runInfo.IsItalic = true;
-                        }
+                        // Inside a style chain, a Bold element with no Val means on, and a derived
+                        // style's Bold Val=false turns off the bold of its base. Italic and
+                        // Underline below follow the same rule.
+                        if (paragraphStyle.StyleRunProperties.Bold != null)
+                            runInfo.IsBold = paragraphStyle.StyleRunProperties.Bold.Val == null || paragraphStyle.StyleRunProperties.Bold.Val.Value;
+                        if (paragraphStyle.StyleRunProperties.Italic != null)
+                            runInfo.IsItalic = paragraphStyle.StyleRunProperties.Italic.Val == null || paragraphStyle.StyleRunProperties.Italic.Val.Value;
                         // For Underline, any value other than None, or no value at all, counts as
                         // underlined.
-                        if ((paragraphStyle.StyleRunProperties.Underline != null && paragraphStyle.StyleRunProperties.Underline.Val == null)
-                            || ((paragraphStyle.StyleRunProperties.Underline != null && paragraphStyle.StyleRunProperties.Underline.Val != null) && paragraphStyle.StyleRunProperties.Underline.Val != UnderlineValues.None))
-                        {
-                            runInfo.IsUnderline = true;
-                        }
+                        if (paragraphStyle.StyleRunProperties.Underline != null)
+                            runInfo.IsUnderline = paragraphStyle.StyleRunProperties.Underline.Val == null || paragraphStyle.StyleRunProperties.Underline.Val != UnderlineValues.None;
                         if (paragraphStyle.StyleRunProperties.Color != null && paragraphStyle.StyleRunProperties.Color.Val != null)
                         {
                             runInfo.Color = paragraphStyle.StyleRunProperties.Color.Val.Value;
@@ -231,70 +219,8 @@ namespace zalsaRen.Checkers.Font
 
                 }
             }
-            // Paragraph-mark run properties are applied to every run in the paragraph, after the
-            // styles. Unlike the style layers, they can also switch bold, italic and underline
-            // off.
-            if (paragraph.ParagraphProperties != null && paragraph.ParagraphProperties.ParagraphMarkRunProperties != null)
-            {
-                ParagraphMarkRunProperties prop = paragraph.ParagraphProperties.ParagraphMarkRunProperties;
-                // Only the first element of each kind is read; any later duplicates are ignored.
-                if (prop.Elements<FontSize>().Count() != 0)
-                    if (prop.Elements<FontSize>().First().Val != null)
-                        runInfo.FontSize = prop.Elements<FontSize>().First().Val.Value;
-                if (prop.Elements<Bold>().Count() != 0)
-                {
-                    Bold bold = prop.Elements<Bold>().First();
-                    //** 保证 Bold.Val为空时 依然能够显示为 Bold
-                    if (bold.Val == null || bold.Val.Value != false)
-                        runInfo.IsBold = true;
-                    else
-                        runInfo.IsBold = false;
-                }
-                if (prop.Elements<Italic>().Count() != 0)
-                {
-                    Italic italic = prop.Elements<Italic>().First();
-                    if (italic.Val == null || italic.Val.Value != false)
-                        runInfo.IsItalic = true;
-                    else
-                        runInfo.IsItalic = false;
-                }
-                if (prop.Elements<Underline>().Count() != 0)
-                {
-                    var underline = prop.Elements<Underline>().First();
-
-                    if (underline.Val == null || underline.Val != UnderlineValues.None)
-                        runInfo.IsUnderline = true;
-                    else
-                        runInfo.IsUnderline = false;
-                }
-                if (prop.Elements<RunFonts>().Count() != 0)
-                {
-                    RunFonts runFonts = prop.Elements<RunFonts>().First();
-                    if (runFonts.AsciiTheme != null)
-                        runInfo.FontFamily.AsciiTheme = runFonts.AsciiTheme.ToString();
-                    if (runFonts.Ascii != null)
-                        runInfo.FontFamily.Ascii = runFonts.Ascii;
-                    if (runFonts.EastAsiaTheme != null)
-                        runInfo.FontFamily.EastAsiaTheme = runFonts.EastAsiaTheme.ToString();
-                    if (runFonts.EastAsia != null)
-                        runInfo.FontFamily.EastAsia = runFonts.EastAsia;
-                    if (runFonts.HighAnsiTheme != null)
-                        runInfo.FontFamily.HighAnsiTheme = runFonts.HighAnsiTheme.ToString();
-                    if (runFonts.HighAnsi != null)
-                        runInfo.FontFamily.HighAnsi = runFonts.HighAnsi;
-                    if (runFonts.Hint != null)
-                        runInfo.FontFamily.Hint = runFonts.Hint.ToString();
-                }
-                if (prop.Elements<VerticalTextAlignment>().Count() != 0)
-                    if (prop.Elements<VerticalTextAlignment>().First().Val != null)
-                        runInfo.VerticalTextAlignment.Val = prop.Elements<VerticalTextAlignment>().First().Val;
-                if (prop.Elements<CharacterScale>().Count() != 0)
-                    if (prop.Elements<CharacterScale>().First().Val != null)
-                        runInfo.CharacterScale.Val = prop.Elements<CharacterScale>().First().Val;
-                if (prop.Elements<Spacing>().Count() != 0)
-                    if (prop.Elements<Spacing>().First().Val != null)
-                        runInfo.Spacing.Val = prop.Elements<Spacing>().First().Val;
-            }
+            // The paragraph mark's run properties (pPr/rPr) format only the mark itself, not the
+            // runs of the paragraph.
             //如果run有属性，run的属性优先级大于style
             //我们只更改那些属性不为空的部分。
             if (run.RunProperties != null)
@@ -342,21 +268,12 @@ namespace zalsaRen.Checkers.Font
                             {
                                 runInfo.FontSize = s.StyleRunProperties.FontSize.Val;
                             }
-                            if ((s.StyleRunProperties.Bold != null && s.StyleRunProperties.Bold.Val == null)
-                                || ((s.StyleRunProperties.Bold != null && s.StyleRunProperties.Bold.Val != null) && s.StyleRunProperties.Bold.Val.Value == true))
-                            {
-                                runInfo.IsBold = true;
-                            }
-                            if ((s.StyleRunProperties.Italic != null && s.StyleRunProperties.Italic.Val == null)
-                                || ((s.StyleRunProperties.Italic != null && s.StyleRunProperties.Italic.Val != null) && s.StyleRunProperties.Italic.Val.Value == true))
-                            {
-                                runInfo.IsItalic = true;
-                            }
-                            if ((s.StyleRunProperties.Underline != null && s.StyleRunProperties.Underline.Val == null)
-                                || ((s.StyleRunProperties.Underline != null && s.StyleRunProperties.Underline.Val != null) && s.StyleRunProperties.Underline.Val != UnderlineValues.None))
-                            {
-                                runInfo.IsUnderline = true;
-                            }
+                            if (s.StyleRunProperties.Bold != null)
+                                runInfo.IsBold = s.StyleRunProperties.Bold.Val == null || s.StyleRunProperties.Bold.Val.Value;
+                            if (s.StyleRunProperties.Italic != null)
+                                runInfo.IsItalic = s.StyleRunProperties.Italic.Val == null || s.StyleRunProperties.Italic.Val.Value;
+                            if (s.StyleRunProperties.Underline != null)
+                                runInfo.IsUnderline = s.StyleRunProperties.Underline.Val == null || s.StyleRunProperties.Underline.Val != UnderlineValues.None;
                             if (s.StyleRunProperties.Color != null && s.StyleRunProperties.Color.Val != null)
                             {
                                 runInfo.Color = s.StyleRunProperties.Color.Val.Value;

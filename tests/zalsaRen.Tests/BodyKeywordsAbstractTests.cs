@@ -1,4 +1,10 @@
+using System;
+using System.IO;
+using System.Linq;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
 using Xunit;
+using zalsaRen.Core;
 using zalsaRen.Checkers.AbstractChecker;
 using zalsaRen.Checkers.BodyChecker;
 using zalsaRen.Checkers.KeywordsChecker;
@@ -36,10 +42,30 @@ namespace zalsaRen.Tests
         {
             var thesis = new Thesis();
             thesis["keywordsCN"] = Thesis.P("", (Kaiti, "关键词："), (Thesis.Text, "格式检查；论文"));
-            thesis["keywordsEN"] = Thesis.P("<w:ind w:left=\"420\"/>", (Thesis.Label, "Keywords:"), (Thesis.Text, " format checking; thesis"));
+            thesis["keywordsEN"] = Thesis.P("<w:ind w:left=\"420\"/>", (Kaiti, "Keywords:"), (Thesis.Text, " format checking; thesis"));
 
-            Assert.Equal(new[] { "关键词格式错误@关键词：", "关键词格式错误@Keywords: format checking; thesis" },
+            Assert.Equal(new[] { "关键词格式错误@关键词：", "关键词格式错误;关键词格式错误@Keywords:", "关键词格式错误@Keywords: format checking; thesis" },
                 Check.Findings(thesis, new zalsaRenKeywordsChecker()));
+        }
+
+        [Fact]
+        public void KeywordsCheckerTakesTheFirstTemplateRunWhenNoneStartsWithTheLabel()
+        {
+            string template = Path.Combine(Path.GetTempPath(), "zalsaRen-" + Guid.NewGuid() + ".docx");
+            File.Copy(Thesis.Template, template);
+            using (var doc = WordprocessingDocument.Open(template, true))
+            {
+                var label = doc.MainDocumentPart.Document.Body.Descendants<Text>().First(t => t.Text == "关键词：");
+                label.Text = "键词：";
+                label.Parent.InsertBeforeSelf(new Run(new Text("关")));
+            }
+            using var task = new Task { FilePath = new Thesis().Save() };
+            task.taskSetting.StandardFormatDocumentPath = template;
+            task.AddAChecker(new zalsaRenKeywordsChecker());
+            task.Initialize();
+            task.Run(TaskRunMode.Shell);
+
+            Assert.Empty(task.GetEssayExceptionSnapShot());
         }
 
         [Fact]
@@ -49,6 +75,10 @@ namespace zalsaRen.Tests
             thesis["abstractCN"] = Thesis.P(Thesis.Center, (Thesis.Title, "摘要"));
             thesis["abstractCN.text"] = Thesis.P(Thesis.Indent, (Thesis.Text, "本文研究"), (Thesis.Label, "论文格式的自动检查。"));
 
+            Assert.Equal(new[] { "此处是否加粗出现错误@论文格式的自动检查。", "摘  要两字的内容不正确@摘要" },
+                Check.Findings(thesis, new AbstractChecker()));
+
+            thesis.Remove("abstractEN").Remove("abstractEN.text");
             Assert.Equal(new[] { "此处是否加粗出现错误@论文格式的自动检查。", "摘  要两字的内容不正确@摘要" },
                 Check.Findings(thesis, new AbstractChecker()));
         }

@@ -48,5 +48,33 @@ namespace zalsaRen.Tests
             Assert.Equal("24", second.FontSize.Value);
             Assert.Equal("黑体", helper.GetRunInfo(runs[2]).FontFamily.Font);
         }
+        [Fact]
+        public void FontHelperReadsDocumentsWithoutStylesNotesOrDefaultsAndFollowsTheStyleChain()
+        {
+            using var bare = Docs.Open("<w:p><w:r><w:t>bare text</w:t></w:r></w:p>");
+            bare.MainDocumentPart.DeletePart(bare.MainDocumentPart.StyleDefinitionsPart);
+            Assert.Equal("Calibri", new Helper(bare.MainDocumentPart.Document).GetRunInfo(bare.MainDocumentPart.Document.Body.Descendants<Run>().First()).FontFamily.Font);
+            Assert.Empty(new FootnoteInfos(bare).FootnoteInfoList);
+            Assert.Empty(new EndnoteInfos(bare).EndnoteInfoList);
+            using var noDefaults = Docs.Open("<w:p><w:r><w:t>中文</w:t></w:r></w:p>", "<w:styles " + Docs.Ns + "/>");
+            Assert.Equal("宋体", new Helper(noDefaults.MainDocumentPart.Document).GetRunInfo(noDefaults.MainDocumentPart.Document.Body.Descendants<Run>().First()).FontFamily.Font);
+
+            using var doc = Docs.Open(
+                "<w:p><w:pPr><w:pStyle w:val=\"Plain\"/></w:pPr><w:r><w:t>not bold</w:t></w:r></w:p>" +
+                "<w:p><w:pPr><w:rPr><w:b/><w:sz w:val=\"36\"/></w:rPr></w:pPr><w:r><w:t>plain text</w:t></w:r></w:p>" +
+                "<w:p><w:r><w:rPr><w:rStyle w:val=\"PlainChar\"/></w:rPr><w:t>plain run</w:t></w:r></w:p>",
+                Docs.Styles("<w:sz w:val=\"24\"/>", "<w:style w:type=\"paragraph\" w:styleId=\"Strong\"><w:name w:val=\"Strong\"/><w:rPr><w:b/></w:rPr></w:style>" +
+                    "<w:style w:type=\"paragraph\" w:styleId=\"Plain\"><w:name w:val=\"Plain\"/><w:basedOn w:val=\"Strong\"/><w:rPr><w:b w:val=\"0\"/></w:rPr></w:style>" +
+                    "<w:style w:type=\"character\" w:styleId=\"StrongChar\"><w:name w:val=\"Strong Char\"/><w:rPr><w:b/></w:rPr></w:style>" +
+                    "<w:style w:type=\"character\" w:styleId=\"PlainChar\"><w:name w:val=\"Plain Char\"/><w:basedOn w:val=\"StrongChar\"/><w:rPr><w:b w:val=\"0\"/></w:rPr></w:style>"));
+            var helper = new Helper(doc.MainDocumentPart.Document);
+            new Helper(bare.MainDocumentPart.Document);
+            var runs = doc.MainDocumentPart.Document.Body.Descendants<Run>().ToList();
+
+            Assert.False(helper.GetRunInfo(runs[0]).IsBold);
+            Assert.False(helper.GetRunInfo(runs[1]).IsBold);
+            Assert.Equal("24", helper.GetRunInfo(runs[1]).FontSize.Value);
+            Assert.False(helper.GetRunInfo(runs[2]).IsBold);
+        }
     }
 }

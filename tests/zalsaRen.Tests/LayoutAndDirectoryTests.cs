@@ -30,6 +30,8 @@ namespace zalsaRen.Tests
             var thesis = new Thesis();
             thesis["acknowledgement.text"] = Thesis.P("", (Thesis.Text, "感谢导师的指导。"));
             thesis["h2"] = thesis["h2"].Replace(Thesis.Center, Thesis.Left);
+            thesis.Insert("reference", "revised", "<w:p><w:pPr><w:numPr><w:ilvl w:val=\"1\"/><w:numId w:val=\"1\"/></w:numPr><w:jc w:val=\"left\"/></w:pPr>" +
+                "<w:ins w:id=\"1\" w:author=\"审阅人\" w:date=\"2020-01-01T00:00:00Z\"><w:r>" + Thesis.Text + "<w:t>修订后加入的列表项。</w:t></w:r></w:ins></w:p>");
 
             var findings = Check.Findings(thesis, new LayoutChecker());
 

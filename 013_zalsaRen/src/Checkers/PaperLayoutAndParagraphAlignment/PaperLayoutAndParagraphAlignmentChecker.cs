@@ -357,9 +357,9 @@ namespace zalsaRen.Checkers.PaperLayoutAndParagraphAlignment
                 {
                     if (p.InnerXml.Contains("<w:wsp"))
                         continue;
-                    // Obtains the first run, falling back to a hyperlink's first run. First()
-                    // throws when no such element exists.
-                    ri = new RunInfoHelper(tsk.TaskObjectRoot).GetRunInfo(p.ChildElements.First<Run>() == null ? p.ChildElements.First<Hyperlink>().ChildElements.First<Run>() : p.ChildElements.First<Run>());
+                    // Obtains the first run, falling back to a hyperlink's first run; a paragraph
+                    // with neither gives no run, and GetRunInfo then answers the default size.
+                    ri = new RunInfoHelper(tsk.TaskObjectRoot).GetRunInfo(p.ChildElements.First<Run>() == null ? p.ChildElements.First<Hyperlink>()?.ChildElements.First<Run>() : p.ChildElements.First<Run>());
                     // FontSize in half-points converted to millimetres: 24 / 2 = 12 pt, and 12 ×
                     // 0.35277… ≈ 4.23 mm.
                     FontSize = double.Parse(ri.FontSize) / 2 * 0.35277777777777775;

@@ -177,13 +177,8 @@ namespace zalsaRen.Checkers.AbstractChecker
                     );
             }
 
-            // A missing English heading also stops the run here, after the Chinese heading text
-            // was checked but before any run formatting or body is checked.
-            if (englishAbstract == null)
-            {
-                return;
-            }
-            if (englishAbstract.InnerText != standardEnglishAbstract.InnerText)
+            // A missing English heading skips only the checks of the English heading itself.
+            if (englishAbstract != null && englishAbstract.InnerText != standardEnglishAbstract.InnerText)
             {
                 task.AddEssayExceptionToEssayExceptionCollection(
                     new EssayException(ExceptionType.Element
@@ -206,7 +201,7 @@ namespace zalsaRen.Checkers.AbstractChecker
             }
             // The English heading runs get the same checks as CommonAbstractcheck except the font
             // family, so a wrong font in the English heading is never reported.
-            foreach (Run run in englishAbstract.Elements<Run>())
+            foreach (Run run in englishAbstract == null ? Enumerable.Empty<Run>() : englishAbstract.Elements<Run>())
             {
                 if (run.InnerText.Replace(" ","") != "")
                 {
