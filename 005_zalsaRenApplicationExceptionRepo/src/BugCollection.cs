@@ -43,17 +43,21 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
 
         public static void SaveBugCollection(string username)
         { 
+            Process frontProcess = null;
             try
             {
-                // First() throws InvalidOperationException when no process has this name, and that
-                // exception lands in the catch below.
-                var frontProcess = Process.GetProcessesByName("zalsaRenBugCheckSystem").First();
-                throw new InvalidOperationException(@"The zalsaRen Bug Check System is turned on by " + username + " - no import supported");
+                // First() throws InvalidOperationException when no other process has this name
+                // (the Bug Check System saves its own edits), and that exception lands in the
+                // catch below.
+                frontProcess = Process.GetProcessesByName("zalsaRenBugCheckSystem").First(p => p.Id != Environment.ProcessId);
             }
             catch
             {
                 if (File.Exists(@"X:\zalsaRenBugCheck\Bug Check System\engage" + username)) { throw new InvalidOperationException(@"The zalsaRen Bug Check System is turned on by " + username + " - no import supported"); }
             }
+            // A running Bug Check System holds the collection, so nothing is written over it.
+            if (frontProcess != null)
+                throw new InvalidOperationException(@"The zalsaRen Bug Check System is turned on by " + username + " - no import supported");
             using (var fileStream = File.Open(@"X:\zalsaRenBugCheck\Bug Check System\BugCollection" + username + ".xml", FileMode.OpenOrCreate))
             {
                 var serializer = new XmlSerializer(typeof(List<zalsaRenException>));

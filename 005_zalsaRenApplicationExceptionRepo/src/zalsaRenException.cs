@@ -23,15 +23,16 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
     private string _testFilePath;
     private string _distributionID;
     private string _assemblyVersion;
-    private static Regex fileWalker = new Regex(@"in (\w:[\\\w\.]+.cs)");
+    private static Regex fileWalker = new Regex(@"in (\w:[\\\w\. ]+.cs)");
     public zalsaRenException(Exception ex, int distributionID, string filepath)
     {
       this.StackTrace = ex.StackTrace;
       this.YearPlusMonth = DateTime.Now.Year.ToString()+DateTime.Now.Month.ToString();
       this.Status = "resources\\pending.png";
-      MatchCollection matches = fileWalker.Matches(StackTrace);
+      // A stack trace without a source path, or none at all, leaves SourceFilePath null.
+      MatchCollection matches = fileWalker.Matches(StackTrace ?? "");
       
-      SourceFilePath = matches[0].Groups[1].Value;
+      SourceFilePath = matches.Count == 0 ? null : matches[0].Groups[1].Value;
      
       TestFilePath = filepath;
       DistributionID = distributionID.ToString();
@@ -118,7 +119,8 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
 
         try { File.Copy(this.TestFilePath, @"x:\zalsarenbugcheck\bug check system\testFiles\" + filename); }
         catch { }
-        this.TestFilePath = "testFiles\\" + this.TestFilePath.Substring(this.TestFilePath.LastIndexOf("\\") + 1, this.TestFilePath.Length - this.TestFilePath.LastIndexOf("\\") - 1);
+        // The record names the copy, under the name it was copied to.
+        this.TestFilePath = "testFiles\\" + filename;
         BugCollection.SaveBugCollection(DeveloperInformation.GetDeveloperNameByID(toMemberID));
 
       }
@@ -128,6 +130,8 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
         addlBugs.Add(this);
         string filename = this.TestFilePath.Substring(this.TestFilePath.LastIndexOf("\\") + 1, this.TestFilePath.Length - this.TestFilePath.LastIndexOf("\\") - 1);
         string originalTestFilePath = this.TestFilePath;
+        if (File.Exists(@"x:\zalsarenbugcheck\bug check system\testFiles\" + filename))
+        { filename = "(NEW)" + filename; }
         this.TestFilePath = "testFiles\\" + filename;
         using (Stream stream = File.Open(@"x:\zalsarenbugcheck\bug check system\AdditionalBugFrom" + toMemberID + "To" + toMemberID + ".xml", FileMode.OpenOrCreate))
         {
@@ -145,8 +149,6 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
           XmlSerializer serializer = new XmlSerializer(typeof(List<zalsaRenException>));
           serializer.Serialize(stream, addlBugs);
         }
-        if (File.Exists(@"x:\zalsarenbugcheck\bug check system\testFiles\" + filename))
-        { filename = "(NEW)" + filename; }
 
         try { File.Copy(originalTestFilePath, @"x:\zalsarenbugcheck\bug check system\testFiles\" + filename); }
         catch { }
@@ -165,7 +167,7 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
       System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mailto:" + emailAddress + "?subject=zalsaRen Runtime Exception Notification&body=" + 
         "ExceptionTypeName:" + EscapeForMail(ExceptionTypeName) + "%0a" +
         "SourceFileLocation:" + EscapeForMail(SourceFilePath) + "%0a" +
-        "TestFilePath:" + EscapeForMail(@"x:\zalsaren bug check system\testfiles\"+TestFilePath) + "%0a" +
+        "TestFilePath:" + EscapeForMail(@"x:\zalsarenbugcheck\bug check system\"+TestFilePath) + "%0a" +
         "StackTrace:" + EscapeForMail(StackTrace) + "%0a" +
       "Message" + EscapeForMail(Message)) { UseShellExecute = true });
       

@@ -22,7 +22,7 @@ namespace zalsaRenBugCheckSystem
 
         /// <summary>
         /// Takes the lock on the shared bug files. It is re-entrant on one thread, so a thread
-        /// that already holds it (LoadAllBugs never releases) can take it again.
+        /// that already holds it can take it again; each LockIO is paired with a ReleaseIO.
         /// </summary>
         public static void LockIO()
         {

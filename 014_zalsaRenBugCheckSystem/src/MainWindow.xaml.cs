@@ -208,11 +208,15 @@ namespace zalsaRenBugCheckSystem
         {
             ConnectionStatesImage.Dispatcher.Invoke((Action)(() =>
             {
-                if (CountOnlyMyBugsCheckBox.IsChecked.Value)
+                try
                 {
-                    bugList.ItemsSource = LoadAllBugs();
-                    bugList.Items.Refresh();
+                    if (!ShowOnlyMyBugs.IsChecked.Value)
+                    {
+                        bugList.ItemsSource = LoadAllBugs();
+                        bugList.Items.Refresh();
+                    }
                 }
+                catch { }
             }));
         }
         private void CreateRestorationTimer()
@@ -224,14 +228,20 @@ namespace zalsaRenBugCheckSystem
         void fileSysWatcher_Changed(object sender, FileSystemEventArgs e)
         {
             // Invoke blocks the watcher thread until the UI thread has finished reloading.
-            // Controls may only be touched from the UI thread.
+            // Controls may only be touched from the UI thread. Only a list showing all bugs is
+            // reloaded; while a member file is missing or being written, it keeps what it shows
+            // until the next change.
             ConnectionStatesImage.Dispatcher.Invoke((Action)(() =>
             {
-                if (CountOnlyMyBugsCheckBox.IsChecked.Value)
+                try
                 {
-                    bugList.ItemsSource = LoadAllBugs();
-                    bugList.Items.Refresh();
+                    if (!ShowOnlyMyBugs.IsChecked.Value)
+                    {
+                        bugList.ItemsSource = LoadAllBugs();
+                        bugList.Items.Refresh();
+                    }
                 }
+                catch { }
             }));
         }
 
@@ -284,7 +294,7 @@ namespace zalsaRenBugCheckSystem
                 System.Threading.Monitor.Enter(ImgLock);
                 var imageSource = new BitmapImage();
                 imageSource.BeginInit();
-                string tmpPath = Directory.GetCurrentDirectory() + "\\";
+                string tmpPath = "";
                 switch (conStates)
                 {
                     case ConnectionStates.Connected:
@@ -342,9 +352,10 @@ namespace zalsaRenBugCheckSystem
                 ApplicationStates.LockIO();
                 // The save name is the current time with spaces, slashes and colons removed,
                 // followed by the user name. For example, "2/3/2014 4:05:06 PM" becomes
-                // "23201440506PM". The exact text depends on the culture's date format.
-                BugCollection.SaveBugCollection(DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ApplicationStates.CurrentUserName);
-                ApplicationStates.ReleaseIO();
+                // "23201440506PM". The exact text depends on the culture's date format. The lock is
+                // released even when the save fails.
+                try { BugCollection.SaveBugCollection(DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ApplicationStates.CurrentUserName); }
+                finally { ApplicationStates.ReleaseIO(); }
                 RefreshBugList();
             }
             catch { }//list not selected
@@ -357,8 +368,8 @@ namespace zalsaRenBugCheckSystem
                 zalsaRenException bug = (zalsaRenException)BugList.SelectedItem;
                 bug.Status = "Resources\\Processing.png";
                 ApplicationStates.LockIO();
-                BugCollection.SaveBugCollection(DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ApplicationStates.CurrentUserName);
-                ApplicationStates.ReleaseIO();
+                try { BugCollection.SaveBugCollection(DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ApplicationStates.CurrentUserName); }
+                finally { ApplicationStates.ReleaseIO(); }
                 RefreshBugList();
             }
             catch { }
@@ -371,8 +382,8 @@ namespace zalsaRenBugCheckSystem
                 zalsaRenException bug = (zalsaRenException)BugList.SelectedItem;
                 bug.Status = "Resources\\Done.png";
                 ApplicationStates.LockIO();
-                BugCollection.SaveBugCollection(DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ApplicationStates.CurrentUserName);
-                ApplicationStates.ReleaseIO();
+                try { BugCollection.SaveBugCollection(DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ApplicationStates.CurrentUserName); }
+                finally { ApplicationStates.ReleaseIO(); }
                 RefreshBugList();
             }
             catch { }
@@ -387,8 +398,8 @@ namespace zalsaRenBugCheckSystem
                 // writes the list without it.
                 BugCollection.bugCollection.Remove(bug);
                 ApplicationStates.LockIO();
-                BugCollection.SaveBugCollection(DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ApplicationStates.CurrentUserName);
-                ApplicationStates.ReleaseIO();
+                try { BugCollection.SaveBugCollection(DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ApplicationStates.CurrentUserName); }
+                finally { ApplicationStates.ReleaseIO(); }
                 RefreshBugList();
             }
             catch { }
@@ -416,29 +427,36 @@ namespace zalsaRenBugCheckSystem
             }
         }
         /// <summary>
-        /// This merges the four fixed per-member XML files into one list. It takes the IO lock
-        /// before reading.
+        /// This merges the four fixed per-member XML files into one list. It holds the IO lock
+        /// while reading.
         /// </summary>
         public static List<zalsaRenException> LoadAllBugs()
         {
             ApplicationStates.LockIO();
-            //use temporary fix in place for demonstration
-            string[] tmpArray = { "MemberA", "MemberB", "MemberC", "MemberD" };
-            List<zalsaRenException> tmp = new List<zalsaRenException>();
-            foreach (var o in tmpArray)
+            try
             {
-                // FileMode.Open throws if a member's file is missing. The whole load then fails,
-                // and callers catch that as "data incomplete".
-                using (Stream s = File.Open(@"BugCollection" + o + ".xml", FileMode.Open))
+                //use temporary fix in place for demonstration
+                string[] tmpArray = { "MemberA", "MemberB", "MemberC", "MemberD" };
+                List<zalsaRenException> tmp = new List<zalsaRenException>();
+                foreach (var o in tmpArray)
                 {
-                    // Each file must hold a serialized List<zalsaRenException>, otherwise
-                    // Deserialize throws.
-                    var ser = new XmlSerializer(typeof(List<zalsaRenException>));
-                    var reloaded = (List<zalsaRenException>)ser.Deserialize(s);
-                    tmp.AddRange(reloaded);
+                    // FileMode.Open throws if a member's file is missing. The whole load then fails,
+                    // and callers catch that as "data incomplete".
+                    using (Stream s = File.Open(@"BugCollection" + o + ".xml", FileMode.Open))
+                    {
+                        // Each file must hold a serialized List<zalsaRenException>, otherwise
+                        // Deserialize throws.
+                        var ser = new XmlSerializer(typeof(List<zalsaRenException>));
+                        var reloaded = (List<zalsaRenException>)ser.Deserialize(s);
+                        tmp.AddRange(reloaded);
+                    }
                 }
+                return tmp;
             }
-            return tmp;
+            finally
+            {
+                ApplicationStates.ReleaseIO();
+            }
         }
         private void OnlyUnsolvedCheckBox_Click(object sender, RoutedEventArgs e)
         {

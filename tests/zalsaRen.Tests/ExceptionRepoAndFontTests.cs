@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml.Wordprocessing;
@@ -75,6 +76,68 @@ namespace zalsaRen.Tests
             Assert.False(helper.GetRunInfo(runs[1]).IsBold);
             Assert.Equal("24", helper.GetRunInfo(runs[1]).FontSize.Value);
             Assert.False(helper.GetRunInfo(runs[2]).IsBold);
+        }
+        class TracedException : Exception
+        {
+            public override string StackTrace => @"   at Checker.Run() in c:\My Checkers\Checker.cs:line 3";
+        }
+
+        [Fact]
+        public void AReportFindsASourcePathWithSpacesAndNeedsNone()
+        {
+            Assert.Equal(@"c:\My Checkers\Checker.cs", new zalsaRenException(new TracedException(), 0, "thesis.docx").SourceFilePath);
+            Assert.Null(new zalsaRenException(new InvalidOperationException("never thrown"), 0, "thesis.docx").SourceFilePath);
+        }
+
+        [Fact]
+        public void DistributeRecordsTheTestFileUnderTheNameItIsCopiedTo()
+        {
+            const string testFiles = @"x:\zalsarenbugcheck\bug check system\testFiles\";
+            string old = Directory.GetCurrentDirectory();
+            try
+            {
+                foreach (bool engaged in new[] { false, true })
+                {
+                    Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
+                    File.WriteAllText(@"c:\theses\thesis.docx", "new thesis");
+                    File.WriteAllText(testFiles + "thesis.docx", "an earlier bug's thesis");
+                    if (engaged)
+                    {
+                        File.WriteAllText(@"X:\zalsaRenBugCheck\Bug Check System\engageSam Rivera", "");
+                        File.WriteAllText(@"x:\zalsarenbugcheck\bug check system\bugcollectionSam Rivera.xml", "");
+                    }
+                    BugCollection.bugCollection = new System.Collections.Generic.List<zalsaRenException>();
+                    var report = new zalsaRenException { Message = "a bug", TestFilePath = @"c:\theses\thesis.docx" };
+
+                    report.Distribute("2");
+
+                    Assert.Equal(@"testFiles\(NEW)thesis.docx", report.TestFilePath);
+                    Assert.Equal("new thesis", File.ReadAllText(testFiles + "(NEW)thesis.docx"));
+                    Assert.Contains(@"testFiles\(NEW)thesis.docx", File.ReadAllText(engaged ? @"x:\zalsarenbugcheck\bug check system\AdditionalBugFrom2To2.xml" : @"X:\zalsaRenBugCheck\Bug Check System\BugCollectionSam Rivera.xml"));
+                }
+            }
+            finally { Directory.SetCurrentDirectory(old); }
+        }
+
+        [Fact]
+        public void SavingIsRefusedWhileTheBugCheckSystemRuns()
+        {
+            string old = Directory.GetCurrentDirectory(), dir = Directory.CreateTempSubdirectory().FullName;
+            string program = Path.Combine(dir, "zalsaRenBugCheckSystem");
+            File.Copy("/bin/sleep", program);
+            using var bugCheckSystem = System.Diagnostics.Process.Start(program, "30");
+            try
+            {
+                Directory.SetCurrentDirectory(dir);
+                Assert.Throws<InvalidOperationException>(() => BugCollection.SaveBugCollection("Sam Rivera"));
+                Assert.False(File.Exists(@"X:\zalsaRenBugCheck\Bug Check System\BugCollectionSam Rivera.xml"));
+            }
+            finally
+            {
+                bugCheckSystem.Kill();
+                bugCheckSystem.WaitForExit();
+                Directory.SetCurrentDirectory(old);
+            }
         }
     }
 }
