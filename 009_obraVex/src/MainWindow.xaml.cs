@@ -174,151 +174,163 @@ namespace obraVex
             // Moving and copying into the watched tree below raises Created events. With events
             // off they do not produce a second announcement besides the one sent at the end.
             fileSysWatcher.EnableRaisingEvents = false;
-            string path = defaultDirectory.Text;
-
-            FileInfo thisFile = new FileInfo(path);
-            (smartJumpPanel.Children[smartTagIndex++ % 5] as Button).Content = thisFile.Directory.FullName;
-            System.Reflection.Assembly fileAssembly = System.Reflection.Assembly.LoadFrom(path);
-            string assemblyName = fileAssembly.FullName.Split(',')[0];
-
-
-            // The folder name is "zalsaRen." followed by the simple name from its 13th character
-            // on, so "ABCDEFGHIJKLCore" files under "zalsaRen.Core". Names shorter than 12
-            // characters throw here.
-            string directoryName = "zalsaRen." + assemblyName.Substring(12, assemblyName.Length - 12);
-            string version = fileAssembly.FullName.Split(',')[1];
-            version = version.Substring(9, version.Length - 9);
-
-
-            // whenever a new one is registered, there can only be 2 directory
-            // generated, 1 for version number and 1 for "latest release" since
-            // we don't need to cache all those old versions 
-            if (!Directory.Exists(@"x:\" + directoryName))
+            // A path that is no assembly, a missing file or a name too short to file is reported,
+            // and the watcher comes back on whatever happens.
+            try
             {
-                Directory.CreateDirectory(@"x:\" + directoryName + @"\" + version);
-                Directory.CreateDirectory(@"x:\" + directoryName + @"\Latest Release");
-                // The versioned folder keeps the moved original and Latest Release gets a copy of
-                // it.
-                File.Move(path, @"x:\" + directoryName + @"\" + version + @"\" + assemblyName + thisFile.Extension);
-                File.Copy(@"x:\" + directoryName + @"\" + version + @"\" + assemblyName + thisFile.Extension, @"x:\" + directoryName + @"\Latest Release\" + assemblyName + thisFile.Extension);
-            }
-            else
-            {
-                var directories = Directory.GetDirectories(@"x:\" + directoryName);
-                string maximum = directories.Where(o => !o.Contains("Latest Release") && o.CompareTo(@"x:\" + directoryName + @"\" + version) < 0).Max();
+                string path = defaultDirectory.Text;
 
-                if (!Directory.Exists(@"x:\" + directoryName + @"\" + version))
+                FileInfo thisFile = new FileInfo(path);
+                (smartJumpPanel.Children[smartTagIndex++ % 5] as Button).Content = thisFile.Directory.FullName;
+                System.Reflection.Assembly fileAssembly = System.Reflection.Assembly.LoadFrom(path);
+                string assemblyName = fileAssembly.FullName.Split(',')[0];
+
+
+                // The folder name is "zalsaRen." followed by the simple name from its 13th character
+                // on, so "ABCDEFGHIJKLCore" files under "zalsaRen.Core". Names shorter than 12
+                // characters throw here.
+                string directoryName = "zalsaRen." + assemblyName.Substring(12, assemblyName.Length - 12);
+                string version = fileAssembly.FullName.Split(',')[1];
+                version = version.Substring(9, version.Length - 9);
+
+
+                // whenever a new one is registered, there can only be 2 directory
+                // generated, 1 for version number and 1 for "latest release" since
+                // we don't need to cache all those old versions 
+                if (!Directory.Exists(@"x:\" + directoryName))
                 {
                     Directory.CreateDirectory(@"x:\" + directoryName + @"\" + version);
-
-                }
-
-                if (!Directory.Exists(@"x:\" + directoryName + @"\Latest Release"))
-                {
                     Directory.CreateDirectory(@"x:\" + directoryName + @"\Latest Release");
-
+                    // The versioned folder keeps the moved original and Latest Release gets a copy of
+                    // it.
+                    File.Move(path, @"x:\" + directoryName + @"\" + version + @"\" + assemblyName + thisFile.Extension);
+                    File.Copy(@"x:\" + directoryName + @"\" + version + @"\" + assemblyName + thisFile.Extension, @"x:\" + directoryName + @"\Latest Release\" + assemblyName + thisFile.Extension);
                 }
-
-                // File.Move and File.Copy without overwrite throw when the target exists, so an
-                // earlier copy of the same version is deleted first.
-                if (File.Exists(@"x:\" + directoryName + @"\" + version + @"\" + assemblyName + thisFile.Extension))
+                else
                 {
-                    File.Delete(@"x:\" + directoryName + @"\" + version + @"\" + assemblyName + thisFile.Extension);
-                }
-                File.Move(path, @"x:\" + directoryName + @"\" + version + @"\" + assemblyName + thisFile.Extension);
+                    var directories = Directory.GetDirectories(@"x:\" + directoryName);
+                    // Version folders compare as versions, so 1.10 comes after 1.9.
+                    string maximum = directories.Where(o => !o.Contains("Latest Release") && new Version(Path.GetFileName(o)) < new Version(version)).OrderBy(o => new Version(Path.GetFileName(o))).LastOrDefault();
 
-
-                if (File.Exists(@"x:\" + directoryName + @"\Latest Release\" + assemblyName + thisFile.Extension))
-                {
-                    File.Delete(@"x:\" + directoryName + @"\Latest Release\" + assemblyName + thisFile.Extension);
-                }
-                File.Copy(@"x:\" + directoryName + @"\" + version + @"\" + assemblyName + thisFile.Extension, @"x:\" + directoryName + @"\Latest Release\" + assemblyName + thisFile.Extension);
-
-                // now, put files that exist in "maximum" version dir to the latest release dir
-
-                if (maximum != null)
-                {
-                    string[] files = Directory.GetFiles(maximum);
-                    // The other files of the previous version are carried into both the new
-                    // version and Latest Release. The match is by substring, so any file whose
-                    // name contains the registered file name stays behind.
-                    IEnumerable<string> copyThese = files.Where(o => !o.Contains(assemblyName + thisFile.Extension));
-                    foreach (string s in copyThese)
+                    if (!Directory.Exists(@"x:\" + directoryName + @"\" + version))
                     {
-                        FileInfo currentDyingFile = new FileInfo(s);
-                        try
-                        {
-                            // A sibling file that has its own component folder with a Latest
-                            // Release copy takes that copy instead of the one from the previous
-                            // version. The folder name is cut as at the top of this method, minus
-                            // the extension: "ABCDEFGHIJKLUtil.dll" checks "zalsaRen.Util". A name
-                            // too short to cut throws and, like any other failure in this loop,
-                            // skips that file.
-                            if (File.Exists(@"x:\" + "zalsaRen." + currentDyingFile.Name.Substring(12, currentDyingFile.Name.Length - 12
-                            - currentDyingFile.Extension.Length) + @"\Latest Release\" + currentDyingFile.Name))
-                            {
-                                FileInfo fileToBeKilled = new FileInfo(@"x:\" + "zalsaRen."
-                                + currentDyingFile.Name.Substring(12, currentDyingFile.Name.Length - 12
-                                - currentDyingFile.Extension.Length) + @"\Latest Release\"
-                                + currentDyingFile.Name);
-                                if (File.Exists(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name))
-                                {
-                                    File.Delete(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name);
-                                }
-                                if (File.Exists(@"x:\" + directoryName + @"\" + version + @"\" + currentDyingFile.Name))
-                                {
-                                    File.Delete(@"x:\" + directoryName + @"\" + version + @"\" + currentDyingFile.Name);
-                                }
-                                fileToBeKilled.CopyTo(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name);
-                                fileToBeKilled.CopyTo(@"x:\" + directoryName + @"\" + version + @"\" + currentDyingFile.Name);
-                            }
-                            else
-                            {
-                                // An existing Latest Release copy is kept, and only the version
-                                // folder receives this file.
-                                if (!File.Exists(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name))
-                                    currentDyingFile.CopyTo(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name);
-                                currentDyingFile.CopyTo(@"x:\" + directoryName + @"\" + version + @"\" + currentDyingFile.Name);
-                            }
-                        }
-                        catch
-                        { }
+                        Directory.CreateDirectory(@"x:\" + directoryName + @"\" + version);
+
                     }
+
+                    if (!Directory.Exists(@"x:\" + directoryName + @"\Latest Release"))
+                    {
+                        Directory.CreateDirectory(@"x:\" + directoryName + @"\Latest Release");
+
+                    }
+
+                    // File.Move and File.Copy without overwrite throw when the target exists, so an
+                    // earlier copy of the same version is deleted first.
+                    if (File.Exists(@"x:\" + directoryName + @"\" + version + @"\" + assemblyName + thisFile.Extension))
+                    {
+                        File.Delete(@"x:\" + directoryName + @"\" + version + @"\" + assemblyName + thisFile.Extension);
+                    }
+                    File.Move(path, @"x:\" + directoryName + @"\" + version + @"\" + assemblyName + thisFile.Extension);
+
+
+                    if (File.Exists(@"x:\" + directoryName + @"\Latest Release\" + assemblyName + thisFile.Extension))
+                    {
+                        File.Delete(@"x:\" + directoryName + @"\Latest Release\" + assemblyName + thisFile.Extension);
+                    }
+                    File.Copy(@"x:\" + directoryName + @"\" + version + @"\" + assemblyName + thisFile.Extension, @"x:\" + directoryName + @"\Latest Release\" + assemblyName + thisFile.Extension);
+
+                    // now, put files that exist in "maximum" version dir to the latest release dir
+
+                    if (maximum != null)
+                    {
+                        string[] files = Directory.GetFiles(maximum);
+                        // The other files of the previous version are carried into both the new
+                        // version and Latest Release. The match is by substring, so any file whose
+                        // name contains the registered file name stays behind.
+                        IEnumerable<string> copyThese = files.Where(o => !o.Contains(assemblyName + thisFile.Extension));
+                        foreach (string s in copyThese)
+                        {
+                            FileInfo currentDyingFile = new FileInfo(s);
+                            try
+                            {
+                                // A sibling file that has its own component folder with a Latest
+                                // Release copy takes that copy instead of the one from the previous
+                                // version. The folder name is cut as at the top of this method, minus
+                                // the extension: "ABCDEFGHIJKLUtil.dll" checks "zalsaRen.Util". A name
+                                // too short to cut throws and, like any other failure in this loop,
+                                // skips that file.
+                                if (File.Exists(@"x:\" + "zalsaRen." + currentDyingFile.Name.Substring(12, currentDyingFile.Name.Length - 12
+                                - currentDyingFile.Extension.Length) + @"\Latest Release\" + currentDyingFile.Name))
+                                {
+                                    FileInfo fileToBeKilled = new FileInfo(@"x:\" + "zalsaRen."
+                                    + currentDyingFile.Name.Substring(12, currentDyingFile.Name.Length - 12
+                                    - currentDyingFile.Extension.Length) + @"\Latest Release\"
+                                    + currentDyingFile.Name);
+                                    if (File.Exists(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name))
+                                    {
+                                        File.Delete(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name);
+                                    }
+                                    if (File.Exists(@"x:\" + directoryName + @"\" + version + @"\" + currentDyingFile.Name))
+                                    {
+                                        File.Delete(@"x:\" + directoryName + @"\" + version + @"\" + currentDyingFile.Name);
+                                    }
+                                    fileToBeKilled.CopyTo(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name);
+                                    fileToBeKilled.CopyTo(@"x:\" + directoryName + @"\" + version + @"\" + currentDyingFile.Name);
+                                }
+                                else
+                                {
+                                    // An existing Latest Release copy is kept, and only the version
+                                    // folder receives this file.
+                                    if (!File.Exists(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name))
+                                        currentDyingFile.CopyTo(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name);
+                                    currentDyingFile.CopyTo(@"x:\" + directoryName + @"\" + version + @"\" + currentDyingFile.Name);
+                                }
+                            }
+                            catch
+                            { }
+                        }
+                    }
+
+
                 }
 
+                // Log who uploaded this in the Database !
+                string userName = DeveloperInformation.GetUserNameFromAllHints();
+                List<zalsaRen.ApplicationExceptionReportingRecordingRedistributing.Assembly_Author_Pair> hopefullyCurrentSaved =
+                    DeveloperInformation.GetAllDeveloperAssemblyPair().ToList<zalsaRen.ApplicationExceptionReportingRecordingRedistributing.Assembly_Author_Pair>();
 
+                // A pair is added only when no pair with this assembly name exists, compared
+                // case-insensitively, so the first recorded author is kept on later publishes.
+                var mismatch = hopefullyCurrentSaved.Where(pair => pair.assemblyName.ToLowerInvariant() == assemblyName.ToLowerInvariant());
+
+
+                if (mismatch.Count() == 0)
+                    hopefullyCurrentSaved.Add(new zalsaRen.ApplicationExceptionReportingRecordingRedistributing.Assembly_Author_Pair
+                    {
+                        assemblyName = assemblyName,
+                        authorName = userName
+                    });
+
+                DeveloperInformation.SaveDeveloperAssemblyPair(hopefullyCurrentSaved.ToArray());
+
+                // Tell System that assemblies have been Updated !
+                StringBuilder sb = new StringBuilder();
+                sb.Append("An zalsaRen Component has been released, please make changes to your code if necessary\n");
+                sb.Append("Conponent Name:" + assemblyName + "\n");
+                sb.Append("Version:" + version);
+                this.Dispatcher.Invoke(new Action(() =>
+                    {
+                        new MailNotification(true) { MailMessage = { AcceptsReturn = true, Text = sb.ToString() }, Topmost = true }.Show();
+                    }));
             }
-
-            // Log who uploaded this in the Database !
-            string userName = DeveloperInformation.GetUserNameFromAllHints();
-            List<zalsaRen.ApplicationExceptionReportingRecordingRedistributing.Assembly_Author_Pair> hopefullyCurrentSaved =
-                DeveloperInformation.GetAllDeveloperAssemblyPair().ToList<zalsaRen.ApplicationExceptionReportingRecordingRedistributing.Assembly_Author_Pair>();
-
-            // A pair is added only when no pair with this assembly name exists, compared
-            // case-insensitively, so the first recorded author is kept on later publishes.
-            var mismatch = hopefullyCurrentSaved.Where(pair => pair.assemblyName.ToLowerInvariant() == assemblyName.ToLowerInvariant());
-
-
-            if (mismatch.Count() == 0)
-                hopefullyCurrentSaved.Add(new zalsaRen.ApplicationExceptionReportingRecordingRedistributing.Assembly_Author_Pair
-                {
-                    assemblyName = assemblyName,
-                    authorName = userName
-                });
-
-            DeveloperInformation.SaveDeveloperAssemblyPair(hopefullyCurrentSaved.ToArray());
-
-            // Tell System that assemblies have been Updated !
-            StringBuilder sb = new StringBuilder();
-            sb.Append("An zalsaRen Component has been released, please make changes to your code if necessary\n");
-            sb.Append("Conponent Name:" + assemblyName + "\n");
-            sb.Append("Version:" + version);
-            this.Dispatcher.Invoke(new Action(() =>
-                {
-                    new MailNotification(true) { MailMessage = { AcceptsReturn = true, Text = sb.ToString() }, Topmost = true }.Show();
-                }));
-
-            fileSysWatcher.EnableRaisingEvents = true;
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                fileSysWatcher.EnableRaisingEvents = true;
+            }
         }
 
         private void resolutionChanger_MouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
@@ -497,11 +509,11 @@ namespace obraVex
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             // The five SmartJump buttons are written in slot order, the same order the constructor
-            // reads them back.
+            // reads them back; a button left empty by a short file writes an empty line.
             StreamWriter nmsl = new StreamWriter(File.Open("SmartJumpInfo.txt",FileMode.OpenOrCreate));
             for (int i = 0; i < 5; i++)
             {
-                nmsl.WriteLine((smartJumpPanel.Children[i] as Button).Content.ToString());
+                nmsl.WriteLine((smartJumpPanel.Children[i] as Button).Content);
             }
             nmsl.Close();
         }

@@ -138,11 +138,10 @@ namespace WordToMarkdown
                         if (paragraph.ParagraphProperties.ParagraphStyleId != null)
                         {
                             var styleId = paragraph.ParagraphProperties.ParagraphStyleId.Val;
-                            // Throws KeyNotFoundException if the paragraph refers to a style id
-                            // that is not defined.
-                            var style = styles[styleId];
+                            // A style id that is not defined gives no style, and so no outline level.
+                            styles.TryGetValue(styleId, out var style);
 
-                            if (style.StyleParagraphProperties != null)
+                            if (style != null && style.StyleParagraphProperties != null)
                             {
                                 if (style.StyleParagraphProperties.OutlineLevel != null)
                                 {
@@ -267,14 +266,19 @@ namespace WordToMarkdown
                             HyperlinkRelationship relation = doc.MainDocumentPart.HyperlinkRelationships
                                 .FirstOrDefault(hlr => hlr.Id == hyperlink.Id);
 
+                            // Every run inside the link is rendered, each with its own emphasis. A
+                            // link to an anchor in the document (a table of contents entry) has no
+                            // relationship and keeps its text as plain text.
+                            foreach (var innerRun in hyperlink.ChildElements.OfType<Run>())
+                            {
+                                var innerRunBuilder = new StringBuilder();
+                                GenerateRunMarkdown(ha, doc, innerRunBuilder, innerRun);
+                                runOutputBuilder.Append(innerRunBuilder);
+                            }
+
                             if (relation != null)
                             {
                                 string uri = relation.Uri.ToString();
-                                var innerRun = hyperlink.ChildElements.OfType<Run>().FirstOrDefault();
-                                // Only the first run inside the link is rendered. If the link has
-                                // no run, null is passed to the run renderer.
-                                GenerateRunMarkdown(ha, doc, runOutputBuilder, innerRun);
-
                                 MarkdownGenerator.GenerateHyperlinkMarkdownSymbol(runOutputBuilder.ToString(), uri, runOutputBuilder);
                             }
                         }

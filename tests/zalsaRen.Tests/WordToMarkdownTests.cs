@@ -22,7 +22,9 @@ namespace zalsaRen.Tests
                 "<w:p><w:pPr><w:pStyle w:val=\"Heading2\"/></w:pPr><w:r><w:t>Background</w:t></w:r></w:p>" +
                 Item(1, "first step") + Item(1, "second step") + Item(2, "apple") + Item(2, "pear") +
                 "<w:p><w:r><w:t xml:space=\"preserve\">Some </w:t></w:r><w:r><w:rPr><w:b/></w:rPr><w:t>bold</w:t></w:r><w:r><w:t xml:space=\"preserve\"> and </w:t></w:r><w:r><w:rPr><w:i/></w:rPr><w:t>italic</w:t></w:r></w:p>" +
-                "<w:p><w:r><w:t xml:space=\"preserve\">See </w:t></w:r><w:hyperlink r:id=\"rIdLink\"><w:r><w:t>the site</w:t></w:r></w:hyperlink></w:p>" +
+                "<w:p><w:r><w:t xml:space=\"preserve\">See </w:t></w:r><w:hyperlink r:id=\"rIdLink\"><w:r><w:t xml:space=\"preserve\">the </w:t></w:r><w:r><w:rPr><w:b/></w:rPr><w:t>site</w:t></w:r></w:hyperlink></w:p>" +
+                "<w:p><w:hyperlink w:anchor=\"_Toc1\"><w:r><w:t>Introduction, page 1</w:t></w:r></w:hyperlink></w:p>" +
+                "<w:p><w:pPr><w:pStyle w:val=\"Undefined\"/></w:pPr><w:r><w:t>A style the document does not define</w:t></w:r></w:p>" +
                 "<w:p><w:pPr><w:ind w:firstLineChars=\"200\" w:firstLine=\"480\"/></w:pPr><w:r><w:t>这是正文段落。</w:t></w:r></w:p>",
                 Docs.Styles("<w:rFonts w:ascii=\"Times New Roman\" w:eastAsia=\"宋体\" w:hAnsi=\"Times New Roman\"/><w:sz w:val=\"24\"/>", styles), numbering, hyperlink: "https://example.com/");
             string output = Path.ChangeExtension(input, ".md");
@@ -30,7 +32,8 @@ namespace zalsaRen.Tests
             WordToMarkdown.TestEntry.Main(new[] { input, output });
 
             Assert.Equal(string.Join("\r\n\r\n", "#Introduction#", "##Background##", "1first step", "2second step", "- apple", "- pear",
-                "Some **bold** and *italic*", "See [the site](https://example.com/ \"the site\")", "这是正文段落。") + "\r\n\r\n", File.ReadAllText(output));
+                "Some **bold** and *italic*", "See [the **site**](https://example.com/ \"the **site**\")",
+                "Introduction, page 1", "A style the document does not define", "这是正文段落。") + "\r\n\r\n", File.ReadAllText(output));
         }
     }
 }

@@ -33,9 +33,9 @@ namespace zalsaRen.Graphics.Shell
             {
                 // Check environment language
                 var dictSuffix = GraphicsSetting.Default.DisplayCulture.ToUpperInvariant();
-                // The path uses the working directory, not the executable's folder, and the
-                // culture name is uppercased.
-                var dllLocation = Directory.GetCurrentDirectory() + @"\langpacks\zalsaRen.Graphics.Shell." +
+                // The packs sit in langpacks beside the executable, whatever the working directory,
+                // and the culture name is uppercased.
+                var dllLocation = AppContext.BaseDirectory + @"langpacks\zalsaRen.Graphics.Shell." +
                                   dictSuffix + ".dll";
                 var defaultDll = Assembly.LoadFile(dllLocation);
                 // The type name must match this exact spelling; if no type matches, CreateInstance
@@ -61,7 +61,7 @@ namespace zalsaRen.Graphics.Shell
                 Thread.Sleep(500); // do some delay
 
                 // Get all language packs
-                var files = Directory.GetFiles(Directory.GetCurrentDirectory() + @"\langpacks\").Where((filename) =>
+                var files = Directory.GetFiles(AppContext.BaseDirectory + @"langpacks\").Where((filename) =>
                 {
                     // The current pack is skipped because it already fills slot 0; the match is a
                     // plain substring test.

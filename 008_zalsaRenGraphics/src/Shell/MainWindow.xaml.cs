@@ -249,10 +249,11 @@ namespace zalsaRen.Graphics.Shell
             AccentColorGuide.Text = shellResourceDictionary["DragAccentGuide"];
             string[] DraggedFiles = e.Data.GetData(DataFormats.FileDrop) as string[];
             List<string> failedPath = new List<string>();
-            // Further drops are blocked while this batch is validated, so two drops cannot fill
-            // the queue at the same time. AllowDrop is switched back on at the end of the final
-            // UI-thread block.
+            // Further drops and Next are blocked while this batch is validated, so two drops cannot
+            // fill the queue at the same time and no check can start on a queue still filling.
+            // Both come back at the end of the final UI-thread block, on this page only.
             this.MainGrid.AllowDrop = false;
+            this.GoDown.Visibility = Visibility.Hidden;
             ThreadPool.QueueUserWorkItem((o) =>
             {
                 bool result = false;
@@ -300,6 +301,9 @@ namespace zalsaRen.Graphics.Shell
                     detail1.Text = shellResourceDictionary["dragdetail1"] ;
                     summary3.Text = shellResourceDictionary["dragsummary3"];
                     detail3.Text = failedPath.AccumulatedString();
+                    // Back may have left this page meanwhile; UI_DraggingFile sets both again on return.
+                    if (this.guideState != GuideState.DragingFile)
+                        return;
                     this.MainGrid.AllowDrop = true;
 
                     // GoDown stays hidden until at least one file is queued, matching the check in
@@ -423,13 +427,18 @@ namespace zalsaRen.Graphics.Shell
                         t.Dispose();
                     }
                     UI_ShowResult();
-                    // guideState is set only after a successful run. On error the state stays
-                    // WaitingForResult, where GoDown only acts if the worker is busy.
                     guideState = GuideState.ViewingResult;
                     results.SelectedIndex = 0;
                 }
                 else
                 {
+                    // The wizard goes back to the template page, where Start runs the check again
+                    // and Back leads to the checkers.
+                    (this.Resources["SuperBusy"] as Storyboard).Stop();
+                    guideState = GuideState.SelectingStandardFormat;
+                    GoDown.Content = shellResourceDictionary["StartChecking"];
+                    GoDown.IsEnabled = true;
+                    GoUp.Visibility = Visibility.Visible;
                     MessageBox.Show("Error executing. Debug your checker separately.");
                     Debugger.Launch();
                 }
