@@ -55,9 +55,10 @@ namespace zalsaRen.Tests
             File.Copy(Thesis.Template, template);
             using (var doc = WordprocessingDocument.Open(template, true))
             {
-                var label = doc.MainDocumentPart.Document.Body.Descendants<Text>().First(t => t.Text == "关键词：");
-                label.Text = "键词：";
-                label.Parent.InsertBeforeSelf(new Run(new Text("关")));
+                var keywords = doc.MainDocumentPart.Document.Body.Descendants<Text>().First(t => t.Text == "关键词：").Ancestors<Paragraph>().First();
+                foreach (var text in keywords.Descendants<Text>())
+                    text.Text = text.Text.Replace("关键词", "键词");
+                keywords.Elements<Run>().First().InsertBeforeSelf(new Run(new Text("关")));
             }
             using var task = new Task { FilePath = new Thesis().Save() };
             task.taskSetting.StandardFormatDocumentPath = template;
