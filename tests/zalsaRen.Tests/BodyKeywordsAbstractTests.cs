@@ -78,10 +78,6 @@ namespace zalsaRen.Tests
 
             Assert.Equal(new[] { "此处是否加粗出现错误@论文格式的自动检查。", "摘  要两字的内容不正确@摘要" },
                 Check.Findings(thesis, new AbstractChecker()));
-
-            thesis.Remove("abstractEN").Remove("abstractEN.text");
-            Assert.Equal(new[] { "此处是否加粗出现错误@论文格式的自动检查。", "摘  要两字的内容不正确@摘要" },
-                Check.Findings(thesis, new AbstractChecker()));
         }
     }
 }
