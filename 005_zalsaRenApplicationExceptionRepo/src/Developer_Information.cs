@@ -49,8 +49,7 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
         
         public static string GetDeveloperEmailByName(string developerName)
         {
-            // "Unknown" is not in users, so this throws for it rather than returning the ID "0"
-            // entry.
+            // "Unknown" is not in users; it takes the ID "0" entry.
             return GetDeveloperEmailByID(GetIDByDeveloperName(developerName));
         }
         
@@ -70,6 +69,7 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
             // stays reserved for Unknown, so the users order must match the ID tables in the two
             // lookup methods.
             for (int i = 0; i < users.Length; i++) if (users[i] == developerName) return (++i).ToString();
+            if (developerName == "Unknown") return "0";
             throw new ApplicationException("No Such Developer exists");
         }
         
@@ -89,9 +89,9 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
             {
                 var serializer = new XmlSerializer(typeof(Assembly_Author_Pair[]));
                 var resultsQuery = (Assembly_Author_Pair[])serializer.Deserialize(stream);
-                // Assembly names compare case-insensitively. First() throws when no entry matches,
-                // and only the first match is returned.
-                return resultsQuery.Where(aap => aap.assemblyName.ToLowerInvariant() == assemblyName.ToLowerInvariant()).Select(aap => aap.authorName).First();
+                // Assembly names compare case-insensitively, and only the first match is returned.
+                // An assembly with no entry, or no name, belongs to "Unknown".
+                return resultsQuery.Where(aap => string.Equals(aap.assemblyName, assemblyName, StringComparison.OrdinalIgnoreCase)).Select(aap => aap.authorName).FirstOrDefault() ?? "Unknown";
             }
         }
         

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml.Wordprocessing;
 using Xunit;
+using zalsaRen.ApplicationExceptionReportingRecordingRedistributing;
 using zalsaRen.Core;
 using zalsaRen.Core.DocumentStructure;
 
@@ -100,6 +102,57 @@ namespace zalsaRen.Tests
             var task = new Task { FilePath = Path.Combine(Path.GetTempPath(), "zalsaRen-missing.docx") };
             Assert.Throws<FileNotFoundException>(task.Initialize);
             task.Dispose();
+        }
+
+        class SourcelessException : Exception
+        {
+            public override string Source => null;
+        }
+
+        class FailingChecker : IEssayChecker
+        {
+            public bool NoSource;
+            public void Run(Task task)
+            {
+                if (NoSource) throw new SourcelessException();
+                _ = new List<string>()[0]; // thrown in System.Private.CoreLib, which the caller does not reference
+            }
+            public void Cancel(Task task) { }
+            public string GetDescription(string cultureInfo) => "";
+            public string GetName(string cultureInfo) => "";
+        }
+
+        [Fact]
+        public void DebugRunReportsAFailureFromAnUnreferencedOrUnnamedAssemblyToUnknownAndRethrowsIt()
+        {
+            string old = Directory.GetCurrentDirectory(), dir = Directory.CreateTempSubdirectory().FullName, path = Environment.GetEnvironmentVariable("PATH");
+            File.Copy("/bin/sleep", Path.Combine(dir, "obraVex"));
+            File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\n"); // the mail client that Notify opens
+            File.SetUnixFileMode(Path.Combine(dir, "xdg-open"), UnixFileMode.UserRead | UnixFileMode.UserExecute);
+            using var obraVex = Process.Start(Path.Combine(dir, "obraVex"), "30");
+            try
+            {
+                Directory.SetCurrentDirectory(dir);
+                Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+                File.WriteAllText(@"X:\zalsaRen.Core\Latest Release\assemblyName-authormapper.xml", "");
+                DeveloperInformation.SaveDeveloperAssemblyPair(typeof(CoreTests).Assembly.GetReferencedAssemblies().Select(a => a.Name).Append("zalsaRen.Tests")
+                    .Select(name => new Assembly_Author_Pair { assemblyName = name, authorName = "Sam Rivera" }).ToArray());
+
+                foreach (bool noSource in new[] { false, true })
+                {
+                    var task = new Task { FilePath = @"c:\theses\thesis.docx" };
+                    task.AddAChecker(new FailingChecker { NoSource = noSource });
+                    Assert.Throws(noSource ? typeof(SourcelessException) : typeof(ArgumentOutOfRangeException), task.DebugRun);
+                    Assert.Contains(noSource ? "SourcelessException" : "ArgumentOutOfRangeException", File.ReadAllText(@"X:\zalsaRenBugCheck\Bug Check System\BugCollectionUnknown.xml"));
+                }
+            }
+            finally
+            {
+                obraVex.Kill();
+                obraVex.WaitForExit();
+                Directory.SetCurrentDirectory(old);
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
         }
 
         [Fact]
