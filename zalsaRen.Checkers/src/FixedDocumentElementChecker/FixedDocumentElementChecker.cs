@@ -10,14 +10,14 @@ namespace zalsaRen.Checkers.FixedDocumentElementChecker {
         public void Run(Task task) {
             // Template paragraphs are selected only by the presence of an "exact" attribute in the
             // zalsaRen namespace; the attribute's value is never read.
-            var fixeda = from para in task.taskSetting.standardDocument.MainDocumentPart.Document.Body.Elements<Paragraph>()
+            var fixedParagraphs = from para in task.taskSetting.standardDocument.MainDocumentPart.Document.Body.Elements<Paragraph>()
                          where (from attr in para.GetAttributes()
                                 where attr.LocalName == "exact" &&
                                 attr.NamespaceUri == Core.EnvironmentVariables.Constants.zalsaRenUri
                                 select attr).Any()
                          select para;
             var fontManager = new Helper(task.TaskObjectRoot.MainDocumentPart.Document);
-            foreach (var para in fixeda) {
+            foreach (var para in fixedParagraphs) {
                 var docPartAttr = para.GetAttribute(Core.EnvironmentVariables.Constants.DocPartLocalName, Core.EnvironmentVariables.Constants.zalsaRenUri);
                 var elementCount = 0;
                 // The docPart value is matched to DocumentParts ignoring case.
