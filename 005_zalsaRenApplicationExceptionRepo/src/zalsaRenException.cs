@@ -138,8 +138,8 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
           List<zalsaRenException> additionalBugCollection = new List<zalsaRenException>();
           try
           {
-            XmlSerializer serializer1 = new XmlSerializer(typeof(List<zalsaRenException>));
-            additionalBugCollection = (List<zalsaRenException>)serializer1.Deserialize(stream);
+            XmlSerializer serializer = new XmlSerializer(typeof(List<zalsaRenException>));
+            additionalBugCollection = (List<zalsaRenException>)serializer.Deserialize(stream);
             addlBugs.AddRange(additionalBugCollection);
           }
           catch { }
@@ -182,7 +182,7 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
 
     #region IComparable<zalsaRenException> Members
 
-    public int CompareTo(zalsaRenException iee)
+    public int CompareTo(zalsaRenException other)
     {
       return -1;
     }
@@ -192,7 +192,7 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
 
     #region IComparable Members
 
-    public int CompareTo(object o)
+    public int CompareTo(object obj)
     { return -1; 
     }
 

@@ -43,8 +43,7 @@ namespace zalsaRen.ApplicationExceptionReportingRecordingRedistributing
         {
             // Scans the process's current working directory, which can differ from the
             // executable's folder.
-            string[] __Value = Directory.GetFiles(Directory.GetCurrentDirectory(), "*.dll");
-            return __Value;
+            return Directory.GetFiles(Directory.GetCurrentDirectory(), "*.dll");
         }
         
         public static string GetDeveloperEmailByName(string developerName)
