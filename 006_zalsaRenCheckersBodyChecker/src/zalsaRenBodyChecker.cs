@@ -110,25 +110,25 @@ namespace zalsaRen.Checkers.BodyChecker
         private void CheckBodyChineseAndEnglishFonts(zalsaRen.Core.Task task)
         {
             //获取标准中英文字体字号
-            Paragraph standardchineseformatParagraph = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.MainDocumentBody, 0, task);
-            Paragraph standardenglishformatParagraph = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.MainDocumentBodyInEnglish, 0, task);
+            Paragraph standardChineseFormatParagraph = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.MainDocumentBody, 0, task);
+            Paragraph standardEnglishFormatParagraph = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.MainDocumentBodyInEnglish, 0, task);
 
             // Each template paragraph must hold at least one Run; otherwise indexing [0] throws.
-            Run standardformatrun1 = standardchineseformatParagraph.Elements<Run>().ToArray()[0];
-            Run standardformatrun2 = standardenglishformatParagraph.Elements<Run>().ToArray()[0];
+            Run standardChineseRun = standardChineseFormatParagraph.Elements<Run>().ToArray()[0];
+            Run standardEnglishRun = standardEnglishFormatParagraph.Elements<Run>().ToArray()[0];
 
             //将指定Run对象转换为真正的run
-            RunInfoEx standardChineseformat = new RunInfoEx(task.taskSetting.standardDocument, standardformatrun1, task.taskSetting.hostApp);
-            RunInfoEx standardEnglishformat = new RunInfoEx(task.taskSetting.standardDocument, standardformatrun2, task.taskSetting.hostApp);
+            RunInfoEx standardChineseFormat = new RunInfoEx(task.taskSetting.standardDocument, standardChineseRun, task.taskSetting.hostApp);
+            RunInfoEx standardEnglishFormat = new RunInfoEx(task.taskSetting.standardDocument, standardEnglishRun, task.taskSetting.hostApp);
 
             // Font and size are kept as the strings the indexer returns, so matching is by exact
             // text, not by numeric size.
-            string standardEnglish = standardChineseformat["runfonts"];
-            string standardchineseFontSize = standardChineseformat["fontsize"];
-            string standarddEnglish = standardEnglishformat["runfonts"];
-            string standardEnglishFontSize = standardEnglishformat["fontsize"];
+            string standardChineseFont = standardChineseFormat["runfonts"];
+            string standardChineseFontSize = standardChineseFormat["fontsize"];
+            string standardEnglishFont = standardEnglishFormat["runfonts"];
+            string standardEnglishFontSize = standardEnglishFormat["fontsize"];
             Console.WriteLine(standardEnglishFontSize);
-            Console.WriteLine(standardchineseFontSize);
+            Console.WriteLine(standardChineseFontSize);
             
             //对每段文档中的中英文进行循环检查
             for (int i = 0; i < task.documentStructure.MainDocumentBody.Count; i++)
@@ -143,11 +143,9 @@ namespace zalsaRen.Checkers.BodyChecker
                     {
                         RunInfoEx runformat = new RunInfoEx(task.TaskObjectRoot, runArray[runindex], task.taskSetting.hostApp);
                         //获取当前runformat的英文字体
-                        string lenglish = runformat["runfonts"];
+                        string runFont = runformat["runfonts"];
                         //获取当前runformat的字体字号
-                        string lfontsize = runformat["fontsize"];
-
-                        string lIEnglish = runArray[runindex].InnerText;
+                        string runFontSize = runformat["fontsize"];
 
                         // A run is classified by its first character only. For example,
                         // "Android平台" counts as a single-byte run and is checked against the
@@ -158,29 +156,29 @@ namespace zalsaRen.Checkers.BodyChecker
 
                             // A flag of 0 means the first character is multi-byte, so the run is
                             // held to the Body (Chinese) template.
-                            if (standardchineseFontSize != lfontsize)
+                            if (standardChineseFontSize != runFontSize)
                             {
-                                Console.WriteLine(lfontsize);
-                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体大小错误" +lfontsize, runArray[runindex], task, true));
+                                Console.WriteLine(runFontSize);
+                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体大小错误" +runFontSize, runArray[runindex], task, true));
                             }
-                            if (standardEnglish != lenglish)
+                            if (standardChineseFont != runFont)
                             {
-                                Console.WriteLine(lenglish);
-                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体错误"+lenglish, runArray[runindex], task, true));
+                                Console.WriteLine(runFont);
+                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体错误"+runFont, runArray[runindex], task, true));
                             }
                         }
                         else
                         {
                             // Any other run is held to the BodyEnglish template.
-                            if (standardEnglishFontSize != lfontsize)
+                            if (standardEnglishFontSize != runFontSize)
                             {
-                                Console.WriteLine(lfontsize);
-                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体大小错误"+lfontsize, runArray[runindex], task, true));
+                                Console.WriteLine(runFontSize);
+                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体大小错误"+runFontSize, runArray[runindex], task, true));
                             }
-                            if (standarddEnglish != lenglish)
+                            if (standardEnglishFont != runFont)
                             {
-                                Console.WriteLine(lenglish);
-                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体错误"+lenglish, runArray[runindex], task, true));
+                                Console.WriteLine(runFont);
+                                task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Font, "字体错误"+runFont, runArray[runindex], task, true));
                             }
                         }
                     }
