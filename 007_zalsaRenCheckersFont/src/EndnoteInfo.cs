@@ -33,28 +33,28 @@ namespace zalsaRen.Checkers.Font
         public List<EndnoteInfo> EndnoteInfoList = new List<EndnoteInfo>();
         public EndnoteInfos(WordprocessingDocument wd)
         {
-            List<Endnote> fns = new List<Endnote>();
+            List<Endnote> endnotes = new List<Endnote>();
             // The shared Helper comes from the main document, so each endnote paragraph is read
             // with the same context as body text.
             Helper h = new Helper(wd.MainDocumentPart.Document);
             // A document with no endnotes part has no endnotes, and the list stays empty.
             if (wd.MainDocumentPart.EndnotesPart != null)
-                fns = wd.MainDocumentPart.EndnotesPart.Endnotes.Elements<Endnote>().ToList<Endnote>();
-            foreach (Endnote fn in fns)
+                endnotes = wd.MainDocumentPart.EndnotesPart.Endnotes.Elements<Endnote>().ToList<Endnote>();
+            foreach (Endnote endnote in endnotes)
             {
                 // Ids of zero or below are skipped, as with footnotes, so only real notes are
                 // listed.
-                if (fn.Id > 0)
+                if (endnote.Id > 0)
                 {
-                    EndnoteInfo fni = new EndnoteInfo();
-                    fni.Id = fn.Id;
+                    EndnoteInfo eni = new EndnoteInfo();
+                    eni.Id = endnote.Id;
 
                     // Only paragraphs that are direct children of the endnote are recorded.
-                    foreach (Paragraph p in fn.Elements<Paragraph>())
+                    foreach (Paragraph p in endnote.Elements<Paragraph>())
                     {
-                        fni.EndnoteParagraphInfos.Add(h.GetParagraphInfo(p));
+                        eni.EndnoteParagraphInfos.Add(h.GetParagraphInfo(p));
                     }
-                    EndnoteInfoList.Add(fni);
+                    EndnoteInfoList.Add(eni);
                 }
             }
 
@@ -65,9 +65,9 @@ namespace zalsaRen.Checkers.Font
         public override string ToString()
         {
             String re = "";
-            foreach (EndnoteInfo fni in EndnoteInfoList)
+            foreach (EndnoteInfo eni in EndnoteInfoList)
             {
-                re += fni.ToString();
+                re += eni.ToString();
             }
             re += "\n";
             return re;

@@ -4,7 +4,7 @@ using DocumentFormat.OpenXml;
 namespace zalsaRen.Checkers.Font
 {
 	/// <summary>
-	/// Description of DataInfo.
+	/// Description of RunInfo.
 	/// </summary>
 	public class RunInfo
 	{
