@@ -20,11 +20,11 @@ namespace zalsaRen.Graphics.Globalization
         {
             // Only public fields of the backing object are read; properties are ignored.
             var fields = storage.GetType().GetFields();
-            foreach (FieldInfo i in fields)
+            foreach (FieldInfo field in fields)
             {
                 // Keys are lowercased, so two fields differing only in case throw on Add; a null
                 // field value also throws here.
-                resourceDictionary.Add(i.Name.ToLowerInvariant(), i.GetValue(storage).ToString());
+                resourceDictionary.Add(field.Name.ToLowerInvariant(), field.GetValue(storage).ToString());
             }
         }
 

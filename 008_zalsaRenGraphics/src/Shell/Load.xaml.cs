@@ -141,7 +141,7 @@ namespace zalsaRen.Graphics.Shell
                 this.Dispatcher.Invoke(new Action(() =>
                 {
                     var mainWindow = MainWindow.Create();
-                    ((Window) mainWindow).Show();
+                    mainWindow.Show();
                     // The main window is shown before this window closes.
                     this.Close();
                 }));

@@ -378,7 +378,7 @@ namespace zalsaRen.Graphics.Shell
                 // which starts the wizard again from Overview.
                 case GuideState.OOB1:
                     MainWindow.Create().Show();
-                    (this).Close();
+                    this.Close();
                     break;
             }
         }
