@@ -30,7 +30,7 @@ namespace obraVex
             searchPanel = new StackPanel() { Orientation = Orientation.Vertical }, 
             directorySetting = new StackPanel() { Orientation = Orientation.Vertical }, 
             resolutionChangerHelper = new StackPanel() { Orientation = Orientation.Vertical };
-        StackPanel stkpnl = new StackPanel() { Orientation = Orientation.Horizontal };
+        StackPanel resolutionPanel = new StackPanel() { Orientation = Orientation.Horizontal };
 
         TextBlock resolutionCurrent = new TextBlock() { Text = "...", Foreground = Brushes.White, Height = 75},
             maximizeWindow = new TextBlock() { Text = "Maximize", Foreground = Brushes.White, Height=55 },
@@ -62,8 +62,8 @@ namespace obraVex
             resolutionChangerHelper.Children.Add(resolutionCurrent);
             resolutionChangerHelper.Children.Add(minimizeWindow);
 
-            stkpnl.Children.Add(resolutionChanger);
-            stkpnl.Children.Add(resolutionChangerHelper);
+            resolutionPanel.Children.Add(resolutionChanger);
+            resolutionPanel.Children.Add(resolutionChangerHelper);
 
             directorySetting.Children.Add(defaultDirectory);
             directorySetting.Children.Add(submitDefaultDirectoryChange);
@@ -115,12 +115,12 @@ namespace obraVex
                 return;
             if (!e.FullPath.ToLowerInvariant().EndsWith(".dll"))
                 return;
-            int index0 = e.FullPath.LastIndexOf('\\');
-            int index1 = e.FullPath.LastIndexOf("\\", index0 - 1);
+            int fileNameSeparator = e.FullPath.LastIndexOf('\\');
+            int versionSeparator = e.FullPath.LastIndexOf("\\", fileNameSeparator - 1);
             StringBuilder sb = new StringBuilder();
             sb.Append("An zalsaRen Component has been released, please make changes to your code if necessary\n");
-            sb.Append("Conponent Name:" + e.FullPath.Substring(index0 + 1, e.FullPath.Length - index0 - 1) + "\n");
-            sb.Append("Version:" + e.FullPath.Substring(index1 + 1, index0 - index1 - 1));
+            sb.Append("Conponent Name:" + e.FullPath.Substring(fileNameSeparator + 1, e.FullPath.Length - fileNameSeparator - 1) + "\n");
+            sb.Append("Version:" + e.FullPath.Substring(versionSeparator + 1, fileNameSeparator - versionSeparator - 1));
             // Watcher events arrive on a worker thread, so the notification window is created on
             // the UI thread.
             this.Dispatcher.Invoke(new Action(() =>
@@ -250,7 +250,7 @@ namespace obraVex
                         IEnumerable<string> copyThese = files.Where(o => !o.Contains(assemblyName + thisFile.Extension));
                         foreach (string s in copyThese)
                         {
-                            FileInfo currentDyingFile = new FileInfo(s);
+                            FileInfo previousVersionFile = new FileInfo(s);
                             try
                             {
                                 // A sibling file that has its own component folder with a Latest
@@ -259,31 +259,31 @@ namespace obraVex
                                 // the extension: "ABCDEFGHIJKLUtil.dll" checks "zalsaRen.Util". A name
                                 // too short to cut throws and, like any other failure in this loop,
                                 // skips that file.
-                                if (File.Exists(@"x:\" + "zalsaRen." + currentDyingFile.Name.Substring(12, currentDyingFile.Name.Length - 12
-                                - currentDyingFile.Extension.Length) + @"\Latest Release\" + currentDyingFile.Name))
+                                if (File.Exists(@"x:\" + "zalsaRen." + previousVersionFile.Name.Substring(12, previousVersionFile.Name.Length - 12
+                                - previousVersionFile.Extension.Length) + @"\Latest Release\" + previousVersionFile.Name))
                                 {
-                                    FileInfo fileToBeKilled = new FileInfo(@"x:\" + "zalsaRen."
-                                    + currentDyingFile.Name.Substring(12, currentDyingFile.Name.Length - 12
-                                    - currentDyingFile.Extension.Length) + @"\Latest Release\"
-                                    + currentDyingFile.Name);
-                                    if (File.Exists(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name))
+                                    FileInfo latestReleaseCopy = new FileInfo(@"x:\" + "zalsaRen."
+                                    + previousVersionFile.Name.Substring(12, previousVersionFile.Name.Length - 12
+                                    - previousVersionFile.Extension.Length) + @"\Latest Release\"
+                                    + previousVersionFile.Name);
+                                    if (File.Exists(@"x:\" + directoryName + @"\Latest Release\" + previousVersionFile.Name))
                                     {
-                                        File.Delete(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name);
+                                        File.Delete(@"x:\" + directoryName + @"\Latest Release\" + previousVersionFile.Name);
                                     }
-                                    if (File.Exists(@"x:\" + directoryName + @"\" + version + @"\" + currentDyingFile.Name))
+                                    if (File.Exists(@"x:\" + directoryName + @"\" + version + @"\" + previousVersionFile.Name))
                                     {
-                                        File.Delete(@"x:\" + directoryName + @"\" + version + @"\" + currentDyingFile.Name);
+                                        File.Delete(@"x:\" + directoryName + @"\" + version + @"\" + previousVersionFile.Name);
                                     }
-                                    fileToBeKilled.CopyTo(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name);
-                                    fileToBeKilled.CopyTo(@"x:\" + directoryName + @"\" + version + @"\" + currentDyingFile.Name);
+                                    latestReleaseCopy.CopyTo(@"x:\" + directoryName + @"\Latest Release\" + previousVersionFile.Name);
+                                    latestReleaseCopy.CopyTo(@"x:\" + directoryName + @"\" + version + @"\" + previousVersionFile.Name);
                                 }
                                 else
                                 {
                                     // An existing Latest Release copy is kept, and only the version
                                     // folder receives this file.
-                                    if (!File.Exists(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name))
-                                        currentDyingFile.CopyTo(@"x:\" + directoryName + @"\Latest Release\" + currentDyingFile.Name);
-                                    currentDyingFile.CopyTo(@"x:\" + directoryName + @"\" + version + @"\" + currentDyingFile.Name);
+                                    if (!File.Exists(@"x:\" + directoryName + @"\Latest Release\" + previousVersionFile.Name))
+                                        previousVersionFile.CopyTo(@"x:\" + directoryName + @"\Latest Release\" + previousVersionFile.Name);
+                                    previousVersionFile.CopyTo(@"x:\" + directoryName + @"\" + version + @"\" + previousVersionFile.Name);
                                 }
                             }
                             catch
@@ -296,22 +296,22 @@ namespace obraVex
 
                 // Log who uploaded this in the Database !
                 string userName = DeveloperInformation.GetUserNameFromAllHints();
-                List<zalsaRen.ApplicationExceptionReportingRecordingRedistributing.Assembly_Author_Pair> hopefullyCurrentSaved =
-                    DeveloperInformation.GetAllDeveloperAssemblyPair().ToList<zalsaRen.ApplicationExceptionReportingRecordingRedistributing.Assembly_Author_Pair>();
+                List<Assembly_Author_Pair> savedPairs =
+                    DeveloperInformation.GetAllDeveloperAssemblyPair().ToList();
 
                 // A pair is added only when no pair with this assembly name exists, compared
                 // case-insensitively, so the first recorded author is kept on later publishes.
-                var mismatch = hopefullyCurrentSaved.Where(pair => pair.assemblyName.ToLowerInvariant() == assemblyName.ToLowerInvariant());
+                var existingPairs = savedPairs.Where(pair => pair.assemblyName.ToLowerInvariant() == assemblyName.ToLowerInvariant());
 
 
-                if (mismatch.Count() == 0)
-                    hopefullyCurrentSaved.Add(new zalsaRen.ApplicationExceptionReportingRecordingRedistributing.Assembly_Author_Pair
+                if (existingPairs.Count() == 0)
+                    savedPairs.Add(new Assembly_Author_Pair
                     {
                         assemblyName = assemblyName,
                         authorName = userName
                     });
 
-                DeveloperInformation.SaveDeveloperAssemblyPair(hopefullyCurrentSaved.ToArray());
+                DeveloperInformation.SaveDeveloperAssemblyPair(savedPairs.ToArray());
 
                 // Tell System that assemblies have been Updated !
                 StringBuilder sb = new StringBuilder();
@@ -413,7 +413,7 @@ namespace obraVex
                 resolutionChanger.Focus();
 
                 PopUpMenu.HorizontalOffset = 10;
-                PopUpGrid.Children.Add(stkpnl);
+                PopUpGrid.Children.Add(resolutionPanel);
             }
             if (sender == zalsaRenBugCheck)
             {
@@ -464,13 +464,12 @@ namespace obraVex
             {
                 PopUpMenu.HorizontalOffset = 300;
                 PopUpGrid.Children.Add(smartJumpPanel);
-                int i = 0;
-                foreach (Button butt in smartJumpPanel.Children.Cast<Button>())
+                foreach (Button button in smartJumpPanel.Children.Cast<Button>())
                 {
                     // Detaching first keeps each button at one handler however often the popup is
                     // opened. Detaching a handler that is not attached does nothing.
-                    butt.Click -= new RoutedEventHandler(butt_Click);
-                    butt.Click += new RoutedEventHandler(butt_Click);
+                    button.Click -= new RoutedEventHandler(smartJumpButton_Click);
+                    button.Click += new RoutedEventHandler(smartJumpButton_Click);
                 }
             }
 
@@ -480,7 +479,7 @@ namespace obraVex
             e.Handled = true;
         }
 
-        void butt_Click(object sender, RoutedEventArgs e)
+        void smartJumpButton_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -510,12 +509,12 @@ namespace obraVex
         {
             // The five SmartJump buttons are written in slot order, the same order the constructor
             // reads them back; a button left empty by a short file writes an empty line.
-            StreamWriter nmsl = new StreamWriter(File.Open("SmartJumpInfo.txt",FileMode.OpenOrCreate));
+            StreamWriter writer = new StreamWriter(File.Open("SmartJumpInfo.txt",FileMode.OpenOrCreate));
             for (int i = 0; i < 5; i++)
             {
-                nmsl.WriteLine((smartJumpPanel.Children[i] as Button).Content);
+                writer.WriteLine((smartJumpPanel.Children[i] as Button).Content);
             }
-            nmsl.Close();
+            writer.Close();
         }
     }
 }
