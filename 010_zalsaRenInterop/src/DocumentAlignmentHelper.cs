@@ -46,14 +46,14 @@ namespace zalsaRen.Interop
             // DefaultTabStop is in twips. The division by 20 is integer division, so the value is
             // cut to whole points before it becomes millimetres. For example, 720 twips gives 36
             // points, and 36 × 0.3528 gives 12.7 mm.
-            tabInMilimeter = (short)dt.Val / 20 * 0.35277777777777775;
+            tabInMilimeter = (short)dt.Val / 20 * UnitConversion.PointInMilimeter;
 
             
             //绑定到本段落的制表位清单
             TabStop[] customTabs= new TabStop[0];
             
             //文档默认字体大小
-            double Predefinedftsz = double.Parse(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("FontSize", typeof(FontSize), wd, ha).Val) / 2 * 0.35277777777777775;
+            double predefinedFontSizeInMilimeter = double.Parse(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("FontSize", typeof(FontSize), wd, ha).Val) / 2 * UnitConversion.PointInMilimeter;
             
             //段落自身原始缩进
             Indentation originalIndents = new Indentation();
@@ -93,16 +93,16 @@ namespace zalsaRen.Interop
             //默认字体大小
             // From the first run, or the first run of the first hyperlink; with neither, Helper gives
             // the default size.
-            double ftsz = double.Parse(new Helper(wd.MainDocumentPart.Document).GetRunInfo(para.ChildElements.First<Run>() == null ? para.ChildElements.First<Hyperlink>()?.ChildElements.First<Run>() : para.ChildElements.First<Run>()).FontSize.Value) / 2*0.35277777777777775;
+            double runFontSizeInMilimeter = double.Parse(new Helper(wd.MainDocumentPart.Document).GetRunInfo(para.ChildElements.First<Run>() == null ? para.ChildElements.First<Hyperlink>()?.ChildElements.First<Run>() : para.ChildElements.First<Run>()).FontSize.Value) / 2*UnitConversion.PointInMilimeter;
           
-            ParagraphLineAlignmentHelper lah = new ParagraphLineAlignmentHelper( paraInd,Predefinedftsz,ftsz);
+            ParagraphLineAlignmentHelper alignmentHelper = new ParagraphLineAlignmentHelper( paraInd,predefinedFontSizeInMilimeter,runFontSizeInMilimeter);
             System.Collections.IEnumerator tabEnum = customTabs.GetEnumerator();
             // Reset and then MoveNext leave Current on the first tab stop. Each tab element below
             // uses up one stop. Once the stops are used up, every further tab takes the last stop.
             tabEnum.Reset();
             tabEnum.MoveNext();
             TabStop customTab = null;
-            bool ismovingSuccess = true;
+            bool movedNext = true;
             
             //足需要在段落布局中找到非空格开头的文字，空格开头的文字可以通过移动tab一次性放空格，在matcher模式下不被考虑。
             bool foundNonSPaceStartingNonSpaceCharacter = false;
@@ -134,15 +134,15 @@ namespace zalsaRen.Interop
                         {
                            
                             //读取制表位设置
-                            if (ismovingSuccess)
+                            if (movedNext)
                                 customTab = tabEnum.Current as TabStop;
-                            ismovingSuccess = tabEnum.MoveNext();
+                            movedNext = tabEnum.MoveNext();
 
                             // A stop without a Position throws a NullReferenceException here. That
                             // tab is then skipped and adds no length.
                             try
                             {
-                                if (!ismovingSuccess)
+                                if (!movedNext)
                                 {
                                     // A left-aligned stop puts the text at its position; any other at
                                     // that distance from the right. Positions are in twips.
@@ -151,11 +151,11 @@ namespace zalsaRen.Interop
 
                                     if (isLeadingTab)
                                     {
-                                        lah.startingSpaceEquavilantLength = positionInMilimeter;
+                                        alignmentHelper.startingSpaceEquavilantLength = positionInMilimeter;
                                     }
                                     else
                                     {
-                                        lah.startingSpaceEquavilantLength = paperWidth-positionInMilimeter;
+                                        alignmentHelper.startingSpaceEquavilantLength = paperWidth-positionInMilimeter;
                                     }
                                 }
                                 else
@@ -163,8 +163,8 @@ namespace zalsaRen.Interop
                                     // This rounds up to the next default tab stop past the left
                                     // indent. For example, a 20 mm indent with 12.7 mm stops gives
                                     // index 1, so the tab ends at 25.4 mm.
-                                    int errLongTabIndex = (int)((lah.GetLeftIndent()) / tabInMilimeter);
-                                    lah.startingSpaceEquavilantLength = (errLongTabIndex + 1) * tabInMilimeter;
+                                    int errLongTabIndex = (int)((alignmentHelper.GetLeftIndent()) / tabInMilimeter);
+                                    alignmentHelper.startingSpaceEquavilantLength = (errLongTabIndex + 1) * tabInMilimeter;
                                 }
                             }
                             catch (NullReferenceException)
@@ -197,15 +197,15 @@ namespace zalsaRen.Interop
 
                     // Each leading space counts as half the document default font size. For
                     // example, 3 spaces at 4.23 mm give 6.35 mm.
-                    lah.startingSpaceEquavilantLength += ((spaceCount)* Predefinedftsz/2);
+                    alignmentHelper.startingSpaceEquavilantLength += ((spaceCount)* predefinedFontSizeInMilimeter/2);
 
              
                 }
             }
             //左侧单一缩进
-            nonFirstLine = lah.GetLeftIndent();
+            nonFirstLine = alignmentHelper.GetLeftIndent();
             //左侧首行缩进
-            firstLine = lah.GetFirstLineIndent();
+            firstLine = alignmentHelper.GetFirstLineIndent();
         }
         public static double QParagraphEffectiveLeftIndentationInMilimeter(this Paragraph para, WordprocessingDocument wd, double paperWidth = 146.4, bool firstLine = false, HostApplications ha = HostApplications.MsOffice2010, bool DualValue = false)
         {
@@ -236,20 +236,20 @@ namespace zalsaRen.Interop
 
 
             //文档默认字体大小
-            double Predefinedftsz = double.Parse(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("FontSize", typeof(FontSize), wd, HostApplications.MsOffice2010).Val) / 2 * 0.35277777777777775;
+            double predefinedFontSizeInMilimeter = double.Parse(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("FontSize", typeof(FontSize), wd, HostApplications.MsOffice2010).Val) / 2 * UnitConversion.PointInMilimeter;
 
             //默认字体大小
             
-            double ftsz = double.Parse(new Helper(wd.MainDocumentPart.Document).GetRunInfo(para.ChildElements.First<Run>() == null ? para.ChildElements.First<Hyperlink>()?.ChildElements.First<Run>() : para.ChildElements.First<Run>()).FontSize.Value) / 2*0.35277777777777775;
+            double runFontSizeInMilimeter = double.Parse(new Helper(wd.MainDocumentPart.Document).GetRunInfo(para.ChildElements.First<Run>() == null ? para.ChildElements.First<Hyperlink>()?.ChildElements.First<Run>() : para.ChildElements.First<Run>()).FontSize.Value) / 2*UnitConversion.PointInMilimeter;
 
             // Unset values are written as "0", so the constructor's parsing always has a number to
             // read.
-            Indentation paraI = InitializationServices.GetObjectInitialized(para.ParagraphProperties.Indentation, new string[] { "Left", "LeftChars", "Right", "RightChars", "Hanging", "HangingChars", "FirstLine", "FirstLineChars" }
+            Indentation paraInd = InitializationServices.GetObjectInitialized(para.ParagraphProperties.Indentation, new string[] { "Left", "LeftChars", "Right", "RightChars", "Hanging", "HangingChars", "FirstLine", "FirstLineChars" }
                 , new object[] { new StringValue("0"), new Int32Value((int)0), new StringValue("0"), new Int32Value((int)0), new StringValue("0"), new Int32Value((int)0), new StringValue("0"), new Int32Value((int)0) }) as Indentation;
 
-            ParagraphLineAlignmentHelper lah = new ParagraphLineAlignmentHelper(paraI , Predefinedftsz, ftsz ){EffectivePaperMarginWidth=paperWidth};
+            ParagraphLineAlignmentHelper alignmentHelper = new ParagraphLineAlignmentHelper(paraInd , predefinedFontSizeInMilimeter, runFontSizeInMilimeter ){EffectivePaperMarginWidth=paperWidth};
 
-            return lah.GetRightIndent();
+            return alignmentHelper.GetRightIndent();
         }
         /// <summary>
         /// Classifies a paragraph as blank, having an invalid alignment, spanning more than one
@@ -275,18 +275,18 @@ namespace zalsaRen.Interop
                 return ParagraphCenterStatus.InvalidAlignment;
             }
 
-            double xInd = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(para, wd, effectiveW, true, ha);
+            double leftIndentInMilimeter = DocumentAlignmentHelper.QParagraphEffectiveLeftIndentationInMilimeter(para, wd, effectiveW, true, ha);
 
             //居中对齐的段落，比较左右缩进
             if ((JustificationValues)just.Val == JustificationValues.Center)
             {
                 // For a centred paragraph, any first-line indent larger than the tolerance already
                 // counts as not centred.
-                if (xInd != 0 && toleranceInMilimeter < xInd)
+                if (leftIndentInMilimeter != 0 && toleranceInMilimeter < leftIndentInMilimeter)
                 {
                     return ParagraphCenterStatus.NotCentered;
                 }
-                else if (Math.Abs(xInd - DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(para, wd, effectiveW)) <= toleranceInMilimeter)
+                else if (Math.Abs(leftIndentInMilimeter - DocumentAlignmentHelper.QParagraphEffectiveRightIndentationInMilimeter(para, wd, effectiveW)) <= toleranceInMilimeter)
                 {
                     return ParagraphCenterStatus.WellCentered;
                 }
@@ -317,7 +317,7 @@ namespace zalsaRen.Interop
 
             // DefaultTabStop twips times 0.01764 gives millimetres. For example, 720 gives 12.7
             // mm.
-            double dtspcInMilimeter = double.Parse(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("DefaultTabStop", typeof(DefaultTabStop), wd, ha).Val) * 0.017638888888888888;
+            double defaultTabStopInMilimeter = double.Parse(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("DefaultTabStop", typeof(DefaultTabStop), wd, ha).Val) * 0.017638888888888888;
             System.Collections.IEnumerator tcEnum = customTabs.GetEnumerator();
             tcEnum.Reset();
             tcEnum.MoveNext();
@@ -342,24 +342,24 @@ namespace zalsaRen.Interop
                 {
 
                     Run r = currentOxe as Run;
-                    bool rTailSyntax = Extentions.IsSyntaxRequringAdditionalSpacingBetweenRun(r.InnerText.LastOrDefault<char>());
+                    bool runTailSyntax = Extentions.IsSyntaxRequringAdditionalSpacingBetweenRun(r.InnerText.LastOrDefault<char>());
 
                     //仅仅最后一个文字间添加一个空格是需要的，其他都不需要
                     if (r.NextSibling<Run>() != null)
                     {
                         // The extra inter-run spacing is not applied to the last run.
-                        sum += Extentions.GetRunCharacterLengthCountingWhiteSpace(r, wd, rTailSyntax != currentSyntax);
+                        sum += Extentions.GetRunCharacterLengthCountingWhiteSpace(r, wd, runTailSyntax != currentSyntax);
                     }
                     else
                     {
                         sum += Extentions.GetRunCharacterLengthCountingWhiteSpace(r, wd, false);
                     }
 
-                    currentSyntax = rTailSyntax;
+                    currentSyntax = runTailSyntax;
 
                     // The text is longer than one line as soon as its width plus the left indent
                     // passes the usable width.
-                    if (sum + xInd > effectiveW)
+                    if (sum + leftIndentInMilimeter > effectiveW)
                     {
                         return ParagraphCenterStatus.MoreThanOneLine;
                     }
@@ -369,32 +369,32 @@ namespace zalsaRen.Interop
                 {
                     //读取制表位设置
                     TabStop customTab = tcEnum.Current as TabStop;
-                    bool ismovingSuccess = tcEnum.MoveNext();
+                    bool movedNext = tcEnum.MoveNext();
 
 
                     try
                     {
-                        if (!ismovingSuccess)
+                        if (!movedNext)
                         {
                             bool isLeadingTab = customTab.GetAttributes().Where(o => o.LocalName == "val").First().Value == "left";
                             double positionInMilimeter = double.Parse(customTab.GetAttributes().Where(o => o.LocalName == "pos").First().Value);
 
                             if (isLeadingTab)
                             {
-                                sum = positionInMilimeter - xInd;
+                                sum = positionInMilimeter - leftIndentInMilimeter;
                             }
                             else
                             {
-                                sum = effectiveW - positionInMilimeter - xInd;
+                                sum = effectiveW - positionInMilimeter - leftIndentInMilimeter;
                             }
                         }
                         else
                         {
-                            int errLongTabIndex = (int)(sum + xInd / dtspcInMilimeter);
-                            sum = (errLongTabIndex + 1) * dtspcInMilimeter;
+                            int errLongTabIndex = (int)(sum + leftIndentInMilimeter / defaultTabStopInMilimeter);
+                            sum = (errLongTabIndex + 1) * defaultTabStopInMilimeter;
                         }
 
-                        if (sum + xInd > effectiveW)
+                        if (sum + leftIndentInMilimeter > effectiveW)
                         {
                             return ParagraphCenterStatus.MoreThanOneLine;
                         }
@@ -410,10 +410,10 @@ namespace zalsaRen.Interop
             // The right-hand gap is the width left after the indent and the text. For example,
             // 146.4 − 86.4 − 30 gives 30 mm, which matches an indent of 30 mm, so the paragraph
             // counts as well centred.
-            double rightIndentValue = effectiveW - sum - xInd;
+            double rightIndentValue = effectiveW - sum - leftIndentInMilimeter;
 
             //间距大于公差
-            if (Math.Abs(xInd - rightIndentValue) > toleranceInMilimeter)
+            if (Math.Abs(leftIndentInMilimeter - rightIndentValue) > toleranceInMilimeter)
             {
                 return ParagraphCenterStatus.NotCentered;
             }
@@ -467,22 +467,22 @@ namespace zalsaRen.Interop
             /// while the hanging and first-line values use the paragraph's own size. For example,
             /// 200 at 4.23 mm gives 8.47 mm.
             /// </summary>
-            public ParagraphLineAlignmentHelper(Indentation indentation, double Predefinedftsz, double ParagraphStyleSpecificftsz)
+            public ParagraphLineAlignmentHelper(Indentation indentation, double predefinedFontSizeInMilimeter, double paragraphStyleSpecificFontSizeInMilimeter)
             {
 
-                LeftIndent = double.Parse(indentation.Left) / 20 * 0.35277777777777775;
-                LeftCharIndent = double.Parse(indentation.LeftChars.ToString()) / 100 *Predefinedftsz ;
+                LeftIndent = double.Parse(indentation.Left) / 20 * UnitConversion.PointInMilimeter;
+                LeftCharIndent = double.Parse(indentation.LeftChars.ToString()) / 100 *predefinedFontSizeInMilimeter ;
 
-                RightIndent = double.Parse(indentation.Right) / 20 * 0.35277777777777775;
-                RightCharIndent = double.Parse(indentation.RightChars.ToString()) / 100 * Predefinedftsz;
-
-
-                hangingIndent = double.Parse(indentation.Hanging) / 20 * 0.35277777777777775;
-                hangingCharIndent = double.Parse(indentation.HangingChars.ToString()) / 100 * ParagraphStyleSpecificftsz;;
+                RightIndent = double.Parse(indentation.Right) / 20 * UnitConversion.PointInMilimeter;
+                RightCharIndent = double.Parse(indentation.RightChars.ToString()) / 100 * predefinedFontSizeInMilimeter;
 
 
-                firstLineIndent = double.Parse(indentation.FirstLine) / 20 * 0.35277777777777775;
-                firstLineCharIndent = double.Parse(indentation.FirstLineChars.ToString()) / 100 * ParagraphStyleSpecificftsz;;
+                hangingIndent = double.Parse(indentation.Hanging) / 20 * UnitConversion.PointInMilimeter;
+                hangingCharIndent = double.Parse(indentation.HangingChars.ToString()) / 100 * paragraphStyleSpecificFontSizeInMilimeter;;
+
+
+                firstLineIndent = double.Parse(indentation.FirstLine) / 20 * UnitConversion.PointInMilimeter;
+                firstLineCharIndent = double.Parse(indentation.FirstLineChars.ToString()) / 100 * paragraphStyleSpecificFontSizeInMilimeter;;
             }
             internal void AddStartingSpaceLength(double fontSize, int consecutiveSpaceLength,double margin)
             {

@@ -106,11 +106,11 @@ namespace zalsaRen.Interop.FontServices {
 
 			// FontFamily, CharacterScale, Color and FontSize are compared by their values, so two
 			// separately built instances of the same formatting are equal.
-			bool bRet = runinfo.CharacterScale.Val?.Value == this.CharacterScale.Val?.Value && runinfo.Color?.Value == this.Color?.Value && runinfo.FontFamily.ToString() == FontFamily.ToString() && runinfo.FontSize?.Value == this.FontSize?.Value && runinfo.IsBold == this.IsBold && runinfo.IsItalic == this.IsItalic && runinfo.IsUnderline == this.IsUnderline;
+			bool sameFormatting = runinfo.CharacterScale.Val?.Value == this.CharacterScale.Val?.Value && runinfo.Color?.Value == this.Color?.Value && runinfo.FontFamily.ToString() == FontFamily.ToString() && runinfo.FontSize?.Value == this.FontSize?.Value && runinfo.IsBold == this.IsBold && runinfo.IsItalic == this.IsItalic && runinfo.IsUnderline == this.IsUnderline;
 			int otherSpacing, thisSpacing;
 			// Spacing is compared by its integer value. If either side's value can't be read, the
 			// runs are unequal.
-			if (cyreFen.Agility.OpenXml.ValHelper.TryGetValue<int>(runinfo.Spacing, out otherSpacing) && cyreFen.Agility.OpenXml.ValHelper.TryGetValue<int>(this.Spacing, out thisSpacing) && otherSpacing == thisSpacing && bRet)
+			if (cyreFen.Agility.OpenXml.ValHelper.TryGetValue<int>(runinfo.Spacing, out otherSpacing) && cyreFen.Agility.OpenXml.ValHelper.TryGetValue<int>(this.Spacing, out thisSpacing) && otherSpacing == thisSpacing && sameFormatting)
 				return true;
 
 			return false;
@@ -198,9 +198,9 @@ namespace zalsaRen.Interop.FontServices {
 				Stack<Style> styleContainer = new Stack<Style>();
 				HashSet<Style> visitedStyles = new HashSet<Style>();
 
-				bool bNotEndyet = true;
+				bool hasBaseStyle = true;
 				//	collect the chain of paragraph styles the default style is based on
-				while (bNotEndyet) {
+				while (hasBaseStyle) {
 					styleContainer.Push(modifiedstyle);
 					visitedStyles.Add(modifiedstyle);
 
@@ -209,7 +209,7 @@ namespace zalsaRen.Interop.FontServices {
 						modifiedstyle = DocStyles[modifiedstyle.BasedOn.Val];
 					}
 					else {
-						bNotEndyet = false;
+						hasBaseStyle = false;
 					}
 
 								

@@ -268,23 +268,23 @@ namespace zalsaRen.Interop.FontServices
                     {
                         // finde Style tree
                         Style aStyle = DocInfo.AllStyles[tblPr.TableStyle.Val];
-                        string tmp = string.Empty;
+                        string basedOnStyleId = string.Empty;
                         Stack<string> styles = new Stack<string>();
                         // Ids are pushed from the named style down to its root ancestor, so
                         // popping applies the base first and the most derived style last.
                         styles.Push(tblPr.TableStyle.Val);
                         while (null != aStyle.BasedOn)
                         {
-                            tmp = string.Empty;
-                            TryGetValue<string>(aStyle.BasedOn, ref tmp);
+                            basedOnStyleId = string.Empty;
+                            TryGetValue<string>(aStyle.BasedOn, ref basedOnStyleId);
                             // Stops on an unreadable BasedOn or a repeated id, so a cycle in
                             // basedOn cannot loop forever.
-                            if (string.Empty == tmp || styles.Contains(tmp))
+                            if (string.Empty == basedOnStyleId || styles.Contains(basedOnStyleId))
                             {
                                 break;
                             }
 
-                            aStyle = DocInfo.AllStyles[tmp];
+                            aStyle = DocInfo.AllStyles[basedOnStyleId];
                             styles.Push(aStyle.StyleId);
                         }
 
@@ -307,12 +307,12 @@ namespace zalsaRen.Interop.FontServices
                                 if (null != pRunStyle.Underline) ret.IsUnderline = null == pRunStyle.Underline.Val || pRunStyle.Underline.Val.Value != UnderlineValues.None;
 
                                 tableDefine = TryGetValue3(pRunStyle.Bold, ref boolTableBold);
-                                var iRet2 = TryGetValue3(pRunStyle.Italic, ref boolTableItalic);
+                                var italicSet = TryGetValue3(pRunStyle.Italic, ref boolTableItalic);
 
                                 if (boldToggle.ContainsKey("table")) boldToggle["table"] = tableDefine ? boolTableBold ? 1 : -1 : boldToggle["table"];
                                 else boldToggle.Add("table", tableDefine ? boolTableBold ? 1 : -1 : 0);
-                                if (italicToggle.ContainsKey("table")) italicToggle["table"] = iRet2 ? boolTableItalic ? 1 : -1 : italicToggle["table"];
-                                else italicToggle.Add("table", iRet2 ? boolTableItalic ? 1 : -1 : 0);
+                                if (italicToggle.ContainsKey("table")) italicToggle["table"] = italicSet ? boolTableItalic ? 1 : -1 : italicToggle["table"];
+                                else italicToggle.Add("table", italicSet ? boolTableItalic ? 1 : -1 : 0);
                             }
                         }
                     }
@@ -349,17 +349,17 @@ namespace zalsaRen.Interop.FontServices
                         pstyle = DocInfo.AllStyles[pstyle.NextParagraphStyle.Val.Value];
 
                     styles.Push(pstyle.StyleId);
-                    string tmp = string.Empty;
+                    string basedOnStyleId = string.Empty;
                     while (null != pstyle.BasedOn)
                     {
-                        tmp = string.Empty;
-                        TryGetValue<string>(pstyle.BasedOn, ref tmp);
-                        if (string.Empty == tmp || styles.Contains(tmp))
+                        basedOnStyleId = string.Empty;
+                        TryGetValue<string>(pstyle.BasedOn, ref basedOnStyleId);
+                        if (string.Empty == basedOnStyleId || styles.Contains(basedOnStyleId))
                         {
                             break;
                         }
 
-                        pstyle = DocInfo.AllStyles[tmp];
+                        pstyle = DocInfo.AllStyles[basedOnStyleId];
                         styles.Push(pstyle.StyleId);
                     }
 
@@ -378,12 +378,12 @@ namespace zalsaRen.Interop.FontServices
                             if (null != pRunStyle.Underline) ret.IsUnderline = null == pRunStyle.Underline.Val || pRunStyle.Underline.Val.Value != UnderlineValues.None;
 
                             paragrahDefine = TryGetValue3(pRunStyle.Bold, ref boolParagraghBold);
-                            var iRet2 = TryGetValue3(pRunStyle.Italic, ref boolParagraghItalic);
+                            var italicSet = TryGetValue3(pRunStyle.Italic, ref boolParagraghItalic);
 
                             if (boldToggle.ContainsKey("paragraph")) boldToggle["paragraph"] = paragrahDefine ? boolParagraghBold ? 1 : -1 : boldToggle["paragraph"];
                             else boldToggle.Add("paragraph", paragrahDefine ? boolParagraghBold ? 1 : -1 : 0);
-                            if (italicToggle.ContainsKey("paragraph")) italicToggle["paragraph"] = iRet2 ? boolParagraghItalic ? 1 : -1 : italicToggle["paragraph"];
-                            else italicToggle.Add("paragraph", iRet2 ? boolParagraghItalic ? 1 : -1 : 0);
+                            if (italicToggle.ContainsKey("paragraph")) italicToggle["paragraph"] = italicSet ? boolParagraghItalic ? 1 : -1 : italicToggle["paragraph"];
+                            else italicToggle.Add("paragraph", italicSet ? boolParagraghItalic ? 1 : -1 : 0);
                         }
                     }
                 }
@@ -409,17 +409,17 @@ namespace zalsaRen.Interop.FontServices
                     Style pstyle = DocInfo.AllStyles[pPar2.ParagraphProperties.ParagraphStyleId.Val.Value];
 
                     styles.Push(pstyle.StyleId);
-                    string tmp = string.Empty;
+                    string basedOnStyleId = string.Empty;
                     while (null != pstyle.BasedOn)
                     {
-                        tmp = string.Empty;
-                        TryGetValue<string>(pstyle.BasedOn, ref tmp);
-                        if (tmp == string.Empty || styles.Contains(tmp))
+                        basedOnStyleId = string.Empty;
+                        TryGetValue<string>(pstyle.BasedOn, ref basedOnStyleId);
+                        if (basedOnStyleId == string.Empty || styles.Contains(basedOnStyleId))
                         {
                             break;
                         }
 
-                        pstyle = DocInfo.AllStyles[tmp];
+                        pstyle = DocInfo.AllStyles[basedOnStyleId];
                         styles.Push(pstyle.StyleId);
                     }
 
@@ -438,12 +438,12 @@ namespace zalsaRen.Interop.FontServices
                             if (null != pRunStyle.Underline) ret.IsUnderline = null == pRunStyle.Underline.Val || pRunStyle.Underline.Val.Value != UnderlineValues.None;
 
                             paragrahDefine = TryGetValue3(pRunStyle.Bold, ref boolParagraghBold);
-                            var iRet2 = TryGetValue3(pRunStyle.Italic, ref boolParagraghItalic);
+                            var italicSet = TryGetValue3(pRunStyle.Italic, ref boolParagraghItalic);
 
                             if (boldToggle.ContainsKey("paragraph")) boldToggle["paragraph"] = paragrahDefine ? boolParagraghBold ? 1 : -1 : boldToggle["paragraph"];
                             else boldToggle.Add("paragraph", paragrahDefine ? boolParagraghBold ? 1 : -1 : 0);
-                            if (italicToggle.ContainsKey("paragraph")) italicToggle["paragraph"] = iRet2 ? boolParagraghItalic ? 1 : -1 : italicToggle["paragraph"];
-                            else italicToggle.Add("paragraph", iRet2 ? boolParagraghItalic ? 1 : -1 : 0);
+                            if (italicToggle.ContainsKey("paragraph")) italicToggle["paragraph"] = italicSet ? boolParagraghItalic ? 1 : -1 : italicToggle["paragraph"];
+                            else italicToggle.Add("paragraph", italicSet ? boolParagraghItalic ? 1 : -1 : 0);
                         }
                     }
                 }
@@ -454,21 +454,21 @@ namespace zalsaRen.Interop.FontServices
                 if (null != run.RunProperties && null != run.RunProperties.RunStyle)  // run style
                 {
                     Style pstyle = DocInfo.AllStyles[run.RunProperties.RunStyle.Val.Value];
-                    string tmp = string.Empty;
+                    string basedOnStyleId = string.Empty;
                     Stack<string> styles = new Stack<string>();
                     styles.Push(pstyle.StyleId);
                     while (null != pstyle.BasedOn)
                     {
-                        TryGetValue<string>(pstyle.BasedOn, ref tmp);
-                        if (styles.Contains(tmp))
+                        TryGetValue<string>(pstyle.BasedOn, ref basedOnStyleId);
+                        if (styles.Contains(basedOnStyleId))
                         {
                             break;
                         }
 
-                        // Unlike the table and paragraph chains, tmp is not reset and an empty id
+                        // Unlike the table and paragraph chains, basedOnStyleId is not reset and an empty id
                         // does not stop the walk, so a BasedOn whose value cannot be read reuses
                         // the previous id and ends on the Contains check.
-                        pstyle = DocInfo.AllStyles[tmp];
+                        pstyle = DocInfo.AllStyles[basedOnStyleId];
                         styles.Push(pstyle.StyleId);
                     }
 
@@ -487,12 +487,12 @@ namespace zalsaRen.Interop.FontServices
                             if (null != pRunStyle.Underline) ret.IsUnderline = null == pRunStyle.Underline.Val || pRunStyle.Underline.Val.Value != UnderlineValues.None;
 
                             runDefine = TryGetValue3(pRunStyle.Bold, ref boolRunBold);
-                            var iRet2 = TryGetValue3(pRunStyle.Italic, ref boolRunItalic);
+                            var italicSet = TryGetValue3(pRunStyle.Italic, ref boolRunItalic);
 
                             if (boldToggle.ContainsKey("run")) boldToggle["run"] = runDefine ? boolRunBold ? 1 : -1 : boldToggle["run"];
                             else boldToggle.Add("run", runDefine ? boolRunBold ? 1 : -1 : 0);
-                            if (italicToggle.ContainsKey("run")) italicToggle["run"] = iRet2 ? boolRunItalic ? 1 : -1 : italicToggle["run"];
-                            else italicToggle.Add("run", iRet2 ? boolRunItalic ? 1 : -1 : 0);
+                            if (italicToggle.ContainsKey("run")) italicToggle["run"] = italicSet ? boolRunItalic ? 1 : -1 : italicToggle["run"];
+                            else italicToggle.Add("run", italicSet ? boolRunItalic ? 1 : -1 : 0);
                         }
                     }
                 }

@@ -9,7 +9,7 @@ using System.Text;
 
 namespace TestDrive
 {
-    static class xtender
+    static class ParagraphExtensions
     {
         /// <summary>
         /// Joins the inner text of every paragraph with no separator; an empty sequence gives an
