@@ -11,20 +11,20 @@ namespace zalsaRen.Checkers.KeywordsChecker
     {
         static void Main(string[] args)
         {
-            zalsaRen.Core.Task tk = new zalsaRen.Core.Task();
-            tk.AddAChecker(new zalsaRenKeywordsChecker());
-            tk.FilePath = args[0];
-            tk.taskType = "lanvodor";
-            tk.taskSetting = new TaskSettings()
+            zalsaRen.Core.Task task = new zalsaRen.Core.Task();
+            task.AddAChecker(new zalsaRenKeywordsChecker());
+            task.FilePath = args[0];
+            task.taskType = "lanvodor";
+            task.taskSetting = new TaskSettings()
             {
                 StandardFormatDocumentPath = args[1]
             };
             // Initialize comes after the checker, file path, task type and settings are all
             // assigned, so it sees the finished configuration.
-            tk.Initialize();
+            task.Initialize();
             // Console runs the check on the calling thread and lists the findings, so Main returns
             // only after checking ends.
-            tk.Run(TaskRunMode.Console);
+            task.Run(TaskRunMode.Console);
         }
     }
 }

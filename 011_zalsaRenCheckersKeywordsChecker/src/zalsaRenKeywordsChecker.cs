@@ -45,25 +45,25 @@ namespace zalsaRen.Checkers.KeywordsChecker
         {
             var standardKeywordCN = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.KeywordInChinese, 0, task);
             var standardKeywordCNRuns = standardKeywordCN.Elements<Run>().ToArray();
-            int a1=0;
+            int labelRunIndex=0;
             // The template's label run is found by its text, so the reference font and size come
             // from that run rather than from run 0.
-            while (!standardKeywordCNRuns[a1].InnerText.StartsWith("关键词"))
+            while (!standardKeywordCNRuns[labelRunIndex].InnerText.StartsWith("关键词"))
             {
-                a1++;
-                if (a1 >= standardKeywordCNRuns.Count())
+                labelRunIndex++;
+                if (labelRunIndex >= standardKeywordCNRuns.Count())
                 {
                     // No run of the template starts with the label: its first run is the reference.
-                    a1 = 0;
+                    labelRunIndex = 0;
                     break;
                 }
             }
-            var RunCN = standardKeywordCNRuns[a1];
+            var RunCN = standardKeywordCNRuns[labelRunIndex];
             var standardRunInfoCN = new RunInfoEx(task.taskSetting.standardDocument, RunCN, task.taskSetting.hostApp);
             // The font and size values are kept as strings and compared with plain string
             // equality. Two values count as matching only if their text is identical.
-            string standrandKeywordfonts = standardRunInfoCN["runfonts"];
-            string standrandKeywordfontSize = standardRunInfoCN["FontSize"];
+            string standardKeywordFonts = standardRunInfoCN["runfonts"];
+            string standardKeywordFontSize = standardRunInfoCN["FontSize"];
             var keywordsCN = task.documentStructure.KeywordsInChinese;
             // If the document structure holds no Chinese keyword paragraphs, nothing is reported.
             if (keywordsCN.Count()>0)
@@ -83,7 +83,6 @@ namespace zalsaRen.Checkers.KeywordsChecker
                 }
                 var KeywordsCNFirstRuns = KeywordsCNFirst.Elements<Run>().ToArray();
                 int m = 0;
-                m = 0;
                 while (m < KeywordsCNFirstRuns.Count())
                 {
                     string text = KeywordsCNFirstRuns[m].InnerText.TrimStart();
@@ -106,11 +105,11 @@ namespace zalsaRen.Checkers.KeywordsChecker
                         var KeywordsCNFirstRunInfo = new RunInfoEx(task.TaskObjectRoot, KeywordsCNFirstRuns[n], task.taskSetting.hostApp);
                         string fonts = KeywordsCNFirstRunInfo["runfonts"];
                         string fontSize = KeywordsCNFirstRunInfo["FontSize"];                      
-                        if (fonts != standrandKeywordfonts)
+                        if (fonts != standardKeywordFonts)
                         {
                             task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsCNFirstRuns[n], task, true));                           
                         }
-                        if (fontSize != standrandKeywordfontSize)
+                        if (fontSize != standardKeywordFontSize)
                         {
                             task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsCNFirstRuns[n], task, true));
                         }
@@ -151,21 +150,21 @@ namespace zalsaRen.Checkers.KeywordsChecker
                 for (int p=1;p< keywordsCN.Count();p++)
                 {
                     System.Console.WriteLine(keywordsCN[p].InnerText);
-                    var KeywordsCNFirstRuns1 = keywordsCN[p].Elements<Run>().ToArray();
-                    for (int n = 0; n < KeywordsCNFirstRuns1.Count();n++)
+                    var paragraphRuns = keywordsCN[p].Elements<Run>().ToArray();
+                    for (int n = 0; n < paragraphRuns.Count();n++)
                     {
-                        var KeywordsCNContentRunInfoEx = new RunInfoEx(task.TaskObjectRoot, KeywordsCNFirstRuns1[n], task.taskSetting.hostApp);
+                        var KeywordsCNContentRunInfoEx = new RunInfoEx(task.TaskObjectRoot, paragraphRuns[n], task.taskSetting.hostApp);
                         string fonts = KeywordsCNContentRunInfoEx["runfonts"];
                         string fontSize = KeywordsCNContentRunInfoEx["FontSize"];
                         System.Console.WriteLine(fonts);
                         System.Console.WriteLine(fontSize);
                         if (KeywordsCNContentfonts != fonts)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsCNFirstRuns1[n], task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", paragraphRuns[n], task, true));
                         }
                         if (KeywordsCNContentfontSize != fontSize)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsCNFirstRuns1[n], task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", paragraphRuns[n], task, true));
                         }
                     }
                 }
@@ -175,25 +174,25 @@ namespace zalsaRen.Checkers.KeywordsChecker
         {
             var standardKeywordEN = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.KeywordInEnglish,0,task);
             var standardKeywordENRuns = standardKeywordEN.Elements<Run>().ToArray();
-            int a1 = 0;
+            int labelRunIndex = 0;
             // The label run in the English template is located by its "Keywords" prefix. Its font,
             // size and boldness become the reference for the label runs.
-            while (!standardKeywordENRuns[a1].InnerText.StartsWith("Keywords"))
+            while (!standardKeywordENRuns[labelRunIndex].InnerText.StartsWith("Keywords"))
             {
-                a1++;
-                if (a1 >= standardKeywordENRuns.Count())
+                labelRunIndex++;
+                if (labelRunIndex >= standardKeywordENRuns.Count())
                 {
-                    a1 = 0;
+                    labelRunIndex = 0;
                     break;
                 }
             }
-            var RunEN = standardKeywordENRuns[a1];
+            var RunEN = standardKeywordENRuns[labelRunIndex];
             var standardRunInfoEN = new RunInfoEx(task.taskSetting.standardDocument, RunEN, task.taskSetting.hostApp);
-            string standrandKeywordfonts = standardRunInfoEN["runfonts"];
-            string standrandKeywordfontSize = standardRunInfoEN["FontSize"];
+            string standardKeywordFonts = standardRunInfoEN["runfonts"];
+            string standardKeywordFontSize = standardRunInfoEN["FontSize"];
             // Boldness is compared only for the English label. The Chinese label check has no
             // equivalent.
-            bool standrandfontBold = standardRunInfoEN["isbold"];
+            bool standardFontBold = standardRunInfoEN["isbold"];
             var keywordsEN = task.documentStructure.KeywordsInEnglish;
             // If there are no English keyword paragraphs, nothing is reported.
             if (keywordsEN.Count() > 0)
@@ -235,15 +234,15 @@ namespace zalsaRen.Checkers.KeywordsChecker
                         string fonts = KeywordsENFirstRunInfo["runfonts"];
                         string fontSize = KeywordsENFirstRunInfo["FontSize"];
                         bool fontBold = KeywordsENFirstRunInfo["isbold"];
-                        if (fonts != standrandKeywordfonts)
+                        if (fonts != standardKeywordFonts)
                         {
                             task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
                         }
-                        if (fontSize != standrandKeywordfontSize)
+                        if (fontSize != standardKeywordFontSize)
                         {
                             task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
                         }
-                        if (fontBold != standrandfontBold)
+                        if (fontBold != standardFontBold)
                         {
                             task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirstRuns[n], task, true));
                         }
@@ -278,19 +277,19 @@ namespace zalsaRen.Checkers.KeywordsChecker
                 // Every English keyword paragraph after the first is checked entirely as content.
                 for (int p=1;p<keywordsEN.Count();p++)
                 {
-                    var KeywordsENFirstRuns1 = keywordsEN[p].Elements<Run>().ToArray();
-                    for (int n = 0; n < KeywordsENFirstRuns1.Count(); n++)
+                    var paragraphRuns = keywordsEN[p].Elements<Run>().ToArray();
+                    for (int n = 0; n < paragraphRuns.Count(); n++)
                     {
-                        var KeywordsENContentRunInfoEx = new RunInfoEx(task.TaskObjectRoot, KeywordsENFirstRuns1[n], task.taskSetting.hostApp);
+                        var KeywordsENContentRunInfoEx = new RunInfoEx(task.TaskObjectRoot, paragraphRuns[n], task.taskSetting.hostApp);
                         string fonts = KeywordsENContentRunInfoEx["runfonts"];
                         string fontSize = KeywordsENContentRunInfoEx["FontSize"];
                         if (KeywordsENContentfonts != fonts)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirstRuns1[n], task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", paragraphRuns[n], task, true));
                         }
                         if (KeywordsENContentfontSize != fontSize)
                         {
-                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", KeywordsENFirstRuns1[n], task, true));
+                            task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "关键词格式错误", paragraphRuns[n], task, true));
                         }
                     }
                 }
