@@ -11,7 +11,7 @@ namespace zalsaRenAbstractChecker
         {
             Console.WriteLine("===================Task Information===================");
 
-            AbstractChecker chker = new AbstractChecker();
+            AbstractChecker checker = new AbstractChecker();
 
             // init task
             string path1 = args[0];  //检测文件demo
@@ -20,19 +20,19 @@ namespace zalsaRenAbstractChecker
             // The task type value is passed through as given and decides which check set the task
             // uses.
             string type = "nkuB";                                             //检测类型
-            zalsaRen.Core.Task tsk = new zalsaRen.Core.Task();
-            tsk.FilePath = path1;
-            tsk.taskSetting.StandardFormatDocumentPath = path2;
-            tsk.taskType = type;
+            zalsaRen.Core.Task task = new zalsaRen.Core.Task();
+            task.FilePath = path1;
+            task.taskSetting.StandardFormatDocumentPath = path2;
+            task.taskType = type;
             
             //init
-            tsk.Initialize();
-            // The checker is added after tsk.Initialize(), so it joins a task that already holds
+            task.Initialize();
+            // The checker is added after task.Initialize(), so it joins a task that already holds
             // the paths and type set above.
-            tsk.AddAChecker(chker);
+            task.AddAChecker(checker);
 
             //run
-            tsk.Run(zalsaRen.Core.TaskRunMode.Console);
+            task.Run(zalsaRen.Core.TaskRunMode.Console);
             
 
 

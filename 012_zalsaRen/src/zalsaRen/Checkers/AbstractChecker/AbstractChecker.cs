@@ -140,10 +140,10 @@ namespace zalsaRen.Checkers.AbstractChecker
 
             Paragraph standardChineseAbstract =
                 StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.abstractCN, 0, task);
-            Paragraph standarddetail = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.abstractCN_Content, 0, task);
+            Paragraph standardChineseDetail = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.abstractCN_Content, 0, task);
             Paragraph standardEnglishAbstract =
                 StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.abstractEN, 0, task);            
-            Paragraph standardenglishdetail = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.abstractEN_Content, 0, task);
+            Paragraph standardEnglishDetail = StandardFormats.GetStandardFormatByDocumentPart(DocumentParts.abstractEN_Content, 0, task);
 
             Paragraph chineseAbstract = task.documentStructure.ChineseAbstract;
             List<Paragraph> chineseAbstractContents = task.documentStructure.ChineseAbstractContents;
@@ -152,10 +152,10 @@ namespace zalsaRen.Checkers.AbstractChecker
             // Each template is reduced to its first run, so every run of the checked paragraph is
             // compared with that one run. First() throws if a template paragraph has no runs, and
             // these lookups run before the null checks below.
-            RunInfoEx chineseAbstractrunfont = new RunInfoEx(task.taskSetting.standardDocument,standardChineseAbstract.Elements<Run>().First(),HostApplications.MsOffice2010);
-            RunInfoEx cadetailrunfont = new RunInfoEx(task.taskSetting.standardDocument,standarddetail.Elements<Run>().First(),HostApplications.MsOffice2010);
-            RunInfoEx englishAbstractrunfont = new RunInfoEx(task.taskSetting.standardDocument, standardEnglishAbstract.Elements<Run>().First(), HostApplications.MsOffice2010);
-            RunInfoEx endetailrunfont = new RunInfoEx(task.taskSetting.standardDocument, standardenglishdetail.Elements<Run>().First(), HostApplications.MsOffice2010);
+            RunInfoEx chineseAbstractRunFont = new RunInfoEx(task.taskSetting.standardDocument,standardChineseAbstract.Elements<Run>().First(),HostApplications.MsOffice2010);
+            RunInfoEx chineseDetailRunFont = new RunInfoEx(task.taskSetting.standardDocument,standardChineseDetail.Elements<Run>().First(),HostApplications.MsOffice2010);
+            RunInfoEx englishAbstractRunFont = new RunInfoEx(task.taskSetting.standardDocument, standardEnglishAbstract.Elements<Run>().First(), HostApplications.MsOffice2010);
+            RunInfoEx englishDetailRunFont = new RunInfoEx(task.taskSetting.standardDocument, standardEnglishDetail.Elements<Run>().First(), HostApplications.MsOffice2010);
 
             // Without a Chinese heading nothing is checked, including the English heading and both
             // bodies.
@@ -196,7 +196,7 @@ namespace zalsaRen.Checkers.AbstractChecker
             {
                 if (run.InnerText.Replace(" ","") != "")
                 {
-                    CommonAbstractcheck(run, chineseAbstractrunfont, task);
+                    CommonAbstractcheck(run, chineseAbstractRunFont, task);
                 }
             }
             // The English heading runs get the same checks as CommonAbstractcheck except the font
@@ -206,7 +206,7 @@ namespace zalsaRen.Checkers.AbstractChecker
                 if (run.InnerText.Replace(" ","") != "")
                 {
                     RunInfoEx runInfoEx = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
-                    if (!(runInfoEx["isbold"] == englishAbstractrunfont["isbold"]))
+                    if (!(runInfoEx["isbold"] == englishAbstractRunFont["isbold"]))
                     {
                         task.AddEssayExceptionToEssayExceptionCollection(
                             new EssayException(ExceptionType.Formatting
@@ -216,7 +216,7 @@ namespace zalsaRen.Checkers.AbstractChecker
                                                , true)
                             );
                     }
-                    if (!(runInfoEx["isunderline"] == englishAbstractrunfont["isunderline"]))
+                    if (!(runInfoEx["isunderline"] == englishAbstractRunFont["isunderline"]))
                     {
                         task.AddEssayExceptionToEssayExceptionCollection(
                             new EssayException(ExceptionType.Formatting
@@ -227,7 +227,7 @@ namespace zalsaRen.Checkers.AbstractChecker
                             );
                     }
 
-                    if (!(runInfoEx["isitalic"] == englishAbstractrunfont["isitalic"]))
+                    if (!(runInfoEx["isitalic"] == englishAbstractRunFont["isitalic"]))
                     {
                         task.AddEssayExceptionToEssayExceptionCollection(
                             new EssayException(ExceptionType.Formatting
@@ -238,7 +238,7 @@ namespace zalsaRen.Checkers.AbstractChecker
                             );
                     }
 
-                    if (englishAbstractrunfont["color"] != runInfoEx["color"] && runInfoEx["color"] != "auto")
+                    if (englishAbstractRunFont["color"] != runInfoEx["color"] && runInfoEx["color"] != "auto")
                     {
                         task.AddEssayExceptionToEssayExceptionCollection(
                             new EssayException(ExceptionType.Formatting
@@ -249,7 +249,7 @@ namespace zalsaRen.Checkers.AbstractChecker
                             );
                     }
 
-                    if (!(englishAbstractrunfont["fontsize"] == runInfoEx["fontsize"]))
+                    if (!(englishAbstractRunFont["fontsize"] == runInfoEx["fontsize"]))
                     {
                         task.AddEssayExceptionToEssayExceptionCollection(
                             new EssayException(ExceptionType.Formatting
@@ -269,7 +269,7 @@ namespace zalsaRen.Checkers.AbstractChecker
                 {
                     if (run.InnerText.Replace(" ", "") != "")
                     {
-                        CommonAbstractcheck(run, cadetailrunfont, task);
+                        CommonAbstractcheck(run, chineseDetailRunFont, task);
                     }
                 }
             }
@@ -282,7 +282,7 @@ namespace zalsaRen.Checkers.AbstractChecker
                     if (run.InnerText.Replace(" ","") != "")
                     {
                         RunInfoEx runInfoEx = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
-                        if (!(runInfoEx["isbold"] == endetailrunfont["isbold"]))
+                        if (!(runInfoEx["isbold"] == englishDetailRunFont["isbold"]))
                         {
                             task.AddEssayExceptionToEssayExceptionCollection(
                                 new EssayException(ExceptionType.Formatting
@@ -292,7 +292,7 @@ namespace zalsaRen.Checkers.AbstractChecker
                                                    , true)
                                 );
                         }
-                        if (!(runInfoEx["isunderline"] == endetailrunfont["isunderline"]))
+                        if (!(runInfoEx["isunderline"] == englishDetailRunFont["isunderline"]))
                         {
                             task.AddEssayExceptionToEssayExceptionCollection(
                                 new EssayException(ExceptionType.Formatting
@@ -303,7 +303,7 @@ namespace zalsaRen.Checkers.AbstractChecker
                                 );
                         }
 
-                        if (!(runInfoEx["isitalic"] == endetailrunfont["isitalic"]))
+                        if (!(runInfoEx["isitalic"] == englishDetailRunFont["isitalic"]))
                         {
                             task.AddEssayExceptionToEssayExceptionCollection(
                                 new EssayException(ExceptionType.Formatting
@@ -314,7 +314,7 @@ namespace zalsaRen.Checkers.AbstractChecker
                                 );
                         }
 
-                        if (endetailrunfont["color"] != runInfoEx["color"] && runInfoEx["color"] != "auto")
+                        if (englishDetailRunFont["color"] != runInfoEx["color"] && runInfoEx["color"] != "auto")
                         {
                             task.AddEssayExceptionToEssayExceptionCollection(
                                 new EssayException(ExceptionType.Formatting
@@ -325,7 +325,7 @@ namespace zalsaRen.Checkers.AbstractChecker
                                 );
                         }
 
-                        if (!(endetailrunfont["fontsize"] == runInfoEx["fontsize"]))
+                        if (!(englishDetailRunFont["fontsize"] == runInfoEx["fontsize"]))
                         {
                             task.AddEssayExceptionToEssayExceptionCollection(
                                 new EssayException(ExceptionType.Formatting
