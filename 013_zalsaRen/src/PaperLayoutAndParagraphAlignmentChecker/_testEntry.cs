@@ -13,16 +13,16 @@ namespace zalsaRen.PaperLayoutAndParagraphAlignmentChecker
         static void Main(string[] args)
         {
             Console.WriteLine("===================Task Information===================");
-            Task tsk = new Task();
+            Task task = new Task();
 
-            tsk.FilePath = args[0];
+            task.FilePath = args[0];
             // The task type chooses which standard rules Initialize loads, so it must be set
             // before Initialize.
-            tsk.taskType = "nkuB";
-            tsk.taskSetting.StandardFormatDocumentPath = args[1];
-            tsk.Initialize();
-            tsk.AddAChecker(new zalsaRen.Checkers.PaperLayoutAndParagraphAlignment.PaperLayoutAndParagraphAlignmentChecker());
-            tsk.Run(TaskRunMode.Console);
+            task.taskType = "nkuB";
+            task.taskSetting.StandardFormatDocumentPath = args[1];
+            task.Initialize();
+            task.AddAChecker(new zalsaRen.Checkers.PaperLayoutAndParagraphAlignment.PaperLayoutAndParagraphAlignmentChecker());
+            task.Run(TaskRunMode.Console);
         }
     }
 }
