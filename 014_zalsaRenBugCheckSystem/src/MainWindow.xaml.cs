@@ -30,7 +30,7 @@ namespace zalsaRenBugCheckSystem
         public static Image klive;
         public static ListView bugList;//static and assigned in constructor
         private System.IO.FileSystemWatcher fileSysWatcher;
-        private currentGridDrawMethod cgdm = currentGridDrawMethod.allbugsolved;
+        private currentGridDrawMethod currentDrawMethod = currentGridDrawMethod.allbugsolved;
         /// <summary>
         /// Entry point of an visualization window.
         /// This constructor is responsible for various initializing tasks including initializing ui associated elements.
@@ -82,8 +82,8 @@ namespace zalsaRenBugCheckSystem
             // Clicking the progress tab hides the detail overlay if it is open, since the overlay
             // sits over the tab content.
             if (!detailVisible){
-                Storyboard s2 = (Storyboard)this.Resources["OnLoaded2"];
-                s2.Begin();
+                Storyboard storyboard = (Storyboard)this.Resources["OnLoaded2"];
+                storyboard.Begin();
             }
         }
         private void DrawGridStatistics(bool mybug)
@@ -95,13 +95,13 @@ namespace zalsaRenBugCheckSystem
                 sourceEnumerable = BugCollection.bugCollection;
             // Distinct keeps the order in which months first appear in the source, so bars are
             // drawn in that order rather than sorted by date.
-            var distintAll = sourceEnumerable.Select(bug => bug.YearPlusMonth).Distinct().ToList();
-            int[] keyCount = new int[distintAll.Count];
+            var distinctMonths = sourceEnumerable.Select(bug => bug.YearPlusMonth).Distinct().ToList();
+            int[] keyCount = new int[distinctMonths.Count];
             foreach (var bug in sourceEnumerable)
             {
-                // Every key in distintAll was taken from this same source, so the index is found
+                // Every key in distinctMonths was taken from this same source, so the index is found
                 // for each bug.
-                int index = distintAll.IndexOf(bug.YearPlusMonth);
+                int index = distinctMonths.IndexOf(bug.YearPlusMonth);
                 if (index >= 0)
                 {
                     keyCount[index]++;
@@ -110,7 +110,7 @@ namespace zalsaRenBugCheckSystem
             // Max on an empty array throws InvalidOperationException, so when no bugs are loaded
             // the chart stops here and the caller's catch shows its message.
             int longest = keyCount.Max();
-            StackPanel[] stackPanels = new StackPanel[distintAll.Count];
+            StackPanel[] stackPanels = new StackPanel[distinctMonths.Count];
             for (int i = 0; i < stackPanels.Length; i++)
             {
                 stackPanels[i] = new StackPanel();
@@ -125,7 +125,7 @@ namespace zalsaRenBugCheckSystem
                 rect.Fill = Brushes.DarkGray;
                 stackPanels[i].Children.Add(rect);
                 stackPanels[i].Margin = new System.Windows.Thickness(10);
-                TextBlock tb = new TextBlock { Text = distintAll[i] + " Count : " + keyCount[i] };
+                TextBlock tb = new TextBlock { Text = distinctMonths[i] + " Count : " + keyCount[i] };
                 stackPanels[i].Children.Add(tb);
                 DrawingSpace.Children.Add(stackPanels[i]);
             }
@@ -140,18 +140,18 @@ namespace zalsaRenBugCheckSystem
             IEnumerable<zalsaRenException> sourceEnumerable = LoadAllBugs().Where((o) => o.Status.ToLowerInvariant() != "resources\\done.png");
             if (mybug)
                 sourceEnumerable = BugCollection.bugCollection.Where((o) => o.Status.ToLowerInvariant() != "resources\\done.png");
-            var distintAll = sourceEnumerable.Select(bug => bug.YearPlusMonth).Distinct().ToList();
-            int[] keyCount = new int[distintAll.Count];
+            var distinctMonths = sourceEnumerable.Select(bug => bug.YearPlusMonth).Distinct().ToList();
+            int[] keyCount = new int[distinctMonths.Count];
             foreach (var bug in sourceEnumerable)
             {
-                int index = distintAll.IndexOf(bug.YearPlusMonth);
+                int index = distinctMonths.IndexOf(bug.YearPlusMonth);
                 if (index >= 0)
                 {
                     keyCount[index]++;
                 }
             }
             int longest = keyCount.Max();
-            StackPanel[] stackPanels = new StackPanel[distintAll.Count];
+            StackPanel[] stackPanels = new StackPanel[distinctMonths.Count];
             for (int i = 0; i < stackPanels.Length; i++)
             {
                 stackPanels[i] = new StackPanel();
@@ -162,7 +162,7 @@ namespace zalsaRenBugCheckSystem
                 rect.Fill = Brushes.DarkGray;
                 stackPanels[i].Children.Add(rect);
                 stackPanels[i].Margin = new System.Windows.Thickness(10);
-                TextBlock tb = new TextBlock { Text = distintAll[i] + " Count : " + keyCount[i] };
+                TextBlock tb = new TextBlock { Text = distinctMonths[i] + " Count : " + keyCount[i] };
                 stackPanels[i].Children.Add(tb);
                 DrawingSpace.Children.Add(stackPanels[i]);
             }
@@ -174,21 +174,21 @@ namespace zalsaRenBugCheckSystem
             IEnumerable<zalsaRenException> sourceEnumerable = LoadAllBugs();
             if (mybug)
                 sourceEnumerable = BugCollection.bugCollection;
-            var distintAll = sourceEnumerable.Select(bug => bug.YearPlusMonth).Distinct().ToList();
-            double[] keyCount = new double[distintAll.Count];
-            for (int i = 0; i < distintAll.Count; i++)
+            var distinctMonths = sourceEnumerable.Select(bug => bug.YearPlusMonth).Distinct().ToList();
+            double[] keyCount = new double[distinctMonths.Count];
+            for (int i = 0; i < distinctMonths.Count; i++)
             {
-                // distintAll[i] is read inside the lambda while i is still the current loop value.
+                // distinctMonths[i] is read inside the lambda while i is still the current loop value.
                 // Count() runs the query immediately, before i moves on.
-                var solved = sourceEnumerable.Where((bug) => bug.Status.ToLowerInvariant() != "resources\\done.png" && distintAll[i] == bug.YearPlusMonth);
-                var all = sourceEnumerable.Where((bug) => bug.YearPlusMonth == distintAll[i]);
+                var unsolved = sourceEnumerable.Where((bug) => bug.Status.ToLowerInvariant() != "resources\\done.png" && distinctMonths[i] == bug.YearPlusMonth);
+                var all = sourceEnumerable.Where((bug) => bug.YearPlusMonth == distinctMonths[i]);
                 // The value is the share of the month's bugs whose status is the done image. For
                 // example, with 5 bugs in a month and 3 not done: (5 - 3) / 5 = 0.4. all.Count()
                 // is never zero here, because the month was taken from the same source.
-                keyCount[i] = (double)(all.Count() - solved.Count()) / all.Count();
+                keyCount[i] = (double)(all.Count() - unsolved.Count()) / all.Count();
             }
             double longest = keyCount.Max();
-            StackPanel[] stackPanels = new StackPanel[distintAll.Count];
+            StackPanel[] stackPanels = new StackPanel[distinctMonths.Count];
             for (int i = 0; i < stackPanels.Length; i++)
             {
                 stackPanels[i] = new StackPanel();
@@ -199,7 +199,7 @@ namespace zalsaRenBugCheckSystem
                 rect.Fill = Brushes.DarkGray;
                 stackPanels[i].Children.Add(rect);
                 stackPanels[i].Margin = new System.Windows.Thickness(10);
-                TextBlock tb = new TextBlock { Text = distintAll[i] + " Count : " + keyCount[i] };
+                TextBlock tb = new TextBlock { Text = distinctMonths[i] + " Count : " + keyCount[i] };
                 stackPanels[i].Children.Add(tb);
                 DrawingSpace.Children.Add(stackPanels[i]);
             }
@@ -250,9 +250,9 @@ namespace zalsaRenBugCheckSystem
             // The state is copied into a local variable so the queued UI update uses the value
             // from the moment of this event.
             ApplicationStates.conState = !e.IsAvailable ? ConnectionStates.Disconnected : ConnectionStates.Connected;
-            ConnectionStates cs = ApplicationStates.conState;
+            ConnectionStates state = ApplicationStates.conState;
             // BeginInvoke queues the image change without blocking the network-change thread.
-            ConnectionStatesImage.Dispatcher.BeginInvoke((Action)(() => ConnectionStatesImageSourceChange(ConnectionStatesImage, cs)));
+            ConnectionStatesImage.Dispatcher.BeginInvoke((Action)(() => ConnectionStatesImageSourceChange(ConnectionStatesImage, state)));
         }
         public static void KingSoftServiceImageSourceChange(bool serviceAvailable)
         {
@@ -266,11 +266,11 @@ namespace zalsaRenBugCheckSystem
                     {
                         var imageSource = new BitmapImage();
                         imageSource.BeginInit();
-                        string tmpPath = serviceAvailable ? Directory.GetCurrentDirectory() + "\\resources\\kingsoft.png" : Directory.GetCurrentDirectory() + "\\resources\\kingsoftbroken.png";
+                        string imagePath = serviceAvailable ? Directory.GetCurrentDirectory() + "\\resources\\kingsoft.png" : Directory.GetCurrentDirectory() + "\\resources\\kingsoftbroken.png";
                         // Both the icon and its tooltip follow the same flag, so they always
                         // agree.
                         klive.ToolTip = serviceAvailable ? "Kingsoft cloud disk is on - refresh in 60s" : "kingsoft cloud disk is off - refresh in 30s";
-                        Uri filePath = new Uri(tmpPath);
+                        Uri filePath = new Uri(imagePath);
                         imageSource.UriSource = filePath;
                         imageSource.EndInit();
                         klive.Source = imageSource;
@@ -294,24 +294,24 @@ namespace zalsaRenBugCheckSystem
                 System.Threading.Monitor.Enter(ImgLock);
                 var imageSource = new BitmapImage();
                 imageSource.BeginInit();
-                string tmpPath = "";
+                string imagePath = "";
                 switch (conStates)
                 {
                     case ConnectionStates.Connected:
-                        tmpPath += @"X:\zalsaRenBugCheck\Bug Check System\Resources\cloud_check.png";
+                        imagePath += @"X:\zalsaRenBugCheck\Bug Check System\Resources\cloud_check.png";
                         LogoImg.ToolTip = "Connected to Klive";
                         break;
                     case ConnectionStates.Disconnected:
-                        tmpPath += @"X:\zalsaRenBugCheck\Bug Check System\Resources\cloud_delete.png";
+                        imagePath += @"X:\zalsaRenBugCheck\Bug Check System\Resources\cloud_delete.png";
                         LogoImg.ToolTip = "Unable to Connect to Klive";
                         break;
                     case ConnectionStates.Syncing:
-                        tmpPath += @"X:\zalsaRenBugCheck\Bug Check System\Resources\cloud_backup.png";
+                        imagePath += @"X:\zalsaRenBugCheck\Bug Check System\Resources\cloud_backup.png";
                         LogoImg.ToolTip = "Syncing with Klive";
                         break;
                     default: break;
                 }
-                Uri filePath = new Uri(tmpPath);
+                Uri filePath = new Uri(imagePath);
                 imageSource.UriSource = filePath;
                 imageSource.EndInit();
                 LogoImg.Source = imageSource;
@@ -436,22 +436,22 @@ namespace zalsaRenBugCheckSystem
             try
             {
                 //use temporary fix in place for demonstration
-                string[] tmpArray = { "MemberA", "MemberB", "MemberC", "MemberD" };
-                List<zalsaRenException> tmp = new List<zalsaRenException>();
-                foreach (var o in tmpArray)
+                string[] memberNames = { "MemberA", "MemberB", "MemberC", "MemberD" };
+                List<zalsaRenException> allBugs = new List<zalsaRenException>();
+                foreach (var member in memberNames)
                 {
                     // FileMode.Open throws if a member's file is missing. The whole load then fails,
                     // and callers catch that as "data incomplete".
-                    using (Stream s = File.Open(@"BugCollection" + o + ".xml", FileMode.Open))
+                    using (Stream s = File.Open(@"BugCollection" + member + ".xml", FileMode.Open))
                     {
                         // Each file must hold a serialized List<zalsaRenException>, otherwise
                         // Deserialize throws.
-                        var ser = new XmlSerializer(typeof(List<zalsaRenException>));
-                        var reloaded = (List<zalsaRenException>)ser.Deserialize(s);
-                        tmp.AddRange(reloaded);
+                        var serializer = new XmlSerializer(typeof(List<zalsaRenException>));
+                        var reloaded = (List<zalsaRenException>)serializer.Deserialize(s);
+                        allBugs.AddRange(reloaded);
                     }
                 }
-                return tmp;
+                return allBugs;
             }
             finally
             {
@@ -482,20 +482,20 @@ namespace zalsaRenBugCheckSystem
         {
             try
             {
-                // Each choice remembers its mode in cgdm, so CountOnlyMyBugs_Click can redraw the
+                // Each choice remembers its mode in currentDrawMethod, so CountOnlyMyBugs_Click can redraw the
                 // same chart with the new scope.
                 if (DisplayMethodComboBox.SelectedItem == DrawBySolvedComboBoxItem)
                 {
                     if (CountOnlyMyBugsCheckBox.IsChecked.Value)
                     {
-                        cgdm = currentGridDrawMethod.mybugsolved;
+                        currentDrawMethod = currentGridDrawMethod.mybugsolved;
                         // true means count only BugCollection.bugCollection. false means count all
                         // members' files.
                         DrawGridStatistics(true);
                     }
                     else
                     {
-                        cgdm = currentGridDrawMethod.allbugsolved;
+                        currentDrawMethod = currentGridDrawMethod.allbugsolved;
                         DrawGridStatistics(false);
                     }
                 }
@@ -503,12 +503,12 @@ namespace zalsaRenBugCheckSystem
                 {
                     if (CountOnlyMyBugsCheckBox.IsChecked.Value)
                     {
-                        cgdm = currentGridDrawMethod.mybugunsolved;
+                        currentDrawMethod = currentGridDrawMethod.mybugunsolved;
                         DrawGridStatisticsByUnsolved(true);
                     }
                     else
                     {
-                        cgdm = currentGridDrawMethod.allbugunsolved;
+                        currentDrawMethod = currentGridDrawMethod.allbugunsolved;
                         DrawGridStatisticsByUnsolved(false);
                     }
                 }
@@ -516,12 +516,12 @@ namespace zalsaRenBugCheckSystem
                 {
                     if (CountOnlyMyBugsCheckBox.IsChecked.Value)
                     {
-                        cgdm = currentGridDrawMethod.mybugratio;
+                        currentDrawMethod = currentGridDrawMethod.mybugratio;
                         DrawGridStatisticsByRatio(true);
                     }
                     else
                     {
-                        cgdm = currentGridDrawMethod.allbugratio;
+                        currentDrawMethod = currentGridDrawMethod.allbugratio;
                         DrawGridStatisticsByRatio(false);
                     }
                 }
@@ -536,7 +536,7 @@ namespace zalsaRenBugCheckSystem
         {
             try
             {
-                switch (cgdm)
+                switch (currentDrawMethod)
                 {
                     case currentGridDrawMethod.mybugsolved:
                     case currentGridDrawMethod.allbugsolved:
@@ -600,21 +600,21 @@ namespace zalsaRenBugCheckSystem
                 // shown (OnLoaded1), and when it is true the overlay is hidden (OnLoaded2).
                 detailVisible = !detailVisible;
                 zalsaRenException bug = (zalsaRenException)bugList.SelectedItem;
-                var stb = new StringBuilder();
+                var detailText = new StringBuilder();
                 // With no selection, the overlay explains how to use it instead of showing bug
                 // data.
                 if (bugList.SelectedItem == null)
-                    stb.Append("select an item to see its detail");
+                    detailText.Append("select an item to see its detail");
                 else
                 {
-                    stb.Append("Message:" + bug.Message + "\n");
+                    detailText.Append("Message:" + bug.Message + "\n");
                     // Some reports carry no stack trace, so a placeholder line is shown for them.
                     if (bug.StackTrace != null)
-                        stb.Append(bug.StackTrace);
+                        detailText.Append(bug.StackTrace);
                     else
-                        stb.Append("This exception has no stack trace information");
+                        detailText.Append("This exception has no stack trace information");
                 }
-                DetailPanel.Text = stb.ToString();
+                DetailPanel.Text = detailText.ToString();
             }
             catch
             {
@@ -623,13 +623,13 @@ namespace zalsaRenBugCheckSystem
             // matches detailVisible.
             if (!detailVisible)
             {
-                Storyboard s2 = (Storyboard)this.Resources["OnLoaded1"];
-                s2.Begin();
+                Storyboard storyboard = (Storyboard)this.Resources["OnLoaded1"];
+                storyboard.Begin();
             }
             else
             {
-                Storyboard s2 = (Storyboard)this.Resources["OnLoaded2"];
-                s2.Begin();
+                Storyboard storyboard = (Storyboard)this.Resources["OnLoaded2"];
+                storyboard.Begin();
             }
         }
     }
