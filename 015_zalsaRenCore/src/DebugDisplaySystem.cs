@@ -13,18 +13,16 @@ namespace zalsaRen.Core
 
         public void DisplayToConsole()
         {
-            string init = this.Title;
-            int initLength = init.Length;
+            string banner = this.Title;
+            int titleLength = banner.Length;
             // For a title of length 10: PadLeft(25) adds 15 stars, PadRight(25) adds none, and
             // PadRight(60) fills to 60.
-            init = init.PadLeft((60 - initLength) / 2, '*');
-            init = init.PadRight((60 - initLength) / 2, '*');
-            init = init.PadRight(60, '*');
-            Console.WriteLine(init);
+            banner = banner.PadLeft((60 - titleLength) / 2, '*');
+            banner = banner.PadRight((60 - titleLength) / 2, '*');
+            banner = banner.PadRight(60, '*');
+            Console.WriteLine(banner);
             int pIndex = 0;
             bool isLastLine = false;
-            int tLength = this.OutPut.Length;
-            int nLine = 0;
             int start = 0; // characters of OutPut printed on the lines before
             int columns = 0;
 
@@ -61,7 +59,6 @@ namespace zalsaRen.Core
 
                     isLastLine = true;
                 }
-                nLine++;
             }
         }
     }

@@ -42,33 +42,31 @@ namespace zalsaRen.Core
                 return mergedResult;
             // Keyed by element reference: exceptions on the same element fold into the first one,
             // whose description and type flags accumulate.
-            var z = new Dictionary<OpenXmlElement, EssayException>();
+            var byElement = new Dictionary<OpenXmlElement, EssayException>();
             var finalList = new List<EssayException>();
-            foreach (EssayException ee in essayException)
+            foreach (EssayException exception in essayException)
             {
-                var exception = ee;
-                if (z.ContainsKey(exception.faultyElement))
+                if (byElement.ContainsKey(exception.faultyElement))
                 {
-                    var e = z[exception.faultyElement];
+                    var e = byElement[exception.faultyElement];
                     e.Description = e.Description + ";" + exception.Description;
                     e.exceptionType = e.exceptionType | exception.exceptionType;
                 }
                 else
                 {
-                    z.Add(exception.faultyElement, exception);
+                    byElement.Add(exception.faultyElement, exception);
                 }
             }
             // Deferred query over the merged values; reassigning it below narrows what later
             // paragraphs can see.
-            var possibilityRun = from o in z.Values
+            var possibilityRun = from o in byElement.Values
                                  where o.faultyElement.LocalName == "r"
                                  select o;
             var paraList = new List<Paragraph>();
             // A paragraph is added once per exception on its runs, so it can appear several times;
             // later passes find nothing left and skip.
-            foreach (EssayException item in essayException)
+            foreach (EssayException ee in essayException)
             {
-                var ee = item;
                 if (ee.faultyElement.LocalName == "r")
                 {
                     if (ee.faultyElement.Parent.LocalName == "hyperlink")
@@ -88,71 +86,70 @@ namespace zalsaRen.Core
             {
                 // Runs inside a hyperlink belong to the paragraph that holds the hyperlink.
                 var ee=from o in possibilityRun where o.faultyElement.Ancestors<Paragraph>().FirstOrDefault() == p select o;
-                var sl=ee.ToList();
-                if (sl.Count == 0)
+                var paragraphExceptions=ee.ToList();
+                if (paragraphExceptions.Count == 0)
                     continue;
-                if (sl.Count == 1)
+                if (paragraphExceptions.Count == 1)
                 {
                     var d = new DisplayReadyEssayException();
-                    d.Link(sl[0]);
+                    d.Link(paragraphExceptions[0]);
                     finalList.Add(d);
-                    possibilityRun = possibilityRun.Except(sl);
+                    possibilityRun = possibilityRun.Except(paragraphExceptions);
                     continue;
                 }
                 var possibilityRuns = new List<Run>();
                 // Puts the runs in document order so adjacent ones can be walked together.
-                sl.Sort(new EssayExceptionPositionComparer());
-                sl.ForEach(o=>possibilityRuns.Add(o.faultyElement as Run));
+                paragraphExceptions.Sort(new EssayExceptionPositionComparer());
+                paragraphExceptions.ForEach(o=>possibilityRuns.Add(o.faultyElement as Run));
                 // Removes these exceptions so repeated entries of the same paragraph yield nothing
                 // further.
-                possibilityRun = possibilityRun.Except(sl);
+                possibilityRun = possibilityRun.Except(paragraphExceptions);
                 var actualRuns = p.Descendants<Run>().ToList();
-                bool[,] matrix = new bool[actualRuns.Count(),sl.Count()];
-                var b = new DisplayReadyEssayException();
-                var lastExc = sl[0];
+                var entry = new DisplayReadyEssayException();
+                var lastExc = paragraphExceptions[0];
                 var currentRunIdx = actualRuns.IndexOf(possibilityRuns[0]);
                 var lastRunNum = 0;
                 var lastRun = actualRuns[0];
-                var possiRun = possibilityRuns[0];
-                var ll = 0;
+                var nextProblemRun = possibilityRuns[0];
+                var linkedCount = 0;
                 var match = false;
                 while (true)
                 {
                     // Links consecutive problem runs while each one is the next run of the
                     // paragraph, forming one entry.
-                    while (possiRun==lastRun)
+                    while (nextProblemRun==lastRun)
                     {
-                        if (lastExc == sl[ll] )
+                        if (lastExc == paragraphExceptions[linkedCount] )
                         {
                             match = true;
                         }
-                        b.Link(sl[ll]);
-                        lastExc = sl[ll];
+                        entry.Link(paragraphExceptions[linkedCount]);
+                        lastExc = paragraphExceptions[linkedCount];
                         currentRunIdx++;
-                        ll++;
+                        linkedCount++;
                         // Ends this paragraph as soon as its last problem run is linked.
-                        if (ll == possibilityRuns.Count)
+                        if (linkedCount == possibilityRuns.Count)
                         {
-                            finalList.Add(b);
+                            finalList.Add(entry);
                             break;
                         }
-                        possiRun = possibilityRuns[ll];
+                        nextProblemRun = possibilityRuns[linkedCount];
                         lastRun = actualRuns[currentRunIdx];
                     }
-                    if (ll == possibilityRuns.Count)
+                    if (linkedCount == possibilityRuns.Count)
                         break;
                     // A gap between problem runs ends this entry; the next group starts another.
                     if (match)
                     {
                         match = false;
-                        finalList.Add(b);
-                        b = new DisplayReadyEssayException();
+                        finalList.Add(entry);
+                        entry = new DisplayReadyEssayException();
                     }
-                    if (ll < sl.Count)
+                    if (linkedCount < paragraphExceptions.Count)
                     {
-                        lastExc = sl[ll];
-                        currentRunIdx = actualRuns.IndexOf(possibilityRuns[ll]);
-                        possiRun = possibilityRuns[ll];
+                        lastExc = paragraphExceptions[linkedCount];
+                        currentRunIdx = actualRuns.IndexOf(possibilityRuns[linkedCount]);
+                        nextProblemRun = possibilityRuns[linkedCount];
                         lastRun = actualRuns[currentRunIdx];
                         continue;
                     }
@@ -160,7 +157,7 @@ namespace zalsaRen.Core
                 }
             }
             // Paragraph-level exceptions, as folded above, are appended; Union drops duplicates by reference.
-            return mergedResult= finalList.Union(from paraException in z.Values where paraException.faultyElement.LocalName == "p" select paraException);
+            return mergedResult= finalList.Union(from paraException in byElement.Values where paraException.faultyElement.LocalName == "p" select paraException);
         }
     }
     public sealed class DisplayReadyEssayException : EssayException

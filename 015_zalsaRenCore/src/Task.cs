@@ -51,16 +51,16 @@ namespace zalsaRen.Core
 
         private bool Disposed = false;//for implementation of Idisposable interface;
 
-        private EssayExceptionCollection essayExeptionCollection = new EssayExceptionCollection() ;
+        private EssayExceptionCollection essayExceptionCollection = new EssayExceptionCollection() ;
 
         public List<EssayException> GetEssayExceptionSnapShot()//return a copy of current EssayExceptions;
         {
             List<EssayException> snapShot = new List<EssayException>();
             // Locks the same list that AddEssayExceptionToEssayExceptionCollection locks, so a
             // snapshot never sees a partial Add.
-            lock (essayExeptionCollection.essayException)
+            lock (essayExceptionCollection.essayException)
             {
-                essayExeptionCollection.essayException.ForEach(o => snapShot.Add(o));
+                essayExceptionCollection.essayException.ForEach(o => snapShot.Add(o));
                     
                 
             }
@@ -71,7 +71,7 @@ namespace zalsaRen.Core
         {
             // Returns the live collection, not a copy. Lock its essayException list before reading
             // it.
-            return essayExeptionCollection;
+            return essayExceptionCollection;
         }
 
         private List<IEssayChecker> Checkers = new List<IEssayChecker> ();
@@ -101,12 +101,12 @@ namespace zalsaRen.Core
             DebugDisplaySystem debugInformation = new DebugDisplaySystem();
 
             // Checkers run one after another, in the order they were added, on the calling thread.
-            foreach (var x in this.Checkers)
+            foreach (var checker in this.Checkers)
             {
                 Console.WriteLine("Performance Information");
-                debugInformation.Title = x.GetType().Name;
+                debugInformation.Title = checker.GetType().Name;
                 runTime.StartTimer();
-                x.Run(this);
+                checker.Run(this);
                 runTime.StopTimer();
                 // GC.CollectionCount is cumulative since the process started, so these counts are
                 // not per checker.
@@ -121,7 +121,7 @@ namespace zalsaRen.Core
                 Console.ReadKey();
             int i = 0;
 
-            foreach (var ee in essayExeptionCollection.Merge())
+            foreach (var ee in essayExceptionCollection.Merge())
             {
                 if (runMode == TaskRunMode.Console)
                 {
@@ -159,18 +159,18 @@ namespace zalsaRen.Core
                 var referencedAssemblies = System.Reflection.Assembly.GetCallingAssembly().GetReferencedAssemblies().ToList();
                 referencedAssemblies.Add(System.Reflection.Assembly.GetCallingAssembly().GetName());
                 var knownDevelopers = ApplicationExceptionReportingRecordingRedistributing.DeveloperInformation.GetAllDeveloperAssemblyPair();
-                foreach (var m in referencedAssemblies)
+                foreach (var referencedAssembly in referencedAssemblies)
                 {
                     // Only assemblies whose simple name starts with "zalsaren" must be
                     // registered. Any failure in this check is swallowed and the run continues.
-                    if (!m.FullName.Split(',')[0].ToLowerInvariant().StartsWith("zalsaren"))
+                    if (!referencedAssembly.FullName.Split(',')[0].ToLowerInvariant().StartsWith("zalsaren"))
                         continue;
-                    var y = from assembly in knownDevelopers
-                            where assembly.assemblyName.ToLowerInvariant() == m.FullName.Split(',')[0].ToLowerInvariant()
+                    var registeredPairs = from assembly in knownDevelopers
+                            where assembly.assemblyName.ToLowerInvariant() == referencedAssembly.FullName.Split(',')[0].ToLowerInvariant()
                             select assembly;
-                    if (y.Count() == 0)
+                    if (registeredPairs.Count() == 0)
                     {
-                        Console.WriteLine("dll:" + m.FullName + "是未注册的dll，你需要先使用小助手注册该dll");
+                        Console.WriteLine("dll:" + referencedAssembly.FullName + "是未注册的dll，你需要先使用小助手注册该dll");
                         return;
                     }
                 }
@@ -196,13 +196,13 @@ namespace zalsaRen.Core
 
             try
             {
-                foreach (var x in this.Checkers)
+                foreach (var checker in this.Checkers)
                 {
                     Console.WriteLine("Performance Information");
-                    debugInformation = new DebugDisplaySystem { Title = x.GetType().Name };
+                    debugInformation = new DebugDisplaySystem { Title = checker.GetType().Name };
                     runTime.StartTimer();
 
-                    x.Run(this);
+                    checker.Run(this);
                     runTime.StopTimer();
                     debugInformation.OutPut = "Pure CPU Time(Thread 0):" + runTime.Duration + "         GCTimesG0/G1/G2:" +
                         GC.CollectionCount(0) + "/" + GC.CollectionCount(1) + "/" + GC.CollectionCount(2);
@@ -243,10 +243,10 @@ namespace zalsaRen.Core
                 referencedAssemblies.Add(System.Reflection.Assembly.GetCallingAssembly().GetName());
                 // An exception from an assembly the caller does not reference, or with no source,
                 // is reported without a version.
-                var q = referencedAssemblies.FirstOrDefault(o => string.Equals(o.Name, ex.Source, StringComparison.OrdinalIgnoreCase));
+                var sourceAssembly = referencedAssemblies.FirstOrDefault(o => string.Equals(o.Name, ex.Source, StringComparison.OrdinalIgnoreCase));
 
 
-                string version = q == null ? null : q.Version.ToString();
+                string version = sourceAssembly == null ? null : sourceAssembly.Version.ToString();
                 report.AssemblyVersion = version;
                 report.Distribute(report.DistributionID);
                 report.Notify(report.DistributionID); 
@@ -258,7 +258,7 @@ namespace zalsaRen.Core
             Console.ReadKey();
             int i = 0;
 
-            foreach (var ee in essayExeptionCollection.Merge())
+            foreach (var ee in essayExceptionCollection.Merge())
             {
                 Console.WriteLine(++i);
                 if (i % 30 == 0)
@@ -292,9 +292,9 @@ namespace zalsaRen.Core
                 {
                     #region Generate para Title;
                     StringBuilder Indent = new StringBuilder();
-                    Int32 tLevel = documentStructure.TitleLevelMetaList[j];
+                    Int32 titleLevel = documentStructure.TitleLevelMetaList[j];
                     // Four spaces per level beyond the first; level 3 gets 8 spaces.
-                    for (Int32 k = 0; k < tLevel - 1; k++)
+                    for (Int32 k = 0; k < titleLevel - 1; k++)
                     {
                         Indent.Append("    ");
                     }
@@ -340,8 +340,6 @@ namespace zalsaRen.Core
                 FileInfo fiDocumentPath = new FileInfo(FilePath);
                 userFriendlyIdentifier = fiDocumentPath.Name;
 
-                object test = this.taskType;
-
                 TaskObjectRoot = WordprocessingDocument.Open(FilePath, false);
                 //tree preparation:
 
@@ -359,10 +357,10 @@ namespace zalsaRen.Core
 
         public void AddEssayExceptionToEssayExceptionCollection(EssayException ee)
         {
-            lock (essayExeptionCollection.essayException)
+            lock (essayExceptionCollection.essayException)
             {
                    
-                essayExeptionCollection.essayException.Add(ee);
+                essayExceptionCollection.essayException.Add(ee);
 
             }
         }
@@ -374,10 +372,10 @@ namespace zalsaRen.Core
         {
             
             EssayException essayMistake;
-                lock (essayExeptionCollection.essayException)
+                lock (essayExceptionCollection.essayException)
                 {
                 
-                    essayMistake = essayExeptionCollection.essayException[index];
+                    essayMistake = essayExceptionCollection.essayException[index];
                 }
             return essayMistake;
         }

@@ -13,15 +13,15 @@ namespace zalsaRen.Core
     {
         internal static List<Task> TasksInPool = new List<Task>();
 
-        public static IEnumerable<Task> GetTask(string TaskType)
+        public static IEnumerable<Task> GetTask(string taskType)
         {
             // Lazy query, so it reflects the pool as it is when enumerated, not when called.
-            return TasksInPool.Where(o => o.taskType == TaskType);
+            return TasksInPool.Where(o => o.taskType == taskType);
         }
 
-        public static IEnumerable<Task> GetTask(Task tsk)
+        public static IEnumerable<Task> GetTask(Task task)
         {
-            return GetTask(tsk.taskType);
+            return GetTask(task.taskType);
         }
 
         public static void Kill()

@@ -18,7 +18,6 @@ namespace zalsaRen.Core
             // earlier work is not charged to this interval.
             GC.Collect();
             GC.WaitForPendingFinalizers();
-            StartTime = new TimeSpan();
             // Measures user CPU time of the process's first thread only. Work on other threads is
             // not counted.
             StartTime = Process.GetCurrentProcess().Threads[0].UserProcessorTime;

@@ -11,13 +11,13 @@ namespace zalsaRen.Core
         /// Ordered by descending priority, so sorting puts the highest priority first; e.g. 2.0
         /// sorts before 0.5.
         /// </summary>
-        public int CompareTo(Value_Priority_Pair w)
+        public int CompareTo(Value_Priority_Pair other)
         {
-            if (priority > w.priority)
+            if (priority > other.priority)
             {
                 return -1;
             }
-            else if (priority == w.priority)
+            else if (priority == other.priority)
             {
                 return 0;
             }

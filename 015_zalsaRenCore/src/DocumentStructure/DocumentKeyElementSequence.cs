@@ -15,15 +15,15 @@ namespace zalsaRen.Core.DocumentStructure
         /// <summary>
         /// 自动生成一份文档结构
         /// </summary>
-        /// <param name="tsk"></param>
+        /// <param name="task"></param>
         /// <returns></returns>
-        public static DocumentKeyElementSequence GenerateDocumentElementSequence(Task tsk)
+        public static DocumentKeyElementSequence GenerateDocumentElementSequence(Task task)
         {
             try
             {
                 // The standard sequence is built once per task setting and reused; later calls
                 // skip reopening the template.
-                if (tsk.taskSetting.standardDocumentKeyElementSequence.documentKeyElmentSequence == null)
+                if (task.taskSetting.standardDocumentKeyElementSequence.documentKeyElmentSequence == null)
                 {
                     List<DocumentParts> parts = new List<DocumentParts>();
 
@@ -33,11 +33,11 @@ namespace zalsaRen.Core.DocumentStructure
 
                     // The template is opened read-only and kept open on the task setting, because
                     // the stored paragraphs still belong to it.
-                    tsk.taskSetting.standardDocument = WordprocessingDocument.Open(tsk.taskSetting.StandardFormatDocumentPath, false);
+                    task.taskSetting.standardDocument = WordprocessingDocument.Open(task.taskSetting.StandardFormatDocumentPath, false);
 
                     // Only body-level paragraphs that carry a "keyPart" attribute count as key
                     // sections; nested paragraphs such as those in tables are not searched.
-                    var query = from dp in tsk.taskSetting.standardDocument.MainDocumentPart.Document.Body.Elements<Paragraph>() where (from x in dp.GetAttributes() where x.LocalName == "keyPart" select x).Count() != 0 select dp;
+                    var query = from dp in task.taskSetting.standardDocument.MainDocumentPart.Document.Body.Elements<Paragraph>() where (from x in dp.GetAttributes() where x.LocalName == EnvironmentVariables.Constants.KeyPartLocalName select x).Count() != 0 select dp;
                     Array.ForEach(query.ToArray<Paragraph>(),
                         o =>
                         {
@@ -46,7 +46,7 @@ namespace zalsaRen.Core.DocumentStructure
                                 // The "documentPart" attribute is matched to the enum name without
                                 // regard to case, so "AbstractCN" and "abstractcn" both map to
                                 // abstractCN.
-                                var query2 = from x in o.GetAttributes() where x.LocalName == "documentPart" && x.Value.ToLowerInvariant() == dp.ToString().ToLowerInvariant() select x;
+                                var query2 = from x in o.GetAttributes() where x.LocalName == EnvironmentVariables.Constants.DocPartLocalName && x.Value.ToLowerInvariant() == dp.ToString().ToLowerInvariant() select x;
                                 if (query2.Count() != 0)
                                 {
                                     // The first paragraph marked with a part wins; later
@@ -67,7 +67,7 @@ namespace zalsaRen.Core.DocumentStructure
 
                     keyElementSequence.documentKeyElementParagraphDictionary = dict;
 
-                    tsk.taskSetting.standardDocumentKeyElementSequence = keyElementSequence;
+                    task.taskSetting.standardDocumentKeyElementSequence = keyElementSequence;
                 }
 
                 Dictionary<DocumentParts, Paragraph> dsDict = new Dictionary<DocumentParts, Paragraph>();
@@ -75,13 +75,13 @@ namespace zalsaRen.Core.DocumentStructure
                 // The filter has a side effect: each matching part is added to dsDict only when
                 // the query is enumerated, so dsDict is empty until the ToArray call below runs,
                 // and enumerating the query a second time would throw on a duplicate key.
-                var dsquery = from o in tsk.taskSetting.standardDocumentKeyElementSequence.documentKeyElmentSequence
+                var partsQuery = from o in task.taskSetting.standardDocumentKeyElementSequence.documentKeyElmentSequence
                               where
                               ((Func<bool>)
                               (
                                   delegate
                                   {
-                                      Paragraph a = tsk.documentStructure.GetDocumentKeyElementParagraphByName(o);
+                                      Paragraph a = task.documentStructure.GetDocumentKeyElementParagraphByName(o);
                                       if (a != null)
                                       {
                                           dsDict.Add(o, a);
@@ -95,9 +95,9 @@ namespace zalsaRen.Core.DocumentStructure
 
                 // Sorts the standard's parts by where they occur in the submitted document, so the
                 // result reflects the submission's order, not the template's.
-                dsquery = dsquery.OrderBy(o => o, new DocumentPartsSequenceComparer(tsk.documentStructure));
+                partsQuery = partsQuery.OrderBy(o => o, new DocumentPartsSequenceComparer(task.documentStructure));
 
-                DocumentKeyElementSequence documentStructure = new DocumentKeyElementSequence() { documentKeyElmentSequence = dsquery.ToArray(), documentKeyElementParagraphDictionary = dsDict };
+                DocumentKeyElementSequence documentStructure = new DocumentKeyElementSequence() { documentKeyElmentSequence = partsQuery.ToArray(), documentKeyElementParagraphDictionary = dsDict };
 
                 return documentStructure;
             }

@@ -16,16 +16,16 @@ namespace zalsaRen.Core.DocumentStructure
         {
             // Spaces and underscores are stripped so a label padded for layout or followed by a
             // blank fill line still matches; a pattern made only of those returns -1.
-            string temp = pattern.Replace(" ", "");
-            temp = temp.Replace("_", "");
-            if (temp == "")
+            string label = pattern.Replace(" ", "");
+            label = label.Replace("_", "");
+            if (label == "")
                 return -1;
 
             for (int i = 0; i < Items.Length; i++)
             {
                 // Items are compared with their spaces removed too, so the padding inside entries
                 // like the student-number label is ignored. The first matching entry wins.
-                if (temp.StartsWith(Items[i].Replace(" ", "")))
+                if (label.StartsWith(Items[i].Replace(" ", "")))
                 {
                     if (SingleMajor)
                     {
@@ -45,10 +45,10 @@ namespace zalsaRen.Core.DocumentStructure
             return -1;
         }
 
-        public static bool IsNextKeywords(string temp)
+        public static bool IsNextKeywords(string text)
         {
             // Both the exact match and the prefix test read the text lowercased, as the keys are.
-            return Keys.Contains<string>(temp.ToLowerInvariant()) || Keys.Any(o => temp.ToLowerInvariant().StartsWith(o));
+            return Keys.Contains<string>(text.ToLowerInvariant()) || Keys.Any(o => text.ToLowerInvariant().StartsWith(o));
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace zalsaRen.Core.DocumentStructure
         static string[] Keys = {"abstract", "摘要", "keyword:", "keywords:", "关键词:", "关键词：", "keyword：", "目录", "图片目录" };
         static string TitleInvalidTrailingChars = ".,，。;：:；!！??";
     }
-    static class xtender
+    static class ParagraphExtensions
     {
         /// <summary>
         /// Joins paragraph text with no separator between paragraphs.

@@ -40,25 +40,25 @@ namespace zalsaRen.Core.DocumentStructure
                     // The style indexer throws KeyNotFoundException when the linked style id is
                     // not in styleDict; it is not caught here.
                     Style Style = styleDict[style];
-                    NumberingProperties numP;
-                    int numId_;
-                    int level_;
+                    NumberingProperties styleNumPr;
+                    int styleNumId;
+                    int styleLevel;
                     if (Style.StyleParagraphProperties != null)
                         if (Style.StyleParagraphProperties.NumberingProperties != null)
                         {
-                            numP = Style.StyleParagraphProperties.NumberingProperties;
-                            if (numP.NumberingId != null)
+                            styleNumPr = Style.StyleParagraphProperties.NumberingProperties;
+                            if (styleNumPr.NumberingId != null)
                             {
-                                numId_ = numP.NumberingId.Val;
+                                styleNumId = styleNumPr.NumberingId.Val;
                                 // A style that names a numbering id but no level reference is read
                                 // as level 0.
-                                level_=0;
-                                if(numP.NumberingLevelReference!=null)
-                                     level_ = numP.NumberingLevelReference.Val;
+                                styleLevel=0;
+                                if(styleNumPr.NumberingLevelReference!=null)
+                                     styleLevel = styleNumPr.NumberingLevelReference.Val;
                                 // The lookup of the linked style itself comes before any of its
                                 // base styles, so a level found there wins over one from a base
                                 // style.
-                                resolvedLevel = _GetResolvedLevel(numId_, level_, abstractNumCollection, instanceNumCollection, out abstractNum, treatNumIdAsAbstractId);
+                                resolvedLevel = _GetResolvedLevel(styleNumId, styleLevel, abstractNumCollection, instanceNumCollection, out abstractNum, treatNumIdAsAbstractId);
                                 if (resolvedLevel != null)
                                     return resolvedLevel;
                             }
@@ -73,14 +73,14 @@ namespace zalsaRen.Core.DocumentStructure
                         if (Style.StyleParagraphProperties != null)
                             if (Style.StyleParagraphProperties.NumberingProperties != null)
                             {
-                                numP = Style.StyleParagraphProperties.NumberingProperties;
-                                if (numP.NumberingId != null)
+                                styleNumPr = Style.StyleParagraphProperties.NumberingProperties;
+                                if (styleNumPr.NumberingId != null)
                                 {
-                                    numId_ = numP.NumberingId.Val;
-                                    level_ = 0;
-                                    if (numP.NumberingLevelReference != null)
-                                        level_ = numP.NumberingLevelReference.Val;
-                                    resolvedLevel = _GetResolvedLevel(numId_, level_, abstractNumCollection, instanceNumCollection, out abstractNum, treatNumIdAsAbstractId);
+                                    styleNumId = styleNumPr.NumberingId.Val;
+                                    styleLevel = 0;
+                                    if (styleNumPr.NumberingLevelReference != null)
+                                        styleLevel = styleNumPr.NumberingLevelReference.Val;
+                                    resolvedLevel = _GetResolvedLevel(styleNumId, styleLevel, abstractNumCollection, instanceNumCollection, out abstractNum, treatNumIdAsAbstractId);
                                     if (resolvedLevel != null)
                                         return resolvedLevel;
                                 }
@@ -190,7 +190,7 @@ namespace zalsaRen.Core.DocumentStructure
         internal Dictionary<Paragraph, NumberFormatValues> ParagraphNumberingFormat = new Dictionary<Paragraph, NumberFormatValues>();
 
 
-        private List<NumberingInforamtion> numberingInformation = new List<NumberingInforamtion>();
+        private List<NumberingInformation> numberingInformation = new List<NumberingInformation>();
 
         /// <summary>
         /// Per abstract numbering id, the deepest level referenced by the last label built, used to
@@ -198,7 +198,7 @@ namespace zalsaRen.Core.DocumentStructure
         /// </summary>
         private Dictionary<int, int> abstractLastLevelRefernence = new Dictionary<int, int>();
 
-        Regex reg = new Regex(@"(\d+)", RegexOptions.Compiled);
+        Regex levelNumberPattern = new Regex(@"(\d+)", RegexOptions.Compiled);
 
         /// <summary>
         /// Moves the counters for one numbered paragraph and records its decimal label. It must be
@@ -210,14 +210,14 @@ namespace zalsaRen.Core.DocumentStructure
 
 
             //1.first of all make sure the current startVal and restartVal on current lvl has been registered in numberingInformation container
-            NumberingInforamtion numberingInforamtion = this.numberingInformation.FirstOrDefault(o => o.lvlId == lvl && o.abstractNumId == abstractId);
+            NumberingInformation numberingInfo = this.numberingInformation.FirstOrDefault(o => o.lvlId == lvl && o.abstractNumId == abstractId);
             //if not , register first
-            if (numberingInforamtion == null)
+            if (numberingInfo == null)
             {
                 // Begins one below the start so the first increment yields the start value, e.g.
                 // start 1 gives 0 and then 1.
-                numberingInforamtion = new NumberingInforamtion { abstractNumId = abstractId, lvlId = lvl, currentIdx = startVal - 1, Start = startVal, Restart = restartVal };
-                this.numberingInformation.Add(numberingInforamtion);
+                numberingInfo = new NumberingInformation { abstractNumId = abstractId, lvlId = lvl, currentIdx = startVal - 1, Start = startVal, Restart = restartVal };
+                this.numberingInformation.Add(numberingInfo);
             }
             //2.find some container information about the abstractId
             if (this.abstractLastLevelRefernence.ContainsKey(abstractId))
@@ -225,7 +225,7 @@ namespace zalsaRen.Core.DocumentStructure
                 {
                     //only for spacial numId
 
-                    foreach (NumberingInforamtion num in this.numberingInformation)
+                    foreach (NumberingInformation num in this.numberingInformation)
                     {
                         if (num.abstractNumId != abstractId)
                             continue;
@@ -250,15 +250,15 @@ namespace zalsaRen.Core.DocumentStructure
 
             //for every matched number in the level text, like %1 %2 %3, put its current value into the decimal format
 
-            MatchCollection mats = reg.Matches(lvlText);
+            MatchCollection matches = levelNumberPattern.Matches(lvlText);
             StringBuilder sb = new StringBuilder();
             // Tracks the deepest level index referenced in the level text; -1 means no placeholder
             // was found.
-            int pLvl = -1;
+            int deepestLevel = -1;
 
-            List<NumberingInforamtion> ParagraphNumberingInfomration = new List<NumberingInforamtion>();
+            List<NumberingInformation> paragraphNumberings = new List<NumberingInformation>();
 
-            foreach (Match m in mats)
+            foreach (Match m in matches)
             {
 
                 // Digits at the very start of the text have no '%' before them and are copied as
@@ -273,42 +273,42 @@ namespace zalsaRen.Core.DocumentStructure
                     if (lvlText[beforeIdx] == '%')
                     {
                         //parse the character of group[2] into lvl at current
-                        NumberingInforamtion NumberingInforamtion = this.numberingInformation.FirstOrDefault(o => o.lvlId == int.Parse(m.Groups[1].Value[0].ToString()) - 1 && o.abstractNumId == abstractId);
-                        if (NumberingInforamtion == null)
+                        NumberingInformation levelNumbering = this.numberingInformation.FirstOrDefault(o => o.lvlId == int.Parse(m.Groups[1].Value[0].ToString()) - 1 && o.abstractNumId == abstractId);
+                        if (levelNumbering == null)
                         {
-                            Level lvlTmp = GetResolvedLevel(abstractId, int.Parse(m.Groups[1].Value[0].ToString()) - 1, abstractNumCollection, numInsCollection, styleDict, out AbstractNum abstractNum, true);
+                            Level missingLevel = GetResolvedLevel(abstractId, int.Parse(m.Groups[1].Value[0].ToString()) - 1, abstractNumCollection, numInsCollection, styleDict, out AbstractNum abstractNum, true);
                             // This counter starts at the start value rather than one below it,
                             // unlike the new entry made at the top of this method.
-                            NumberingInforamtion = new NumberingInforamtion { lvlId = (int)lvlTmp.LevelIndex, abstractNumId = abstractId, Start = (int)lvlTmp.StartNumberingValue.Val, currentIdx = (int)lvlTmp.StartNumberingValue.Val, Restart = (int)lvlTmp.LevelRestart.Val };
-                            this.numberingInformation.Add(NumberingInforamtion);
+                            levelNumbering = new NumberingInformation { lvlId = (int)missingLevel.LevelIndex, abstractNumId = abstractId, Start = (int)missingLevel.StartNumberingValue.Val, currentIdx = (int)missingLevel.StartNumberingValue.Val, Restart = (int)missingLevel.LevelRestart.Val };
+                            this.numberingInformation.Add(levelNumbering);
                         }
                         //if this is exactly the lvl that we work on ,we increment the numbter of the counter
-                        if (NumberingInforamtion.lvlId == lvl)
+                        if (levelNumbering.lvlId == lvl)
                         {
-                            NumberingInforamtion.currentIdx++;
+                            levelNumbering.currentIdx++;
                         }
                         // A counter still at 0, for a level referenced before any paragraph at
                         // that level was seen, shows the level's start value instead.
-                        if (NumberingInforamtion.currentIdx == 0)
+                        if (levelNumbering.currentIdx == 0)
                         {
-                            NumberingInforamtion.currentIdx = NumberingInforamtion.Start;
+                            levelNumbering.currentIdx = levelNumbering.Start;
                         }
 
 
                         //%3.
                         if (m.Value.Length != 1)
                         {
-                            sb.Append(NumberingInforamtion.currentIdx.ToString() + m.Value.Substring(1, m.Value.Length - 1) + ".");
+                            sb.Append(levelNumbering.currentIdx.ToString() + m.Value.Substring(1, m.Value.Length - 1) + ".");
                         }
                         else
                         {
-                            sb.Append(NumberingInforamtion.currentIdx.ToString() + ".");
+                            sb.Append(levelNumbering.currentIdx.ToString() + ".");
                         }
 
-                        ParagraphNumberingInfomration.Add(NumberingInforamtion);
-                        if (pLvl < int.Parse(m.Groups[1].Value[0].ToString()) - 1)
+                        paragraphNumberings.Add(levelNumbering);
+                        if (deepestLevel < int.Parse(m.Groups[1].Value[0].ToString()) - 1)
                         {
-                            pLvl = int.Parse(m.Groups[1].Value[0].ToString()) - 1;
+                            deepestLevel = int.Parse(m.Groups[1].Value[0].ToString()) - 1;
                         }
                     }
                     else
@@ -326,10 +326,10 @@ namespace zalsaRen.Core.DocumentStructure
             {
                 // The indexer setter adds the key when it is missing, so this assignment stores
                 // the value in both cases.
-                this.abstractLastLevelRefernence[abstractId] = pLvl;
+                this.abstractLastLevelRefernence[abstractId] = deepestLevel;
             }
             catch 
-                { this.abstractLastLevelRefernence.Add(abstractId, pLvl); }
+                { this.abstractLastLevelRefernence.Add(abstractId, deepestLevel); }
 
 
         }
@@ -337,7 +337,7 @@ namespace zalsaRen.Core.DocumentStructure
         /// Counter state for one level of one abstract numbering definition, unique by the pair
         /// (abstractNumId, lvlId).
         /// </summary>
-        private class NumberingInforamtion
+        private class NumberingInformation
         {
             public int Restart;
             public int Start;
@@ -347,7 +347,7 @@ namespace zalsaRen.Core.DocumentStructure
             /// <summary>
             /// Only 0 or -1 is returned, so this gives equality on the key pair, not an ordering.
             /// </summary>
-            public int CompareTo(NumberingInforamtion other)
+            public int CompareTo(NumberingInformation other)
             {
                 if (this.lvlId == other.lvlId && this.abstractNumId == other.abstractNumId)
                 {
@@ -360,7 +360,7 @@ namespace zalsaRen.Core.DocumentStructure
             /// This overload is not an override of object.Equals, so hashed collections and LINQ do
             /// not use it.
             /// </summary>
-            public bool Equals(NumberingInforamtion obj)
+            public bool Equals(NumberingInformation obj)
             {
                 return this.CompareTo(obj) == 0;
             }

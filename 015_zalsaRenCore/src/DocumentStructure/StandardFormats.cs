@@ -61,7 +61,7 @@ namespace zalsaRen.Core.DocumentStructure
                 // First throws when no paragraph matches, and the catch below turns that into
                 // Undefined. A null standardDocument also ends up there.
                 Paragraph parasFound = thisDocument.MainDocumentPart.Document.Body.Elements<Paragraph>().First
-                    (o => o.GetAttributes().Any(x => x.LocalName == "documentPart" && x.Value.ToLowerInvariant() == queryString.ToLowerInvariant()));
+                    (o => o.GetAttributes().Any(x => x.LocalName == EnvironmentVariables.Constants.DocPartLocalName && x.Value.ToLowerInvariant() == queryString.ToLowerInvariant()));
                 if (parasFound.ParagraphProperties == null)
                 {
                     // Gives callers a non-null ParagraphProperties on every paragraph this method

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using DocumentFormat.OpenXml.Wordprocessing;
-using TestDrive;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml;
 
@@ -17,7 +16,7 @@ namespace TestDrive
            
         }
 
-        public static void foo()
+        public static void ThrowApplicationException()
         {
             // Always throws ApplicationException, one of the exact types DebugRun rethrows without
             // reporting.
