@@ -12,7 +12,7 @@ namespace zalsaRen.Checkers.FixedDocumentElementChecker {
             // zalsaRen namespace; the attribute's value is never read.
             var fixedParagraphs = from para in task.taskSetting.standardDocument.MainDocumentPart.Document.Body.Elements<Paragraph>()
                          where (from attr in para.GetAttributes()
-                                where attr.LocalName == "exact" &&
+                                where attr.LocalName == Core.EnvironmentVariables.Constants.ExactAttributeLocalName &&
                                 attr.NamespaceUri == Core.EnvironmentVariables.Constants.zalsaRenUri
                                 select attr).Any()
                          select para;
