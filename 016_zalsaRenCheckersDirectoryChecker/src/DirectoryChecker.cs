@@ -41,22 +41,22 @@ namespace zalsaRen.Checkers.DirectoryChecker
         /// </summary>
         public void CommonRunBug(Run run, RunInfoEx standardRuninfo, zalsaRen.Core.Task task)
         {
-            RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
-            if (stringRuninfo["isbold"] != standardRuninfo["isbold"])
+            RunInfoEx runInfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
+            if (runInfo["isbold"] != standardRuninfo["isbold"])
             {
                 task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "此处是否加粗出现错误",
                         run, task, true));
             }
-            if (stringRuninfo["isitalic"] != standardRuninfo["isitalic"])
+            if (runInfo["isitalic"] != standardRuninfo["isitalic"])
             {
                 task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "此处是否倾斜有错误",
                         run, task, true));
             }
             // A colour mismatch is ignored when the run is "auto" or "0000FF", so the blue of a
             // hyperlinked entry is not reported.
-            if (standardRuninfo["color"] != stringRuninfo["color"]
-                && stringRuninfo["color"] != "auto"
-                && stringRuninfo["color"] != "0000FF")
+            if (standardRuninfo["color"] != runInfo["color"]
+                && runInfo["color"] != "auto"
+                && runInfo["color"] != "0000FF")
             {
                 task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "此处字体的颜色不正确",
                         run, task, true));
@@ -64,10 +64,10 @@ namespace zalsaRen.Checkers.DirectoryChecker
         }
         public void CheckDirectoy(zalsaRen.Core.Task task)
         {
-            Paragraph theParagraph = task.documentStructure.Menu;
+            Paragraph menuTitle = task.documentStructure.Menu;
             // A document without a table of contents title gets no check at all; the entry list is
             // not examined either.
-            if (theParagraph == null)
+            if (menuTitle == null)
                 return;
             List<Paragraph> menuList = task.documentStructure.MenuList;
             Paragraph standardDirectoryTitle = zalsaRen.Core.DocumentStructure.StandardFormats.GetStandardFormatByDocumentPart(zalsaRen.Core.DocumentStructure.DocumentParts.Menu, 0, task);
@@ -78,13 +78,13 @@ namespace zalsaRen.Checkers.DirectoryChecker
             RunInfoEx standardDirectoryRuninfo = new RunInfoEx(task.taskSetting.standardDocument, standardDirectory.Elements<Run>().First(), HostApplications.MsOffice2010);
             // Compares the whole title text including spaces, so a title with one space too many
             // or too few is reported once as a content error.
-            if (theParagraph.InnerText != standardDirectoryTitle.InnerText)
+            if (menuTitle.InnerText != standardDirectoryTitle.InnerText)
             {
                 task.AddEssayExceptionToEssayExceptionCollection(new EssayException(
-                        ExceptionType.Element, "目录中间缺少空格或多空格", theParagraph, task, true)
+                        ExceptionType.Element, "目录中间缺少空格或多空格", menuTitle, task, true)
                         );
             }
-            foreach (Run run in theParagraph.Elements<Run>())
+            foreach (Run run in menuTitle.Elements<Run>())
             {
                 if (run.InnerText.Replace(" ", "") != "")
                 {
@@ -92,18 +92,18 @@ namespace zalsaRen.Checkers.DirectoryChecker
                     // takes in [ \ ] ^ _ `) are skipped, so Latin-lettered runs are never checked
                     // against the title standard. Only the first character decides: "A目录" is
                     // skipped whole.
-                    if ((run.InnerText[0].ToString()).First() >= 65 && (run.InnerText[0].ToString()).First() <= 122)
+                    if (run.InnerText[0] >= 65 && run.InnerText[0] <= 122)
                         continue;
 
                     CommonRunBug(run, standardDirectoryTitleRuninfo, task);
   
-                    RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
-                    if (standardDirectoryTitleRuninfo["runfonts"] != stringRuninfo["runfonts"])
+                    RunInfoEx runInfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
+                    if (standardDirectoryTitleRuninfo["runfonts"] != runInfo["runfonts"])
                     {
                         task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "此处字体的格式不正确",
                                 run, task, true));
                     }
-                    if (standardDirectoryTitleRuninfo["fontsize"] != stringRuninfo["fontsize"])
+                    if (standardDirectoryTitleRuninfo["fontsize"] != runInfo["fontsize"])
                     {
                         task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Formatting, "此处字体的大小不正确",
                                 run, task, true));
@@ -113,8 +113,7 @@ namespace zalsaRen.Checkers.DirectoryChecker
             }
             foreach (Paragraph paragraph in menuList)
             {
-                List<DocumentFormat.OpenXml.Wordprocessing.Hyperlink> HyperlinkList = new List<DocumentFormat.OpenXml.Wordprocessing.Hyperlink>();
-                HyperlinkList = paragraph.Elements<DocumentFormat.OpenXml.Wordprocessing.Hyperlink>().ToList();
+                List<DocumentFormat.OpenXml.Wordprocessing.Hyperlink> HyperlinkList = paragraph.Elements<DocumentFormat.OpenXml.Wordprocessing.Hyperlink>().ToList();
                 // Entries that contain hyperlinks and also have direct runs are checked through
                 // the direct runs only. The runs nested in the hyperlinks are checked only when
                 // the paragraph has no direct runs.
@@ -136,13 +135,13 @@ namespace zalsaRen.Checkers.DirectoryChecker
                                     // starting with a digit (48..57) is still checked, so page
                                     // numbers and chapter numbers take the font, bold, italic and
                                     // colour tests.
-                                    if ((run.InnerText[0].ToString()).First() >= 65 && (run.InnerText[0].ToString()).First() <= 122)
+                                    if (run.InnerText[0] >= 65 && run.InnerText[0] <= 122)
                                         continue;
 
                                     CommonRunBug(run, standardDirectoryRuninfo, task);
-                                    RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
-                                    if (stringRuninfo["runfonts"] != standardDirectoryRuninfo["runfonts"]
-                                        && stringRuninfo["runfonts"] != "Times New Roman")
+                                    RunInfoEx runInfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
+                                    if (runInfo["runfonts"] != standardDirectoryRuninfo["runfonts"]
+                                        && runInfo["runfonts"] != "Times New Roman")
                                     {
                                         task.AddEssayExceptionToEssayExceptionCollection(new zalsaRen.Core.EssayException(ExceptionType.Formatting, "此处 的字体不正确",
                                                 run, task, true));
@@ -160,24 +159,24 @@ namespace zalsaRen.Checkers.DirectoryChecker
                                 if (run.InnerText.Trim() != "" && run.InnerText.StartsWith(" PAGEREF") == false && run.InnerText.StartsWith(" HYPERLINK") == false)
                                     if (run.InnerText.Replace(" ", "").StartsWith("TOC") == false)
                                     {
-                                        if ((run.InnerText[0].ToString()).First() >= 65 && (run.InnerText[0].ToString()).First() <= 122)
+                                        if (run.InnerText[0] >= 65 && run.InnerText[0] <= 122)
                                             continue;
 
                                         CommonRunBug(run, standardDirectoryRuninfo, task);
-                                        RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
+                                        RunInfoEx runInfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
                                         // Hyperlinked entries accept "黑体" as well as "Times New
                                         // Roman" besides the standard font. Plain entries accept
                                         // only "Times New Roman".
-                                        if (stringRuninfo["runfonts"] != standardDirectoryRuninfo["runfonts"]
-                                            && stringRuninfo["runfonts"] != "Times New Roman"
-                                            && stringRuninfo["runfonts"] != "黑体")
+                                        if (runInfo["runfonts"] != standardDirectoryRuninfo["runfonts"]
+                                            && runInfo["runfonts"] != "Times New Roman"
+                                            && runInfo["runfonts"] != "黑体")
                                         {
                                             // Inside hyperlinks a font mismatch is reported only
                                             // when the run starts with a character at or above
                                             // 128, so a run led by a digit or punctuation below
                                             // 'A' passes the font test. The other two branches
                                             // have no such condition.
-                                            if ((run.InnerText[0].ToString()).First() >= 128)
+                                            if (run.InnerText[0] >= 128)
                                             {
                                                 task.AddEssayExceptionToEssayExceptionCollection(new zalsaRen.Core.EssayException(ExceptionType.Formatting, "此处 的字体不正确",
                                                         run, task, true));
@@ -196,12 +195,12 @@ namespace zalsaRen.Checkers.DirectoryChecker
                         if (run.InnerText.Trim() != "" && run.InnerText.StartsWith(" PAGEREF") == false && run.InnerText.StartsWith(" HYPERLINK") == false)
                             if (run.InnerText.Replace(" ", "").StartsWith("TOC") == false)
                             {
-                                if ((run.InnerText[0].ToString()).First() >= 65 && (run.InnerText[0].ToString()).First() <= 122)
+                                if (run.InnerText[0] >= 65 && run.InnerText[0] <= 122)
                                     continue;
                                 CommonRunBug(run, standardDirectoryRuninfo, task);
-                                RunInfoEx stringRuninfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
-                                if (stringRuninfo["runfonts"] != standardDirectoryRuninfo["runfonts"]
-                                    && stringRuninfo["runfonts"] != "Times New Roman")
+                                RunInfoEx runInfo = new RunInfoEx(task.TaskObjectRoot, run, HostApplications.MsOffice2010);
+                                if (runInfo["runfonts"] != standardDirectoryRuninfo["runfonts"]
+                                    && runInfo["runfonts"] != "Times New Roman")
                                 {
                                     task.AddEssayExceptionToEssayExceptionCollection(new zalsaRen.Core.EssayException(ExceptionType.Formatting, "此处 的字体不正确",
                                             run, task, true));

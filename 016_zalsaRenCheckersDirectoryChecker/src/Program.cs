@@ -2,7 +2,7 @@ using System;
 using zalsaRen.Core;
 namespace zalsaRen.Checkers.DirectoryChecker
 {
-    public class fenvoVia
+    public class Program
     {
         /// <summary>
         /// 主方法
