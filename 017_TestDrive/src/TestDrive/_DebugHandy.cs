@@ -19,37 +19,37 @@ namespace TestDrive
         /// </summary>
         public static void Serialize(DocumentStructure ds)
         {
-            var p = new StringBuilder();
-            var fs = ds.GetType().GetFields();
-            foreach (var f in fs)
+            var text = new StringBuilder();
+            var fields = ds.GetType().GetFields();
+            foreach (var field in fields)
             {
-                var v = f.GetValue(ds);
+                var value = field.GetValue(ds);
                 // The list named maindocumentbody, matched in any case, falls to the else branch.
                 // There the Paragraph cast yields null, so the whole body is never dumped.
-                if (v != null && v.GetType() == typeof(List<Paragraph>) && f.Name.ToLowerInvariant() != "maindocumentbody")
+                if (value != null && value.GetType() == typeof(List<Paragraph>) && field.Name.ToLowerInvariant() != "maindocumentbody")
                 {
-                    var v2 = v as List<Paragraph>;
-                    p.Append(f.Name + "\r\n");
-                    foreach (var v3 in v2)
+                    var paragraphs = value as List<Paragraph>;
+                    text.Append(field.Name + "\r\n");
+                    foreach (var paragraph in paragraphs)
                     {
-                        p.Append(v3.InnerText + "\r\n");
+                        text.Append(paragraph.InnerText + "\r\n");
 
                     }
                 }
                 else
                 {
-                    var v2 = v as Paragraph;
-                    if (v2 != null)
+                    var paragraph = value as Paragraph;
+                    if (paragraph != null)
                     {
-                        p.Append(v2.InnerText + "\r\n");
+                        text.Append(paragraph.InnerText + "\r\n");
                     }
                 }
             }
 
             // File.Create overwrites any earlier result file.
-            var w = new StreamWriter(File.Create(@"g:\testdrive\result.txt"));
-            w.WriteLine(p.ToString());
-            w.Dispose();
+            var writer = new StreamWriter(File.Create(@"g:\testdrive\result.txt"));
+            writer.WriteLine(text.ToString());
+            writer.Dispose();
         }
     }
 }

@@ -16,8 +16,8 @@ namespace TestDrive
             task.taskType = "nkuB";
             task.taskSetting.StandardFormatDocumentPath = args[1];
             task.Initialize();
-            var act = new zalsaRenDocumentKeyElementSequenceChecker();
-            task.AddAChecker(act);
+            var checker = new zalsaRenDocumentKeyElementSequenceChecker();
+            task.AddAChecker(checker);
             task.Run(TaskRunMode.Console);
         }
     }

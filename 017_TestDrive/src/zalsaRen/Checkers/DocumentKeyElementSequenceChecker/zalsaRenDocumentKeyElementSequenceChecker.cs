@@ -12,11 +12,11 @@ namespace zalsaRen.Checkers.DocumentKeyElementSequenceChecker
     /// </summary>
     public class zalsaRenDocumentKeyElementSequenceChecker : zalsaRen.Core.IEssayChecker
     {
-        public void Run(Core.Task tsk)
+        public void Run(Core.Task task)
         {
             #region Distribute to method
-            var keyElementSequence = tsk.documentStructure.documentElementSequence;
-            var standardElementSequence = tsk.taskSetting.standardDocumentKeyElementSequence;
+            var keyElementSequence = task.documentStructure.documentElementSequence;
+            var standardElementSequence = task.taskSetting.standardDocumentKeyElementSequence;
 
             // Visits adjacent pairs and stops one short so that i + 1 stays in range. With zero or
             // one element, the body never runs.
@@ -26,15 +26,15 @@ namespace zalsaRen.Checkers.DocumentKeyElementSequenceChecker
                 {
                     // Gathers the document elements that the template places before the successor.
                     // Elements absent from the template give IndexOf -1, so they always qualify.
-                    var isStdElementInCurrentESContains = from o in keyElementSequence.documentKeyElmentSequence where standardElementSequence.documentKeyElmentSequence.IndexOf(o) < standardElementSequence.documentKeyElmentSequence.IndexOf(keyElementSequence.documentKeyElmentSequence[i + 1]) select o;
+                    var placedBeforeSuccessor = from o in keyElementSequence.documentKeyElmentSequence where standardElementSequence.documentKeyElmentSequence.IndexOf(o) < standardElementSequence.documentKeyElmentSequence.IndexOf(keyElementSequence.documentKeyElmentSequence[i + 1]) select o;
 
                     // With nothing placed before the successor, no predecessor can be named, so
                     // this pair adds no error.
-                    if (isStdElementInCurrentESContains.Count() == 0)
+                    if (placedBeforeSuccessor.Count() == 0)
                     {
                         continue;
                     }
-                    var currentIndex = isStdElementInCurrentESContains.Max(o => standardElementSequence.documentKeyElmentSequence.IndexOf(o));
+                    var currentIndex = placedBeforeSuccessor.Max(o => standardElementSequence.documentKeyElmentSequence.IndexOf(o));
                     DocumentParts previousElementOfCurrentSwitchingElement;
 
 
@@ -55,25 +55,25 @@ namespace zalsaRen.Checkers.DocumentKeyElementSequenceChecker
                     }
 
                     var errorStr = "错误关键字顺序:" + (keyElementSequence.documentKeyElmentSequence[i + 1].ToReadableChinese(0) + "应当紧贴" + previousElementOfCurrentSwitchingElement.ToReadableChinese(0) + "之后出现");
-                    tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.ElementSequence, errorStr, tsk.documentStructure.NoWherePointer, tsk, true));
+                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.ElementSequence, errorStr, task.documentStructure.NoWherePointer, task, true));
                 }
 
             // Lists template elements absent from the document. Except yields distinct items, so
             // each one is reported once.
-            var c = standardElementSequence.documentKeyElmentSequence.Except(keyElementSequence.documentKeyElmentSequence);
-            foreach (var ce in c)
+            var missingElements = standardElementSequence.documentKeyElmentSequence.Except(keyElementSequence.documentKeyElmentSequence);
+            foreach (var missingElement in missingElements)
             {
                 // Template paragraphs that carry a "conditional" attribute count as optional and
                 // are not reported as missing.
-                if (standardElementSequence.documentKeyElementParagraphDictionary[ce].GetAttributes().Where(o => o.LocalName == "conditional").Count() == 0)
+                if (standardElementSequence.documentKeyElementParagraphDictionary[missingElement].GetAttributes().Where(o => o.LocalName == "conditional").Count() == 0)
                 {
-                    tsk.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Element, "缺少关键元素" + ce.ToReadableChinese(0), tsk.documentStructure.NoWherePointer, tsk, true));
+                    task.AddEssayExceptionToEssayExceptionCollection(new EssayException(ExceptionType.Element, "缺少关键元素" + missingElement.ToReadableChinese(0), task.documentStructure.NoWherePointer, task, true));
                 }
             }
             #endregion
         }
 
-        public void Cancel(Core.Task tsk)
+        public void Cancel(Core.Task task)
         {
         }
 
