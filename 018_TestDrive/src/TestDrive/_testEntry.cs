@@ -13,22 +13,17 @@ namespace TestDrive
             // Opened read-only, because the checker only reads the document and records its
             // findings on the task.
             WordprocessingDocument document = WordprocessingDocument.Open(args[0], false);
-            DocumentFormat.OpenXml.Wordprocessing.Document doc = document.MainDocumentPart.Document;
-
-            NumberingInstance numberingInstance;
-            Level level;
-
-            Task t = new Task();
-            t.TaskObjectRoot = document;
+            Task task = new Task();
+            task.TaskObjectRoot = document;
             // The checker reads the cover lines from this structure, so it has to be built before
             // Run is called.
-            t.documentStructure = DocumentStructure.
+            task.documentStructure = DocumentStructure.
                 GenerateDocumentStructure(document, HostApplications.MsOffice2010);
 
-            zalsaRen.Checkers.DocumentSignatureChecker.DocumentSignatureChecker s = 
+            zalsaRen.Checkers.DocumentSignatureChecker.DocumentSignatureChecker checker = 
                 new zalsaRen.Checkers.DocumentSignatureChecker.DocumentSignatureChecker();
-            t.AddAChecker(s);
-            t.Run(TaskRunMode.Console);
+            task.AddAChecker(checker);
+            task.Run(TaskRunMode.Console);
         }
     }
 }

@@ -99,12 +99,12 @@ namespace zalsaRen.Checkers.DocumentSignatureChecker
                         true));
             }
         }
-        public void Run(Task tsk)
+        public void Run(Task task)
         {
-            CheckSignature(tsk);
+            CheckSignature(task);
         }
 
-        public void Cancel(Task tsk)
+        public void Cancel(Task task)
         {
         }
 
