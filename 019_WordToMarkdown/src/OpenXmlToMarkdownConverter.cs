@@ -66,17 +66,17 @@ namespace WordToMarkdown
             {
             }
 
-            IEnumerable<AbstractNum> anlist = null;
-            IEnumerable<NumberingInstance> ninstlist = null;
+            IEnumerable<AbstractNum> abstractNums = null;
+            IEnumerable<NumberingInstance> numberingInstances = null;
 
             if (numberingPart != null)
             {
-                anlist = numbering
+                abstractNums = numbering
                 .ChildElements
                 .Where(o => o.GetType() == typeof(AbstractNum))
                 .Cast<AbstractNum>();
 
-                ninstlist = numbering
+                numberingInstances = numbering
                 .ChildElements
                 .Where(o => o.GetType() == typeof(NumberingInstance))
                 .Cast<NumberingInstance>();
@@ -84,12 +84,6 @@ namespace WordToMarkdown
 
             // Get all styles (including application declared styles).
             Dictionary<string, Style> styles = new Dictionary<string, Style>();
-
-            var styleNodes = doc
-                .MainDocumentPart
-                .StyleDefinitionsPart
-                .Styles
-                .ChildElements;
 
             var styleEntries = doc
                 .MainDocumentPart
@@ -120,7 +114,7 @@ namespace WordToMarkdown
                 styles.Add(entry.StyleId, entry);
             }
 
-            var paramgraphParser = new ParagraphNumbering();
+            var paragraphNumbering = new ParagraphNumbering();
             var titlesToLevels = new Dictionary<Paragraph, string>();
             var paragraphOutputLevels = new Dictionary<Paragraph, int>();
             var paragraphHardNumbering = new Dictionary<Paragraph, NumberFormatValues>();
@@ -159,7 +153,7 @@ namespace WordToMarkdown
 
                     // A result of -1 means the paragraph has no list numbering, so the heading
                     // level is guessed from the text patterns.
-                    int parentLevel = DocumentStructureHelper.GetParagraphLevelNumbering(paragraph, doc, ninstlist, anlist, paramgraphParser, styles, out numberFormatValue, false, false);
+                    int parentLevel = DocumentStructureHelper.GetParagraphLevelNumbering(paragraph, doc, numberingInstances, abstractNums, paragraphNumbering, styles, out numberFormatValue, false, false);
 
                     if (parentLevel == -1)
                     {
@@ -208,14 +202,14 @@ namespace WordToMarkdown
                         // Plain Add throws if the regex branch already stored this paragraph. That
                         // cannot happen in this branch, because each paragraph reaches only one of
                         // the two branches.
-                        titlesToLevels.Add(paragraph, paramgraphParser.GetParagraphLevelStringUnformated(paragraph));
+                        titlesToLevels.Add(paragraph, paragraphNumbering.GetParagraphLevelStringUnformated(paragraph));
 
                         if (!paragraphOutputLevels.ContainsKey(paragraph))
                         {
                             paragraphOutputLevels.Add(paragraph, parentLevel);
                         }
 
-                        paragraphHardNumbering.Add(paragraph, paramgraphParser.GetParagraphFormatValue(paragraph));
+                        paragraphHardNumbering.Add(paragraph, paragraphNumbering.GetParagraphFormatValue(paragraph));
                     }
 
                     // Indentation is stored only for paragraphs without any level whose indent
@@ -348,7 +342,7 @@ namespace WordToMarkdown
         private static void GenerateRunMarkdown(HostApplications ha, WordprocessingDocument wordDocument,
             StringBuilder runOutputBuilder, Run run)
         {
-            RunInfoEx runStyle = new zalsaRen.Interop.RunInfoEx(wordDocument, run, ha);
+            RunInfoEx runStyle = new RunInfoEx(wordDocument, run, ha);
 
             // Formatting is resolved through the run's effective properties for the chosen host,
             // not just the properties set directly on the run.

@@ -15,9 +15,9 @@ namespace WordToMarkdown
 
             var converter = new OpenXmlToMarkdownConverter();
 
-            var defaultFileRoute = args[1];
+            var outputPath = args[1];
 
-            using (var writer = File.CreateText(defaultFileRoute))
+            using (var writer = File.CreateText(outputPath))
             {
                 // The paper width is A4 less its margins. A paragraph counts as code only when its
                 // indent passes 10 mm, so a two-character first-line indent (8.5 mm at 12 pt) stays
