@@ -37,18 +37,18 @@ namespace zalsaRen.Interop
                     }
                     else if (propertyName == "FontSize")
                     {
-                        var s = new FontSize();
+                        var fontSize = new FontSize();
                         // Open XML font sizes are in half-points, so 21 means 10.5 pt.
-                        s.Val = "21";
-                        return s;
+                        fontSize.Val = "21";
+                        return fontSize;
                     }
                     else if (propertyName == "DefaultTabStop")
                     {
-                        var dts = new DefaultTabStop();
+                        var tabStop = new DefaultTabStop();
                         // The tab stop is in twentieths of a point, so 420 gives tab stops every
                         // 21 pt.
-                        dts.Val = (Int16Value) 420;
-                        return dts;
+                        tabStop.Val = (Int16Value) 420;
+                        return tabStop;
                     }
                     else if (propertyName == "SpacingBetweenLines")
                     {

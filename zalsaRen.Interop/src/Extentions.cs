@@ -8,21 +8,21 @@ namespace zalsaRen.Interop
 {
     public static class Extentions
     {
-        static string s = "1234567890abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
-        static string p = "。，”“：；、！？";
+        static string alphabetAndDigits = "1234567890abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
+        static string fullWidthPunctuation = "。，”“：；、！？";
         /// <summary>
-        /// True only for ASCII digits and letters listed in s.
+        /// True only for ASCII digits and letters listed in alphabetAndDigits.
         /// </summary>
         public static bool InAlphabetOrNumber(this char c)
         {
-            return s.Contains(c);
+            return alphabetAndDigits.Contains(c);
         }
         /// <summary>
-        /// Covers only the full-width marks listed in p.
+        /// Covers only the full-width marks listed in fullWidthPunctuation.
         /// </summary>
         public static bool IsPunctuation(this char c)
         {
-            return p.Contains(c);
+            return fullWidthPunctuation.Contains(c);
         }
 
         public static bool IsSyntaxRequringAdditionalSpacingBetweenRun(this char c)
@@ -63,8 +63,8 @@ namespace zalsaRen.Interop
         }
 
         /// <summary>
-        /// Estimates a run's printed width; characters in s, p or spaces count as half a unit, all
-        /// other characters as one.
+        /// Estimates a run's printed width; characters in alphabetAndDigits, fullWidthPunctuation or
+        /// spaces count as half a unit, all other characters as one.
         /// </summary>
         public static double GetRunCharacterLengthCountingWhiteSpace(this Run run, WordprocessingDocument wd, Boolean addAdditionalSpace = false)
         {

@@ -9,9 +9,7 @@ namespace zalsaRen.Interop
         {
             // Width then height in millimetres; name is ignored, so every name yields these
             // numbers.
-            double[] Information = new double[] { 210, 297 };
-            
-            return Information;
+            return new double[] { 210, 297 };
         }
         /*
          * Default value to: A4, 63.6mm padded.

@@ -19,12 +19,12 @@ namespace zalsaRen.Interop.DocumentElementPropertyCache
         /// while holding it.
         /// </summary>
         static ReaderWriterLockSlim syncGate = new ReaderWriterLockSlim(LockRecursionPolicy.NoRecursion);
-        static ConditionalWeakTable<WordprocessingDocument, Dictionary<String, dynamic>> _ProeprtyCache =
+        static ConditionalWeakTable<WordprocessingDocument, Dictionary<String, dynamic>> _PropertyCache =
             new ConditionalWeakTable<WordprocessingDocument, Dictionary<string, dynamic>>();
         public static void StoreProperty(DocumentFormat.OpenXml.Packaging.WordprocessingDocument wd, string propertyName, dynamic value)
         {
             syncGate.EnterWriteLock();
-            var documentCache = _ProeprtyCache.GetOrCreateValue(wd);
+            var documentCache = _PropertyCache.GetOrCreateValue(wd);
 
             // The first value stored for a name wins; later stores for that name change nothing.
             if (documentCache.ContainsKey(propertyName) == false)
@@ -42,7 +42,7 @@ namespace zalsaRen.Interop.DocumentElementPropertyCache
             dynamic ret = null;
             syncGate.EnterReadLock();
 
-            if (_ProeprtyCache.TryGetValue(wd, out var documentCache))
+            if (_PropertyCache.TryGetValue(wd, out var documentCache))
             {
 
                 if (documentCache.ContainsKey(propertyName))

@@ -112,19 +112,19 @@ namespace zalsaRen.Interop.FontServices {
 		public List<EndnoteInfo> EndnoteInfoList = new List<EndnoteInfo>();
 
 		public EndnoteInfos(WordprocessingDocument wd) {
-			List<Endnote> es = new List<Endnote>();
+			List<Endnote> endnotes = new List<Endnote>();
 			if (wd.MainDocumentPart.EndnotesPart != null && wd.MainDocumentPart.EndnotesPart.Endnotes != null) {
 				Helper helper = new Helper(wd.MainDocumentPart.Document);
-				es = wd.MainDocumentPart.EndnotesPart.Endnotes.Elements<Endnote>().ToList<Endnote>();
+				endnotes = wd.MainDocumentPart.EndnotesPart.Endnotes.Elements<Endnote>().ToList<Endnote>();
 
-				foreach (Endnote f in es) {
+				foreach (Endnote note in endnotes) {
 					// As with footnotes, ids below 1 are the separator entries and are skipped.
-					if ((Int64)f.Id < 1)
+					if ((Int64)note.Id < 1)
 						continue;
 					else {
 						EndnoteInfo endnote = new EndnoteInfo();
-						endnote.Id = (Int64)f.Id;
-						foreach (Paragraph p in f.Elements<Paragraph>())
+						endnote.Id = (Int64)note.Id;
+						foreach (Paragraph p in note.Elements<Paragraph>())
 							endnote.EndnoteParagraphInfos.Add(helper.GetParagraphInfo(p));
 
 						this.EndnoteInfoList.Add(endnote);

@@ -35,7 +35,6 @@ namespace zalsaRen.Interop.ParagraphStyle {
 			var numberingProperties = element.ParagraphProperties.NumberingProperties;
 			var refId = numberingProperties.NumberingId.Val;
 			var ilvl = numberingProperties.NumberingLevelReference.Val;
-			var defPart = wd.MainDocumentPart.NumberingDefinitionsPart;
 			// The lookup only runs when a numbering instance with this id exists. Null means the
 			// paragraph is unnumbered here or the level did not resolve.
 			if (aNumberingInstances != null && aAbstractNums != null
