@@ -75,7 +75,7 @@ namespace zalsaRen.Interop.FontServices
         /// Only Bold and Italic are handled; any other non-null type is read as Italic, the cast
         /// gives null, and the catch returns false.
         /// </summary>
-        static bool TryGetValue3(object o, ref bool value)
+        static bool TryGetToggleValue(object o, ref bool value)
         {
             bool ret = false;
             if (null == o)
@@ -86,14 +86,14 @@ namespace zalsaRen.Interop.FontServices
             ret = true;
             try
             {
-                Bold b2;
+                Bold bold;
                 if (o is Bold)
                 {
-                    b2 = o as Bold;
+                    bold = o as Bold;
                     // A bold element with no val, or val true, means on; only an explicit val of
                     // false means off. The return value is true whenever the element exists, which
                     // callers treat as "this layer defines bold".
-                    if (false == (null != b2.Val && false == b2.Val.Value))
+                    if (false == (null != bold.Val && false == bold.Val.Value))
                     {
                         value = true;
                         return ret;
@@ -103,8 +103,8 @@ namespace zalsaRen.Interop.FontServices
                 }
                 else
                 {
-                    Italic i2 = o as Italic;
-                    if (false == (null != i2.Val && false == i2.Val.Value))
+                    Italic italic = o as Italic;
+                    if (false == (null != italic.Val && false == italic.Val.Value))
                     {
                         value = true;
                         return ret;
@@ -124,10 +124,10 @@ namespace zalsaRen.Interop.FontServices
         }
         
         /// <summary>
-        /// Unlike TryGetValue3, a Val property whose value is missing lands in the catch and
+        /// Unlike TryGetToggleValue, a Val property whose value is missing lands in the catch and
         /// reports "not defined".
         /// </summary>
-        static bool TryGetValue2(object o, ref bool value)  // return indictes if valued is defined throu `o`
+        static bool TryGetBooleanValue(object o, ref bool value)  // return indictes if valued is defined throu `o`
         {
             bool ret = false;
             if (null == o)
@@ -240,8 +240,8 @@ namespace zalsaRen.Interop.FontServices
             ret.IsUnderline = DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Underline", null, DocInfo.Document, HostApplications.MsOffice2010) is Underline u && (u.Val == null || u.Val.Value != DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.None);
             RunFonts defaultFonts = DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("RunFonts", null, DocInfo.Document, HostApplications.MsOffice2010);
             if (defaultFonts != null) ret.FontFamily.Font = defaultFonts.Ascii;
-            TryGetValue3(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Bold", null, DocInfo.Document, HostApplications.MsOffice2010), ref ret.IsBold);
-            TryGetValue3(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Italic", null, DocInfo.Document, HostApplications.MsOffice2010), ref ret.IsItalic);
+            TryGetToggleValue(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Bold", null, DocInfo.Document, HostApplications.MsOffice2010), ref ret.IsBold);
+            TryGetToggleValue(DocumentSpecificDefault.GetDefaultOrSettingByPropertyName("Italic", null, DocInfo.Document, HostApplications.MsOffice2010), ref ret.IsItalic);
 
             // Records the default as a toggle entry so the map shape matches the other layers,
             // though the parity count skips this key.
@@ -306,8 +306,8 @@ namespace zalsaRen.Interop.FontServices
                                 // layers before it; val none turns it off.
                                 if (null != pRunStyle.Underline) ret.IsUnderline = null == pRunStyle.Underline.Val || pRunStyle.Underline.Val.Value != UnderlineValues.None;
 
-                                tableDefine = TryGetValue3(pRunStyle.Bold, ref boolTableBold);
-                                var italicSet = TryGetValue3(pRunStyle.Italic, ref boolTableItalic);
+                                tableDefine = TryGetToggleValue(pRunStyle.Bold, ref boolTableBold);
+                                var italicSet = TryGetToggleValue(pRunStyle.Italic, ref boolTableItalic);
 
                                 if (boldToggle.ContainsKey("table")) boldToggle["table"] = tableDefine ? boolTableBold ? 1 : -1 : boldToggle["table"];
                                 else boldToggle.Add("table", tableDefine ? boolTableBold ? 1 : -1 : 0);
@@ -377,8 +377,8 @@ namespace zalsaRen.Interop.FontServices
                             TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
                             if (null != pRunStyle.Underline) ret.IsUnderline = null == pRunStyle.Underline.Val || pRunStyle.Underline.Val.Value != UnderlineValues.None;
 
-                            paragrahDefine = TryGetValue3(pRunStyle.Bold, ref boolParagraghBold);
-                            var italicSet = TryGetValue3(pRunStyle.Italic, ref boolParagraghItalic);
+                            paragrahDefine = TryGetToggleValue(pRunStyle.Bold, ref boolParagraghBold);
+                            var italicSet = TryGetToggleValue(pRunStyle.Italic, ref boolParagraghItalic);
 
                             if (boldToggle.ContainsKey("paragraph")) boldToggle["paragraph"] = paragrahDefine ? boolParagraghBold ? 1 : -1 : boldToggle["paragraph"];
                             else boldToggle.Add("paragraph", paragrahDefine ? boolParagraghBold ? 1 : -1 : 0);
@@ -437,8 +437,8 @@ namespace zalsaRen.Interop.FontServices
                             TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
                             if (null != pRunStyle.Underline) ret.IsUnderline = null == pRunStyle.Underline.Val || pRunStyle.Underline.Val.Value != UnderlineValues.None;
 
-                            paragrahDefine = TryGetValue3(pRunStyle.Bold, ref boolParagraghBold);
-                            var italicSet = TryGetValue3(pRunStyle.Italic, ref boolParagraghItalic);
+                            paragrahDefine = TryGetToggleValue(pRunStyle.Bold, ref boolParagraghBold);
+                            var italicSet = TryGetToggleValue(pRunStyle.Italic, ref boolParagraghItalic);
 
                             if (boldToggle.ContainsKey("paragraph")) boldToggle["paragraph"] = paragrahDefine ? boolParagraghBold ? 1 : -1 : boldToggle["paragraph"];
                             else boldToggle.Add("paragraph", paragrahDefine ? boolParagraghBold ? 1 : -1 : 0);
@@ -486,8 +486,8 @@ namespace zalsaRen.Interop.FontServices
                             TryGetRunFonts(pRunStyle.RunFonts, ret.FontFamily);
                             if (null != pRunStyle.Underline) ret.IsUnderline = null == pRunStyle.Underline.Val || pRunStyle.Underline.Val.Value != UnderlineValues.None;
 
-                            runDefine = TryGetValue3(pRunStyle.Bold, ref boolRunBold);
-                            var italicSet = TryGetValue3(pRunStyle.Italic, ref boolRunItalic);
+                            runDefine = TryGetToggleValue(pRunStyle.Bold, ref boolRunBold);
+                            var italicSet = TryGetToggleValue(pRunStyle.Italic, ref boolRunItalic);
 
                             if (boldToggle.ContainsKey("run")) boldToggle["run"] = runDefine ? boolRunBold ? 1 : -1 : boldToggle["run"];
                             else boldToggle.Add("run", runDefine ? boolRunBold ? 1 : -1 : 0);
@@ -517,8 +517,8 @@ namespace zalsaRen.Interop.FontServices
                 if (null != rp.Underline) ret.IsUnderline = null == rp.Underline.Val || rp.Underline.Val.Value != UnderlineValues.None;
                 // True whenever the run has a bold element, making it the final bold value
                 // regardless of the style toggles.
-                pAnyBold = TryGetValue3(rp.Bold, ref pCBold);  // TryGetValue3 會取得 rp 是否有內嵌Bold屬性，有則回傳True，並回傳自身屬性
-                pAnyItalic = TryGetValue3(rp.Italic, ref pCItalic);
+                pAnyBold = TryGetToggleValue(rp.Bold, ref pCBold);  // TryGetToggleValue 會取得 rp 是否有內嵌Bold屬性，有則回傳True，並回傳自身屬性
+                pAnyItalic = TryGetToggleValue(rp.Italic, ref pCItalic);
             }
 
             // Direct bold on the run itself overrides all style layers; only when the run sets
