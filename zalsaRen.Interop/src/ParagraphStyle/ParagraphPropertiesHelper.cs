@@ -80,7 +80,7 @@ namespace zalsaRen.Interop.ParagraphStyle
         {
             #region initialization
             List<Value_Priority_Pair> values = new List<Value_Priority_Pair>();
-            DocDefaults inidc = wd.MainDocumentPart.StyleDefinitionsPart.Styles.DocDefaults;
+            DocDefaults docDefaults = wd.MainDocumentPart.StyleDefinitionsPart.Styles.DocDefaults;
             IEnumerable<Style> stylesInXML = FastGetFullStyles(wd,ha);
             Dictionary<string, Style> dict = FastGetStyleDict(wd,ha);
             object result = null;
@@ -274,10 +274,10 @@ namespace zalsaRen.Interop.ParagraphStyle
             // ParagraphPropertiesDefault is read outside the try. A missing pPrDefault therefore
             // throws to the caller, while a missing pPrBase only throws inside the try and yields
             // null.
-            ParagraphPropertiesBaseStyle ppp = inidc.ParagraphPropertiesDefault.ParagraphPropertiesBaseStyle;
+            ParagraphPropertiesBaseStyle defaultParagraphProperties = docDefaults.ParagraphPropertiesDefault.ParagraphPropertiesBaseStyle;
             try
             {
-                result = ppp.GetType().GetProperty(propertyName).GetValue(ppp, null);
+                result = defaultParagraphProperties.GetType().GetProperty(propertyName).GetValue(defaultParagraphProperties, null);
             }
             catch
             {
@@ -312,7 +312,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             #region initializations
             StyleDefinitionsPart stylesPart = wd.MainDocumentPart.StyleDefinitionsPart;
             IEnumerable<Style> stylesInXML = FastGetFullStyles(wd,ha);
-            DocDefaults dd = stylesPart.Styles.DocDefaults;
+            DocDefaults docDefaults = stylesPart.Styles.DocDefaults;
             Dictionary<string, Style> dict = FastGetStyleDict(wd,ha);
             if (element.ParagraphProperties == null)
             {
@@ -472,10 +472,10 @@ namespace zalsaRen.Interop.ParagraphStyle
             #region word-defaults
             // Only the pPrBase read is protected. A null ParagraphPropertiesDefault throws before
             // the try is entered.
-            ParagraphPropertiesBaseStyle ppp = dd.ParagraphPropertiesDefault.ParagraphPropertiesBaseStyle;
+            ParagraphPropertiesBaseStyle defaultParagraphProperties = docDefaults.ParagraphPropertiesDefault.ParagraphPropertiesBaseStyle;
             try
             {
-                result = ppp.GetType().GetProperty(propertyName).GetValue(ppp, null);
+                result = defaultParagraphProperties.GetType().GetProperty(propertyName).GetValue(defaultParagraphProperties, null);
             }
             catch
             {
@@ -507,7 +507,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             #region initializations
             StyleDefinitionsPart stylesPart = wd.MainDocumentPart.StyleDefinitionsPart;
             IEnumerable<Style> stylesInXML = FastGetFullStyles(wd,ha);
-            DocDefaults dd = stylesPart.Styles.DocDefaults;
+            DocDefaults docDefaults = stylesPart.Styles.DocDefaults;
             Dictionary<string, Style> dict = FastGetStyleDict(wd,ha);
             object result = null;
             if (element.ParagraphProperties == null)
@@ -660,10 +660,10 @@ namespace zalsaRen.Interop.ParagraphStyle
             #region word defaults
             // If pPrDefault is absent this throws before the try. A null pPrBase or an unknown
             // property name inside the try gives null instead.
-            ParagraphPropertiesBaseStyle ppp = dd.ParagraphPropertiesDefault.ParagraphPropertiesBaseStyle;
+            ParagraphPropertiesBaseStyle defaultParagraphProperties = docDefaults.ParagraphPropertiesDefault.ParagraphPropertiesBaseStyle;
             try
             {
-                result = ppp.GetType().GetProperty(propertyName).GetValue(ppp, null);
+                result = defaultParagraphProperties.GetType().GetProperty(propertyName).GetValue(defaultParagraphProperties, null);
             }
             catch
             {
@@ -693,7 +693,7 @@ namespace zalsaRen.Interop.ParagraphStyle
             #region initializations
             StyleDefinitionsPart stylesPart = wd.MainDocumentPart.StyleDefinitionsPart;
             IEnumerable<Style> stylesInXML = FastGetFullStyles(wd, ha);
-            DocDefaults dd = stylesPart.Styles.DocDefaults;
+            DocDefaults docDefaults = stylesPart.Styles.DocDefaults;
             Dictionary<string, Style> dict = FastGetStyleDict(wd, ha);
             if (element.ParagraphProperties == null)
             {
@@ -838,12 +838,12 @@ namespace zalsaRen.Interop.ParagraphStyle
             }
             #endregion
             #region reasoned-defaults
-            // The try only covers the reflection read. dd.ParagraphPropertiesDefault is
+            // The try only covers the reflection read. docDefaults.ParagraphPropertiesDefault is
             // dereferenced before it.
-            ParagraphPropertiesBaseStyle ppp = dd.ParagraphPropertiesDefault.ParagraphPropertiesBaseStyle;
+            ParagraphPropertiesBaseStyle defaultParagraphProperties = docDefaults.ParagraphPropertiesDefault.ParagraphPropertiesBaseStyle;
             try
             {
-                result = ppp.GetType().GetProperty(propertyName).GetValue(ppp, null);
+                result = defaultParagraphProperties.GetType().GetProperty(propertyName).GetValue(defaultParagraphProperties, null);
             }
             catch
             {
