@@ -30,7 +30,7 @@ namespace zalsaRen.Interop
 				new Value_Priority_Pair[] { new Value_Priority_Pair { priority = 0, value = val }, new Value_Priority_Pair { priority = 1, value = defaultVal } }.Where(o => o.value != null).ToArray();
 			object mergedProp = null;
 			InitializationServices.MergeProperties(ref mergedProp, props);
-			return (object) mergedProp;
+			return mergedProp;
 		}
 		private static object _GetDefaultOrSettingByPropertyName(string propertyName, Type type, WordprocessingDocument wordDoc, HostApplications ha = HostApplications.MsOffice2007)
 		{
@@ -124,11 +124,11 @@ namespace zalsaRen.Interop
 			catch { }
 			// Falls back to the first settings child element whose class name is the property name
 			// when the settings type has no property of that name.
-			dynamic v2p2C = realSettings.ChildElements.FirstOrDefault(o => o.GetType().Name == propertyName);
-			if (v2p2C != null)
+			dynamic settingElement = realSettings.ChildElements.FirstOrDefault(o => o.GetType().Name == propertyName);
+			if (settingElement != null)
 			{
-				DocumentElementPropertyCache.WordDocDefaultPropertyCache.StoreProperty(wordDoc, propertyName, v2p2C);
-				return v2p2C;
+				DocumentElementPropertyCache.WordDocDefaultPropertyCache.StoreProperty(wordDoc, propertyName, settingElement);
+				return settingElement;
 			}
 
 
