@@ -30,14 +30,14 @@ namespace zalsaRen.Core.DocumentStructure
         /// Paragraph instance. Acknowledgement parts and failed lookups return Undefined, which is
         /// not cached.
         /// </summary>
-        public static Paragraph GetStandardFormatByDocumentPart(DocumentParts documentpart, int levelIndex, Task tsk)
+        public static Paragraph GetStandardFormatByDocumentPart(DocumentParts documentpart, int levelIndex, Task task)
         {
-            lock (tsk.taskSetting.StandardFormatDictionary)
+            lock (task.taskSetting.StandardFormatDictionary)
             {
                 // Headings are not cached: each level has a paragraph of its own.
-                if (documentpart != DocumentParts.LviParagraph && tsk.taskSetting.StandardFormatDictionary.ContainsKey(documentpart))
+                if (documentpart != DocumentParts.LviParagraph && task.taskSetting.StandardFormatDictionary.ContainsKey(documentpart))
                 {
-                    return tsk.taskSetting.StandardFormatDictionary[documentpart];
+                    return task.taskSetting.StandardFormatDictionary[documentpart];
                 }
             }
 
@@ -55,7 +55,7 @@ namespace zalsaRen.Core.DocumentStructure
                 queryString += levelIndex.ToString();
             }
 
-            WordprocessingDocument thisDocument = tsk.taskSetting.standardDocument;
+            WordprocessingDocument thisDocument = task.taskSetting.standardDocument;
             try
             {
                 // First throws when no paragraph matches, and the catch below turns that into
@@ -69,10 +69,10 @@ namespace zalsaRen.Core.DocumentStructure
                     parasFound.ParagraphProperties = new ParagraphProperties();
                 }
 
-                lock (tsk.taskSetting.StandardFormatDictionary)
+                lock (task.taskSetting.StandardFormatDictionary)
                 {
                     if (documentpart != DocumentParts.LviParagraph)
-                        tsk.taskSetting.StandardFormatDictionary.Add(documentpart, parasFound);
+                        task.taskSetting.StandardFormatDictionary.Add(documentpart, parasFound);
                 }
                 return parasFound;
             }
