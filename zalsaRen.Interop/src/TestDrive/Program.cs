@@ -27,7 +27,7 @@ namespace TestDrive
         }
 
     }
-    class Program1
+    class Program
     {
         class stubbing
         {
