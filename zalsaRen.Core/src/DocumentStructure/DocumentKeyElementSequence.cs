@@ -37,8 +37,8 @@ namespace zalsaRen.Core.DocumentStructure
 
                     // Only body-level paragraphs that carry a "keyPart" attribute count as key
                     // sections; nested paragraphs such as those in tables are not searched.
-                    var query = from dp in task.taskSetting.standardDocument.MainDocumentPart.Document.Body.Elements<Paragraph>() where (from x in dp.GetAttributes() where x.LocalName == EnvironmentVariables.Constants.KeyPartLocalName select x).Count() != 0 select dp;
-                    Array.ForEach(query.ToArray<Paragraph>(),
+                    var keyParagraphs = from dp in task.taskSetting.standardDocument.MainDocumentPart.Document.Body.Elements<Paragraph>() where (from x in dp.GetAttributes() where x.LocalName == EnvironmentVariables.Constants.KeyPartLocalName select x).Count() != 0 select dp;
+                    Array.ForEach(keyParagraphs.ToArray<Paragraph>(),
                         o =>
                         {
                             foreach (DocumentParts dp in Enum.GetValues(typeof(DocumentParts)))
@@ -46,8 +46,8 @@ namespace zalsaRen.Core.DocumentStructure
                                 // The "documentPart" attribute is matched to the enum name without
                                 // regard to case, so "AbstractCN" and "abstractcn" both map to
                                 // abstractCN.
-                                var query2 = from x in o.GetAttributes() where x.LocalName == EnvironmentVariables.Constants.DocPartLocalName && x.Value.ToLowerInvariant() == dp.ToString().ToLowerInvariant() select x;
-                                if (query2.Count() != 0)
+                                var partAttributes = from x in o.GetAttributes() where x.LocalName == EnvironmentVariables.Constants.DocPartLocalName && x.Value.ToLowerInvariant() == dp.ToString().ToLowerInvariant() select x;
+                                if (partAttributes.Count() != 0)
                                 {
                                     // The first paragraph marked with a part wins; later
                                     // duplicates are ignored, so each part appears once, in
@@ -81,10 +81,10 @@ namespace zalsaRen.Core.DocumentStructure
                               (
                                   delegate
                                   {
-                                      Paragraph a = task.documentStructure.GetDocumentKeyElementParagraphByName(o);
-                                      if (a != null)
+                                      Paragraph paragraph = task.documentStructure.GetDocumentKeyElementParagraphByName(o);
+                                      if (paragraph != null)
                                       {
-                                          dsDict.Add(o, a);
+                                          dsDict.Add(o, paragraph);
                                           return true;
                                       }
                                       else
@@ -97,9 +97,9 @@ namespace zalsaRen.Core.DocumentStructure
                 // result reflects the submission's order, not the template's.
                 partsQuery = partsQuery.OrderBy(o => o, new DocumentPartsSequenceComparer(task.documentStructure));
 
-                DocumentKeyElementSequence documentStructure = new DocumentKeyElementSequence() { documentKeyElmentSequence = partsQuery.ToArray(), documentKeyElementParagraphDictionary = dsDict };
+                DocumentKeyElementSequence documentSequence = new DocumentKeyElementSequence() { documentKeyElmentSequence = partsQuery.ToArray(), documentKeyElementParagraphDictionary = dsDict };
 
-                return documentStructure;
+                return documentSequence;
             }
             catch (Exception ex)
             {
