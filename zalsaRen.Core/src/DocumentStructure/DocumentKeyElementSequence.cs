@@ -156,11 +156,11 @@ namespace zalsaRen.Core.DocumentStructure
 
     internal class DocumentPartsSequenceComparer : IComparer<DocumentParts>
     {
-        public DocumentStructure ds;
+        public DocumentStructure documentStructure;
 
-        public DocumentPartsSequenceComparer(DocumentStructure _ds)
+        public DocumentPartsSequenceComparer(DocumentStructure structure)
         {
-            ds = _ds;
+            documentStructure = structure;
         }
 
         /// <summary>
@@ -173,9 +173,9 @@ namespace zalsaRen.Core.DocumentStructure
             {
                 int[] startIndex = new int[2];
 
-                int? index1 = ds.GetDocumentKeyElementIndexByName(dp1, out startIndex[0]);
+                int? index1 = documentStructure.GetDocumentKeyElementIndexByName(dp1, out startIndex[0]);
 
-                int? index2 = ds.GetDocumentKeyElementIndexByName(dp2, out startIndex[1]);
+                int? index2 = documentStructure.GetDocumentKeyElementIndexByName(dp2, out startIndex[1]);
 
                 // A null index makes both the greater-than and the equality tests false, so a part
                 // with no index sorts before the other.
